@@ -1,0 +1,20 @@
+using System.Runtime.Serialization;
+using System.Security.Cryptography;
+
+namespace Lordario.UserManagement
+{
+    /// <summary>
+    /// Values are spaced, not sequential, so code should compare named members, not assume
+    /// consecutive numbers.
+    /// </summary>
+    [DataContract]
+    public enum AccessLevel
+    {
+        [EnumMember]
+        ReadOnly = 1, // Read
+        [EnumMember]
+        ReadWrite = 7, // Read  & Save
+        [EnumMember]
+        Master = 10
+    }
+}

@@ -1,0 +1,21 @@
+using System.Runtime.Serialization;
+using System.Security.Cryptography;
+
+namespace Lordario.UserManagement
+{
+    /// <summary>
+    /// Zero is None, so an unset or default role means no rights.
+    /// </summary>
+    [DataContract]
+    public enum UserRole
+    {
+        [EnumMember]
+        None           = 0,
+        [EnumMember]
+        ReaderOnly     = 1,
+        [EnumMember]
+        InstanceCreator= 5,
+        [EnumMember]
+        Master         = 10
+    }
+}

@@ -1,0 +1,16 @@
+using System.Net.Sockets;
+
+namespace FluentEditor2015
+{
+    public static class ClientDisposer
+    {
+        public static void disposeClient(TcpClient client)
+        {
+            if (client != null)
+            {
+                client.Close();
+                client.Client.Dispose();
+            }
+        }
+    } 
+}

@@ -1,0 +1,26 @@
+using Lordario.CNL;
+using Lordario.CNL.EN;
+using Lordario.CNL.EN.endict;
+using Lordario.CNL.INT;
+using Lordario.CNL.DL;
+using FluentEditor2015.LordarioInterop;
+using OWLServices;
+using System.Windows.Controls;
+using System.Windows;
+using CNL.NET;
+using Microsoft.FSharp.Core;
+using Lordario.ARS;
+
+namespace FluentEditor2015
+{
+	/// <summary>
+	/// Interaction logic for SWRLDebuggerView.xaml
+	/// </summary>
+	public partial class SWRLDebuggerView : UserControl
+	{
+		public SWRLDebuggerView()
+		{
+			this.InitializeComponent();
+		}
+	}
+}

@@ -1,0 +1,59 @@
+using System;
+using System.Collections.Generic;
+using Lordario.CacheManager;
+using System.Linq;
+using Cassandra;
+using Cassandra.Data.Linq;
+using CassandraUtils;
+
+namespace Lordario.CacheManager.Cassandra
+{
+    public class CassandraCacheManager : CacheManagerBase
+    {
+        Cluster tracingCluster;
+        Session sess;
+
+        public CassandraCacheManager(Dictionary<string, object> conf, Session session) 
+        {
+            // The keyspace must exist before Connect binds the session to it, since the table
+            // calls below resolve within it.
+            session.CreateKeyspaceIfNotExists(cacheManagerDatabaseName,null,true);
+            tracingCluster = session.Cluster;
+            sess = tracingCluster.Connect(cacheManagerDatabaseName);
+        }
+
+        
+
+        public override void Store(string dbName, string command, string value)
+        {
+            CqlCommand cmd = sess.GetTable<cache_table>().Insert(
+                new cache_table{command=command, value = value ,keyspace=dbName });
+            cmd.Execute();
+        }
+
+        public override List<string> Get(string dbName, string command)
+        {
+            // The query filters on the partition key alone, and the database name is matched in
+            // memory below.
+            List<cache_table> rows = sess.GetTable<cache_table>().Where(x => x.command == command).Select(x => x).Execute().ToList();
+            List<string> result = new List<string>();
+
+            foreach (cache_table row in rows)
+            {
+                if(row.keyspace==dbName)
+                result.Add(row.value);
+            }
+           
+            return result;
+        }
+
+        public override void Invalidate(string dbName, long knowledgeVersion)
+        {
+            // Doubling an embedded double quote keeps the name one quoted identifier, so a"b
+            // becomes "a""b".
+            string quotedName = dbName == null ? dbName : dbName.Replace("\"", "\"\"");
+            SimpleStatement s = new SimpleStatement("TRUNCATE TABLE \"" + quotedName + "\".cache_table");
+            sess.Execute(s);
+        }
+    }
+}
