@@ -40,7 +40,7 @@ namespace CopyPluginToProtege
 		/**
 		 * The local path of the Fluent Editor JAR Files
 		 */
-		private const string LOCAL_FE_JAR_PATH = "ProtegePluginJars\\";
+		private static readonly string LOCAL_FE_JAR_PATH = "ProtegePluginJars" + Path.DirectorySeparatorChar;
 
 		/**
 		 * Flag to overwrite OWLAPI plugin
@@ -114,9 +114,9 @@ namespace CopyPluginToProtege
 				Console.WriteLine("Searching for Protege batch file in " + protegePath + "\\run.bat\n");
 
 				// run.bat is used as the marker that this is a Protege install folder.
-				if ((Directory.Exists(protegePath)) && (File.Exists(protegePath + "\\" + "run.bat")))
+				if ((Directory.Exists(protegePath)) && (File.Exists(Path.Combine(protegePath, "run.bat"))))
 				{
-					string targetPluginDirectory = protegePath + "\\" + "plugins" + "\\";
+					string targetPluginDirectory = Path.Combine(protegePath, "plugins") + Path.DirectorySeparatorChar;
 
 					Console.WriteLine("Searching for the Protege plugin folder....\n");
 					if (Directory.Exists(targetPluginDirectory))
