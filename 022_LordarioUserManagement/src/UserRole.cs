@@ -16,6 +16,12 @@ namespace Lordario.UserManagement
         [EnumMember]
         InstanceCreator= 5,
         [EnumMember]
-        Master         = 10
+        Master         = 10,
+        // The user management service names its roles so; User and LordarioUser are one role.
+        [EnumMember]
+        LordarioUser   = 3,
+        User           = LordarioUser,
+        [EnumMember]
+        LordarioAdministrator = 20
     }
 }

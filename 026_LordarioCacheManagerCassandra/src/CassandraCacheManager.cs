@@ -49,9 +49,9 @@ namespace Lordario.CacheManager.Cassandra
 
         public override void Invalidate(string dbName, long knowledgeVersion)
         {
-            // Doubling an embedded double quote keeps the name one quoted identifier, so a"b
-            // becomes "a""b".
-            string quotedName = dbName == null ? dbName : dbName.Replace("\"", "\"\"");
+            // The rows of every database live in the cache keyspace's one cache_table, so this
+            // empties it. Doubling an embedded double quote keeps the name one quoted identifier.
+            string quotedName = cacheManagerDatabaseName.Replace("\"", "\"\"");
             SimpleStatement s = new SimpleStatement("TRUNCATE TABLE \"" + quotedName + "\".cache_table");
             sess.Execute(s);
         }

@@ -38,8 +38,12 @@ namespace Lordario.LogManagement.Cassandra
             var rows = new List<Row>();
 
             var currentDate = DateTime.UtcNow.Date;
-            // The loop ends only when some day has a row, so it keeps querying earlier days as
-            // long as none is found.
+            // The loop ends only when some day has a row, so a keyspace without logs gives null
+            // before it starts.
+            if (!GetLogs(keyspace).Any())
+            {
+                return null;
+            }
             while (!isExistRelevantData)
             {
                 rows = _logSource.GetLastLogOnDay(keyspace, logEntity, currentDate);
