@@ -71,7 +71,7 @@ namespace Cassandra.Data.Linq
         public List<KeyValuePair<StoredRow, object>> Match()
         {
             lock (Store.Lock)
-                return Data.Live().Select(r => new KeyValuePair<StoredRow, object>(r, Data.Materialize(r)))
+                return Data.Live().Select(r => new KeyValuePair<StoredRow, object>(r, Data.Materialize(r, EntityType)))
                     .Where(p => Filters.All(f => f(p.Value))).ToList();
         }
 

@@ -33,7 +33,17 @@ namespace Cassandra
             return Columns.FirstOrDefault(c => c.Name == name) ?? Columns.FirstOrDefault(c => string.Equals(c.Name, name, StringComparison.OrdinalIgnoreCase));
         }
 
+        static readonly Dictionary<Type, TableSchema> known = new Dictionary<Type, TableSchema>();
+
         public static TableSchema For(Type type)
+        {
+            TableSchema s;
+            lock (known)
+                if (!known.TryGetValue(type, out s)) known[type] = s = Read(type);
+            return s;
+        }
+
+        static TableSchema Read(Type type)
         {
             var s = new TableSchema { EntityType = type };
             var pks = new List<Tuple<int, ColumnDef>>();
@@ -166,10 +176,11 @@ namespace Cassandra
             Rows.Remove(Key(row.Values));
         }
 
-        public object Materialize(StoredRow row)
+        /// <summary>The row as an object of the given mapped class (two classes may map one table).</summary>
+        public object Materialize(StoredRow row, Type type)
         {
-            var e = Activator.CreateInstance(Schema.EntityType, true);
-            foreach (var c in Schema.Columns)
+            var e = Activator.CreateInstance(type, true);
+            foreach (var c in TableSchema.For(type).Columns)
             {
                 object v;
                 if (!row.Values.TryGetValue(c.Name, out v) || v == null) continue;
@@ -182,7 +193,7 @@ namespace Cassandra
 
         public Dictionary<string, object> Extract(object entity)
         {
-            return Schema.Columns.ToDictionary(c => c.Name, c => c.Member is FieldInfo ? ((FieldInfo)c.Member).GetValue(entity) : ((PropertyInfo)c.Member).GetValue(entity, null));
+            return TableSchema.For(entity.GetType()).Columns.ToDictionary(c => c.Name, c => c.Member is FieldInfo ? ((FieldInfo)c.Member).GetValue(entity) : ((PropertyInfo)c.Member).GetValue(entity, null));
         }
     }
 
