@@ -1,7 +1,9 @@
 using System;
 using System.Data;
 using System.IdentityModel.Selectors;
+using System.IO;
 using System.Linq;
+using System.Net;
 using System.Net.Sockets;
 using System.Reflection;
 using System.ServiceModel;
@@ -94,6 +96,24 @@ namespace Proxy.Tests
         }
 
         [Fact]
+        public void ProgramStopsWhenItsConfiguredPortIsTaken()
+        {
+            var listener = new TcpListener(IPAddress.Loopback, int.Parse(ProxySettings.Instance.DeploymentSettings.Port));
+            listener.Start();
+            Console.SetIn(new StringReader(string.Empty));
+            try
+            {
+                MethodInfo main = typeof(Program).GetMethod("Main", BindingFlags.Static | BindingFlags.NonPublic);
+                var exception = Assert.Throws<TargetInvocationException>(() => main.Invoke(null, new object[] { new string[0] }));
+                Assert.IsType<ArgumentException>(exception.InnerException);
+            }
+            finally
+            {
+                listener.Stop();
+            }
+        }
+
+        [Fact]
         public void CallerWithAnyUserNameIsRefused()
         {
             // Program's own user name check, wrapped the way Program hands it to WCF. It decrypts
@@ -111,7 +131,10 @@ namespace Proxy.Tests
         public void CreateTableTakesTheModelStructure()
         {
             Assert.True(_proxy.ExistsTable(ref _connection, _table));
-            Assert.Equal(3L, Convert.ToInt64(Scalar("SELECT COUNT(*) FROM information_schema.COLUMNS WHERE TABLE_SCHEMA = DATABASE() AND TABLE_NAME = '" + _table + "'")));
+            string sql = "SELECT COUNT(*) FROM information_schema.COLUMNS WHERE TABLE_SCHEMA = DATABASE() AND TABLE_NAME = @table";
+            DbParameterStructure[] parameters = { new DbParameterStructure { Name = "@table", DbType = DbType.String, Value = _table } };
+            string command = _proxy.CreateCommandWithParameters(ref sql, ref parameters, 30, null, ref _connection);
+            Assert.Equal(3L, Convert.ToInt64(_proxy.ExecuteLoadScalar(null, ref _connection, ref command, null)));
         }
 
         [Fact]
