@@ -1,7 +1,6 @@
 using System;
 using Tools;
 using Lordario.CNL;
-using Lordario.CNL.Owl2;
 
 namespace Lordario.CNL.DL
 {

@@ -235,7 +235,7 @@ public END(Lexer yyl) : base(yyl) {}
  /// Scanner action class. The *_factory methods each build a new token of one kind tied to the
  /// given lexer, so nothing is shared between calls.
  /// </summary>
- public class yytokens : YyLexer{ 
+ public partial class yytokens : YyLexer{ 
 /// <summary>
 /// Factories are keyed by token name. Renaming a token class without its factory, or the reverse,
 /// leaves that name unresolvable.
