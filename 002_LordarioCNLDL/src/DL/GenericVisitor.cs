@@ -32,6 +32,7 @@ namespace Lordario.CNL.DL
         public virtual object Visit(HasKey e) { VisitOne(e.C); VisitAll(e.Roles); return e; }
         public virtual object Visit(InstanceOf e) { VisitOne(e.C); VisitOne(e.I); return e; }
         public virtual object Visit(RelatedInstances e) { VisitOne(e.R); VisitOne(e.I); VisitOne(e.J); return e; }
+        public virtual object Visit(InstanceValue e) { VisitOne(e.R); VisitOne(e.I); VisitOne(e.V); return e; }
         public virtual object Visit(SameInstances e) { VisitOne(e.Instances); return e; }
         public virtual object Visit(SwrlStatement e) { VisitOne(e.slp); VisitOne(e.slc); return e; }
         public virtual object Visit(ExeStatement e) { VisitOne(e.slp); VisitOne(e.args); return e; }
@@ -44,6 +45,7 @@ namespace Lordario.CNL.DL
         public virtual object Visit(ConceptOr e) { VisitAll(e.Exprs); return e; }
         public virtual object Visit(SomeRestriction e) { VisitOne(e.R); VisitOne(e.C); return e; }
         public virtual object Visit(OnlyRestriction e) { VisitOne(e.R); VisitOne(e.C); return e; }
+        public virtual object Visit(SomeValueRestriction e) { VisitOne(e.R); VisitOne(e.B); return e; }
         public virtual object Visit(RoleInversion e) { VisitOne(e.R); return e; }
         public virtual object Visit(InstanceSet e) { VisitAll(e.Instances); return e; }
         public virtual object Visit(NamedInstance e) { return e; }

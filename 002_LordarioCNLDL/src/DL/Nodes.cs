@@ -106,6 +106,18 @@ namespace Lordario.CNL.DL
         public override object accept(GenericVisitor v) { return v.Visit(this); }
     }
 
+    /// <summary>A data value of an instance: R(I, V).</summary>
+    public class InstanceValue : Statement
+    {
+        public Node R;
+        public Instance I;
+        public Value V;
+
+        public InstanceValue(Parser yyp) : base(yyp) { }
+
+        public override object accept(GenericVisitor v) { return v.Visit(this); }
+    }
+
     public class SameInstances : Statement
     {
         public InstanceList Instances;
@@ -212,6 +224,17 @@ namespace Lordario.CNL.DL
         public Node R, C;
 
         public OnlyRestriction(Parser yyp) : base(yyp) { }
+
+        public override object accept(GenericVisitor v) { return v.Visit(this); }
+    }
+
+    /// <summary>∃R.B: has a value of data role R within the bound B.</summary>
+    public class SomeValueRestriction : Node
+    {
+        public Node R;
+        public AbstractBound B;
+
+        public SomeValueRestriction(Parser yyp) : base(yyp) { }
 
         public override object accept(GenericVisitor v) { return v.Visit(this); }
     }

@@ -58,6 +58,7 @@ namespace Lordario.CNL.DL
         public override object Visit(HasKey e) { return Modal(e, "haskey(" + S(e.C) + ", " + List(e.Roles, ", ") + ")"); }
         public override object Visit(InstanceOf e) { return Modal(e, (e.C is Atomic ? S(e.C) : "(" + S(e.C) + ")") + "(" + S(e.I) + ")"); }
         public override object Visit(RelatedInstances e) { return Modal(e, S(e.R) + "(" + S(e.I) + ", " + S(e.J) + ")"); }
+        public override object Visit(InstanceValue e) { return Modal(e, S(e.R) + "(" + S(e.I) + ", " + S(e.V) + ")"); }
         public override object Visit(SameInstances e) { return Modal(e, List(e.Instances.List, " = ")); }
         public override object Visit(SwrlStatement e) { return Modal(e, S(e.slp) + " → " + S(e.slc)); }
         public override object Visit(ExeStatement e) { return Modal(e, S(e.slp) + " → exe(" + S(e.args) + ")"); }
@@ -70,6 +71,7 @@ namespace Lordario.CNL.DL
         public override object Visit(ConceptOr e) { return string.Join(" ⊔ ", e.Exprs.Select(P)); }
         public override object Visit(SomeRestriction e) { return "∃" + S(e.R) + "." + P(e.C); }
         public override object Visit(OnlyRestriction e) { return "∀" + S(e.R) + "." + P(e.C); }
+        public override object Visit(SomeValueRestriction e) { return "∃" + S(e.R) + ".(" + S(e.B) + ")"; }
         public override object Visit(RoleInversion e) { return S(e.R) + "⁻"; }
         public override object Visit(InstanceSet e) { return "{" + List(e.Instances, ", ") + "}"; }
         public override object Visit(NamedInstance e) { return e.name; }
