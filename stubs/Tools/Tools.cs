@@ -2,29 +2,19 @@
 // parser classes derive from. It carries only the members those classes call: the symbol and token
 // bases, the parse stack they read their children from, the lexer with its start states, and the
 // action hooks. The parse and scan tables are not part of the product, so nothing here drives a
-// parse; the stack is filled by whoever reduces (Parser.Push/Pop).
-using System;
+// parse.
 using System.Collections.Generic;
 
 namespace Tools
 {
-    /// <summary>Reports lexer and parser errors; counts them and writes them out when asked to.</summary>
+    /// <summary>Handles lexer and parser errors; says whether they are thrown as exceptions.</summary>
     public class ErrorHandler
     {
         public bool throwExceptions;
-        public int counter;
 
         public ErrorHandler(bool ex)
         {
             throwExceptions = ex;
-        }
-
-        public virtual void Error(string message)
-        {
-            counter++;
-            if (throwExceptions)
-                throw new Exception(message);
-            Console.Error.WriteLine(message);
         }
     }
 
@@ -32,12 +22,10 @@ namespace Tools
     public class ParseStackEntry
     {
         public SYMBOL m_value;
-        public int m_state;
 
-        public ParseStackEntry(SYMBOL value, int state)
+        public ParseStackEntry(SYMBOL value)
         {
             m_value = value;
-            m_state = state;
         }
     }
 
@@ -56,11 +44,6 @@ namespace Tools
 
         public virtual string yyname { get { return "SYMBOL"; } }
         public virtual int yynum { get { return 0; } }
-
-        public override string ToString()
-        {
-            return yyname + " " + yytext;
-        }
     }
 
     /// <summary>A token: a symbol made by the lexer, carrying the text it matched.</summary>
@@ -124,8 +107,6 @@ namespace Tools
     /// <summary>Parser description: the semantic action hook of a generated parser.</summary>
     public class YyParser
     {
-        public ErrorHandler erh;
-
         public virtual object Action(Parser yyq, SYMBOL yysym, int yyact)
         {
             return null;
@@ -135,24 +116,12 @@ namespace Tools
     /// <summary>Parser: the parse stack the reduced symbols read their right-hand side from.</summary>
     public class Parser
     {
-        public YyParser m_symbols;
-        public Lexer m_lexer;
         protected readonly List<ParseStackEntry> m_stack = new List<ParseStackEntry>();
 
-        public Parser(YyParser syms, Lexer lexer)
-        {
-            m_symbols = syms;
-            m_lexer = lexer;
-        }
-
+        /// <summary>Shifts a symbol (the parse driver that would call this needs the missing tables).</summary>
         public void Push(SYMBOL value)
         {
-            m_stack.Add(new ParseStackEntry(value, m_stack.Count));
-        }
-
-        public void Pop(int depth)
-        {
-            m_stack.RemoveRange(m_stack.Count - depth, depth);
+            m_stack.Add(new ParseStackEntry(value));
         }
 
         /// <summary>The entry <paramref name="depth"/> places below the top of the stack (0 is the top).</summary>
