@@ -6,8 +6,9 @@ using Tools;
 namespace Lordario.CNL.DL
 {
     /// <summary>
-    /// A data value. Its type tag is the token name the CNL lexer gives such a literal (NUM, DBL,
-    /// STR, BOL, DTM, DUR); getVal is its text as written.
+    /// A data value. Its type tag is one character (I integer, F real, B boolean, S string,
+    /// D date-time, U duration), as the graph tables store a value as tag + text; getVal is its
+    /// text as written.
     /// </summary>
     public abstract class Value : Node
     {
@@ -27,12 +28,12 @@ namespace Lordario.CNL.DL
             Value v;
             switch (typeTag)
             {
-                case "NUM": v = new Number(null); break;
-                case "DBL": v = new Float(null); break;
-                case "BOL": v = new Bool(null); break;
-                case "DTM": v = new DateTimeVal(null); break;
-                case "DUR": v = new Duration(null); break;
-                case "STR": v = new String(null); break;
+                case "I": v = new Number(null); break;
+                case "F": v = new Float(null); break;
+                case "B": v = new Bool(null); break;
+                case "D": v = new DateTimeVal(null); break;
+                case "U": v = new Duration(null); break;
+                case "S": v = new String(null); break;
                 default: throw new ArgumentException("Unknown value type " + typeTag);
             }
             v.val = val;
@@ -44,51 +45,62 @@ namespace Lordario.CNL.DL
         {
             switch (v.getTypeTag())
             {
-                case "NUM": return int.Parse(v.val, CultureInfo.InvariantCulture);
-                case "DBL": return double.Parse(v.val, CultureInfo.InvariantCulture);
-                case "BOL": return bool.Parse(v.val);
-                case "DTM": return DateTime.Parse(v.val, CultureInfo.InvariantCulture);
-                case "DUR": return System.Xml.XmlConvert.ToTimeSpan(v.val);
+                case "I": return int.Parse(v.val, CultureInfo.InvariantCulture);
+                case "F": return double.Parse(v.val, CultureInfo.InvariantCulture);
+                case "B": return bool.Parse(v.val);
+                case "D": return DateTime.Parse(v.val, CultureInfo.InvariantCulture, DateTimeStyles.RoundtripKind);
+                case "U": return System.Xml.XmlConvert.ToTimeSpan(v.val);
                 default: return v.val;
             }
+        }
+
+        /// <summary>The value of a CLR value, the reverse of ToObject.</summary>
+        public static Value FromObject(object o)
+        {
+            if (o is int || o is long) return MakeFrom("I", Convert.ToString(o, CultureInfo.InvariantCulture));
+            if (o is double || o is float || o is decimal) return MakeFrom("F", Convert.ToString(o, CultureInfo.InvariantCulture));
+            if (o is bool) return MakeFrom("B", (bool)o ? "true" : "false");
+            if (o is DateTime) return MakeFrom("D", ((DateTime)o).ToString("o", CultureInfo.InvariantCulture));
+            if (o is TimeSpan) return MakeFrom("U", System.Xml.XmlConvert.ToString((TimeSpan)o));
+            return MakeFrom("S", o.ToString());
         }
     }
 
     public class Number : Value
     {
         public Number(Parser yyp) : base(yyp) { }
-        public override string getTypeTag() { return "NUM"; }
+        public override string getTypeTag() { return "I"; }
     }
 
     public class Float : Value
     {
         public Float(Parser yyp) : base(yyp) { }
-        public override string getTypeTag() { return "DBL"; }
+        public override string getTypeTag() { return "F"; }
     }
 
     public class Bool : Value
     {
         public Bool(Parser yyp) : base(yyp) { }
-        public override string getTypeTag() { return "BOL"; }
+        public override string getTypeTag() { return "B"; }
     }
 
     public class DateTimeVal : Value
     {
         public DateTimeVal(Parser yyp) : base(yyp) { }
-        public override string getTypeTag() { return "DTM"; }
+        public override string getTypeTag() { return "D"; }
     }
 
     public class Duration : Value
     {
         public Duration(Parser yyp) : base(yyp) { }
-        public override string getTypeTag() { return "DUR"; }
+        public override string getTypeTag() { return "U"; }
     }
 
     /// <summary>A string value; inside this namespace "String" means this node, not System.String.</summary>
     public class String : Value
     {
         public String(Parser yyp) : base(yyp) { }
-        public override string getTypeTag() { return "STR"; }
+        public override string getTypeTag() { return "S"; }
     }
 
     #region bounds of data values
@@ -162,7 +174,7 @@ namespace Lordario.CNL.DL
         public override object accept(GenericVisitor v) { return v.Visit(this); }
     }
 
-    /// <summary>Every value of one type, given by its type tag (NUM, STR, ...).</summary>
+    /// <summary>Every value of one type, given by its type tag (I, S, ...).</summary>
     public class TotalBound : AbstractBound
     {
         public string Kind;
