@@ -7,27 +7,27 @@ namespace Lordario.CNL.EN
 {
     public class Bool : dataval
     {
-        public Bool(Parser yyp, string a0) : base(yyp) { }
+        public Bool(Parser yyp, string text) : base(yyp) { }
     }
     public class DateTimeData : dataval
     {
-        public DateTimeData(Parser yyp, string a0) : base(yyp) { }
+        public DateTimeData(Parser yyp, string text) : base(yyp) { }
     }
     public class Duration : dataval
     {
-        public Duration(Parser yyp, string a0) : base(yyp) { }
+        public Duration(Parser yyp, string text) : base(yyp) { }
     }
     public class Float : dataval
     {
-        public Float(Parser yyp, string a0) : base(yyp) { }
+        public Float(Parser yyp, string text) : base(yyp) { }
     }
     public class Number : dataval
     {
-        public Number(Parser yyp, string a0) : base(yyp) { }
+        public Number(Parser yyp, string text) : base(yyp) { }
     }
     public class StrData : dataval
     {
-        public StrData(Parser yyp, string a0) : base(yyp) { }
+        public StrData(Parser yyp, string text) : base(yyp) { }
     }
     public class abstractbound : SYMBOL
     {
@@ -35,36 +35,36 @@ namespace Lordario.CNL.EN
     }
     public class andloop : SYMBOL
     {
-        public andloop(Parser yyp, andloop a0, objectRoleExpr a1) : base(yyp) { }
-        public andloop(Parser yyp, objectRoleExpr a0) : base(yyp) { }
+        public andloop(Parser yyp, andloop andloop, objectRoleExpr objectRoleExpr) : base(yyp) { }
+        public andloop(Parser yyp, objectRoleExpr objectRoleExpr) : base(yyp) { }
     }
     public class boundAnd : abstractbound
     {
-        public boundAnd(Parser yyp, abstractbound a0, abstractbound a1) : base(yyp) { }
+        public boundAnd(Parser yyp, abstractbound abstractbound1, abstractbound abstractbound2) : base(yyp) { }
     }
     public class boundDataType : abstractbound
     {
-        public boundDataType(Parser yyp, string a0) : base(yyp) { }
+        public boundDataType(Parser yyp, string text) : base(yyp) { }
     }
     public class boundFacets : abstractbound
     {
-        public boundFacets(Parser yyp, facetList a0) : base(yyp) { }
+        public boundFacets(Parser yyp, facetList facetList) : base(yyp) { }
     }
     public class boundIdent : abstractbound
     {
-        public boundIdent(Parser yyp, abstractbound a0) : base(yyp) { }
+        public boundIdent(Parser yyp, abstractbound abstractbound) : base(yyp) { }
     }
     public class boundNot : abstractbound
     {
-        public boundNot(Parser yyp, abstractbound a0) : base(yyp) { }
+        public boundNot(Parser yyp, abstractbound abstractbound) : base(yyp) { }
     }
     public class boundOneOf : abstractbound
     {
-        public boundOneOf(Parser yyp, datavalList a0) : base(yyp) { }
+        public boundOneOf(Parser yyp, datavalList datavalList) : base(yyp) { }
     }
     public class boundOr : abstractbound
     {
-        public boundOr(Parser yyp, abstractbound a0, abstractbound a1) : base(yyp) { }
+        public boundOr(Parser yyp, abstractbound abstractbound1, abstractbound abstractbound2) : base(yyp) { }
     }
     public class boundTop : abstractbound
     {
@@ -72,11 +72,11 @@ namespace Lordario.CNL.EN
     }
     public class boundTotal : abstractbound
     {
-        public boundTotal(Parser yyp, string a0) : base(yyp) { }
+        public boundTotal(Parser yyp, string text) : base(yyp) { }
     }
     public class boundVal : abstractbound
     {
-        public boundVal(Parser yyp, string a0, dataval a1) : base(yyp) { }
+        public boundVal(Parser yyp, string text, dataval dataval) : base(yyp) { }
     }
     public class comparer : SYMBOL
     {
@@ -88,18 +88,18 @@ namespace Lordario.CNL.EN
     }
     public class datavalList : SYMBOL
     {
-        public datavalList(Parser yyp, dataval a0, dataval a1) : base(yyp) { }
-        public datavalList(Parser yyp, datavalList a0, dataval a1) : base(yyp) { }
+        public datavalList(Parser yyp, dataval dataval1, dataval dataval2) : base(yyp) { }
+        public datavalList(Parser yyp, datavalList datavalList, dataval dataval) : base(yyp) { }
     }
     public class facet : SYMBOL
     {
-        public facet(Parser yyp, string a0, dataval a1) : base(yyp) { }
-        public facet(Parser yyp, string a0, string a1) : base(yyp) { }
+        public facet(Parser yyp, string text, dataval dataval) : base(yyp) { }
+        public facet(Parser yyp, string text1, string text2) : base(yyp) { }
     }
     public class facetList : SYMBOL
     {
-        public facetList(Parser yyp, facet a0) : base(yyp) { }
-        public facetList(Parser yyp, facetList a0, facet a1) : base(yyp) { }
+        public facetList(Parser yyp, facet facet) : base(yyp) { }
+        public facetList(Parser yyp, facetList facetList, facet facet) : base(yyp) { }
     }
     public class instance : SYMBOL
     {
@@ -119,23 +119,23 @@ namespace Lordario.CNL.EN
     }
     public class oobjectBnd : oobject
     {
-        public oobjectBnd(Parser yyp, abstractbound a0) : base(yyp) { }
+        public oobjectBnd(Parser yyp, abstractbound abstractbound) : base(yyp) { }
     }
     public class oobjectCmp : oobject
     {
-        public oobjectCmp(Parser yyp, string a0, string a1, single a2) : base(yyp) { }
+        public oobjectCmp(Parser yyp, string text1, string text2, single single) : base(yyp) { }
     }
     public class oobjectCmpBnd : oobject
     {
-        public oobjectCmpBnd(Parser yyp, string a0, string a1, abstractbound a2) : base(yyp) { }
+        public oobjectCmpBnd(Parser yyp, string text1, string text2, abstractbound abstractbound) : base(yyp) { }
     }
     public class oobjectCmpInstance : oobject
     {
-        public oobjectCmpInstance(Parser yyp, string a0, string a1, instance a2) : base(yyp) { }
+        public oobjectCmpInstance(Parser yyp, string text1, string text2, instance instance) : base(yyp) { }
     }
     public class oobjectInstance : oobject
     {
-        public oobjectInstance(Parser yyp, instance a0) : base(yyp) { }
+        public oobjectInstance(Parser yyp, instance instance) : base(yyp) { }
     }
     public class oobjectNothing : oobject
     {
@@ -143,15 +143,15 @@ namespace Lordario.CNL.EN
     }
     public class oobjectOnly : oobject
     {
-        public oobjectOnly(Parser yyp, single a0) : base(yyp) { }
+        public oobjectOnly(Parser yyp, single single) : base(yyp) { }
     }
     public class oobjectOnlyBnd : oobject
     {
-        public oobjectOnlyBnd(Parser yyp, abstractbound a0) : base(yyp) { }
+        public oobjectOnlyBnd(Parser yyp, abstractbound abstractbound) : base(yyp) { }
     }
     public class oobjectOnlyInstance : oobject
     {
-        public oobjectOnlyInstance(Parser yyp, instance a0) : base(yyp) { }
+        public oobjectOnlyInstance(Parser yyp, instance instance) : base(yyp) { }
     }
     public class oobjectOnlyNothing : oobject
     {
@@ -159,7 +159,7 @@ namespace Lordario.CNL.EN
     }
     public class oobjectOnlySomethingThat : oobject
     {
-        public oobjectOnlySomethingThat(Parser yyp, that a0) : base(yyp) { }
+        public oobjectOnlySomethingThat(Parser yyp, that that) : base(yyp) { }
     }
     public class oobjectSelf : oobject
     {
@@ -171,12 +171,12 @@ namespace Lordario.CNL.EN
     }
     public class oobjectSomethingThat : oobject
     {
-        public oobjectSomethingThat(Parser yyp, that a0) : base(yyp) { }
+        public oobjectSomethingThat(Parser yyp, that that) : base(yyp) { }
     }
     public class orloop : SYMBOL
     {
-        public orloop(Parser yyp, andloop a0) : base(yyp) { }
-        public orloop(Parser yyp, orloop a0, andloop a1) : base(yyp) { }
+        public orloop(Parser yyp, andloop andloop) : base(yyp) { }
+        public orloop(Parser yyp, orloop orloop, andloop andloop) : base(yyp) { }
     }
     public class single : SYMBOL
     {
@@ -184,15 +184,15 @@ namespace Lordario.CNL.EN
     }
     public class singleName : single
     {
-        public singleName(Parser yyp, string a0) : base(yyp) { }
+        public singleName(Parser yyp, string text) : base(yyp) { }
     }
     public class singleNameThat : single
     {
-        public singleNameThat(Parser yyp, string a0, that a1) : base(yyp) { }
+        public singleNameThat(Parser yyp, string text, that that) : base(yyp) { }
     }
     public class singleOneOf : single
     {
-        public singleOneOf(Parser yyp, instanceList a0) : base(yyp) { }
+        public singleOneOf(Parser yyp, instanceList instanceList) : base(yyp) { }
     }
     public class singleThing : single
     {
@@ -200,7 +200,7 @@ namespace Lordario.CNL.EN
     }
     public class singleThingThat : single
     {
-        public singleThingThat(Parser yyp, that a0) : base(yyp) { }
+        public singleThingThat(Parser yyp, that that) : base(yyp) { }
     }
     public class that : SYMBOL
     {
@@ -208,7 +208,7 @@ namespace Lordario.CNL.EN
     }
     public class thatOrLoop : that
     {
-        public thatOrLoop(Parser yyp, orloop a0) : base(yyp) { }
+        public thatOrLoop(Parser yyp, orloop orloop) : base(yyp) { }
     }
     public class word_number : SYMBOL
     {

@@ -7,25 +7,25 @@ namespace Maintain.Lordario.CNL.EN
 {
     public class Bool : dataval
     {
-        public Bool(Parser yyp, string a0) : base(yyp) { }
+        public Bool(Parser yyp, string text) : base(yyp) { }
     }
     public class DateTimeData : dataval
     {
         public DateTimeData(Parser yyp) : base(yyp) { }
-        public DateTimeData(Parser yyp, string a0) : base(yyp) { }
+        public DateTimeData(Parser yyp, string text) : base(yyp) { }
     }
     public class Float : dataval
     {
-        public Float(Parser yyp, string a0) : base(yyp) { }
+        public Float(Parser yyp, string text) : base(yyp) { }
     }
     public class Number : dataval
     {
-        public Number(Parser yyp, string a0) : base(yyp) { }
+        public Number(Parser yyp, string text) : base(yyp) { }
     }
     public class StrData : dataval
     {
         public StrData(Parser yyp) : base(yyp) { }
-        public StrData(Parser yyp, string a0) : base(yyp) { }
+        public StrData(Parser yyp, string text) : base(yyp) { }
     }
     public class aAn : SYMBOL
     {
@@ -49,13 +49,13 @@ namespace Maintain.Lordario.CNL.EN
     }
     public class andanyrolechain : SYMBOL
     {
-        public andanyrolechain(Parser yyp, andanyrolechain a0, role a1, bool a2) : base(yyp) { }
-        public andanyrolechain(Parser yyp, role a0, bool a1) : base(yyp) { }
+        public andanyrolechain(Parser yyp, andanyrolechain andanyrolechain, role role, bool flag) : base(yyp) { }
+        public andanyrolechain(Parser yyp, role role, bool flag) : base(yyp) { }
     }
     public class andloop : SYMBOL
     {
-        public andloop(Parser yyp, andloop a0, objectRoleExpr a1) : base(yyp) { }
-        public andloop(Parser yyp, objectRoleExpr a0) : base(yyp) { }
+        public andloop(Parser yyp, andloop andloop, objectRoleExpr objectRoleExpr) : base(yyp) { }
+        public andloop(Parser yyp, objectRoleExpr objectRoleExpr) : base(yyp) { }
     }
     public class annotation : SYMBOL
     {
@@ -67,11 +67,11 @@ namespace Maintain.Lordario.CNL.EN
     }
     public class bound : abstractbound
     {
-        public bound(Parser yyp, string a0, dataval a1) : base(yyp) { }
+        public bound(Parser yyp, string text, dataval dataval) : base(yyp) { }
     }
     public class boundOneOf : abstractbound
     {
-        public boundOneOf(Parser yyp, datavalList a0) : base(yyp) { }
+        public boundOneOf(Parser yyp, datavalList datavalList) : base(yyp) { }
     }
     public class boundTop : abstractbound
     {
@@ -79,23 +79,23 @@ namespace Maintain.Lordario.CNL.EN
     }
     public class boundTotal : abstractbound
     {
-        public boundTotal(Parser yyp, string a0) : base(yyp) { }
+        public boundTotal(Parser yyp, string text) : base(yyp) { }
     }
     public class chain : SYMBOL
     {
-        public chain(Parser yyp, chain a0, role a1) : base(yyp) { }
-        public chain(Parser yyp, role a0, role a1) : base(yyp) { }
+        public chain(Parser yyp, chain chain, role role) : base(yyp) { }
+        public chain(Parser yyp, role role1, role role2) : base(yyp) { }
     }
     public class clause : SYMBOL
     {
         public clause(Parser yyp) : base(yyp) { }
-        public clause(Parser yyp, clause a0, condition a1) : base(yyp) { }
-        public clause(Parser yyp, condition a0) : base(yyp) { }
+        public clause(Parser yyp, clause clause, condition condition) : base(yyp) { }
+        public clause(Parser yyp, condition condition) : base(yyp) { }
     }
     public class clause_result : SYMBOL
     {
-        public clause_result(Parser yyp, clause_result a0, condition_result a1) : base(yyp) { }
-        public clause_result(Parser yyp, condition_result a0) : base(yyp) { }
+        public clause_result(Parser yyp, clause_result clause_result, condition_result condition_result) : base(yyp) { }
+        public clause_result(Parser yyp, condition_result condition_result) : base(yyp) { }
     }
     public class comparer : SYMBOL
     {
@@ -108,20 +108,20 @@ namespace Maintain.Lordario.CNL.EN
     public class condition_data_property : condition
     {
         public condition_data_property(Parser yyp) : base(yyp) { }
-        public condition_data_property(Parser yyp, objectr a0, string a1, abstractbound a2) : base(yyp) { }
+        public condition_data_property(Parser yyp, objectr objectr, string text, abstractbound abstractbound) : base(yyp) { }
     }
     public class condition_definition : condition
     {
-        public condition_definition(Parser yyp, objectr a0, oobject a1) : base(yyp) { }
+        public condition_definition(Parser yyp, objectr objectr, oobject oobject) : base(yyp) { }
     }
     public class condition_exists : condition
     {
-        public condition_exists(Parser yyp, objectr a0) : base(yyp) { }
+        public condition_exists(Parser yyp, objectr objectr) : base(yyp) { }
     }
     public class condition_is : condition
     {
         public condition_is(Parser yyp) : base(yyp) { }
-        public condition_is(Parser yyp, objectr a0, objectr a1, condition_kind a2) : base(yyp) { }
+        public condition_is(Parser yyp, objectr objectr1, objectr objectr2, condition_kind kind) : base(yyp) { }
     }
     public class condition_result : SYMBOL
     {
@@ -129,25 +129,25 @@ namespace Maintain.Lordario.CNL.EN
     }
     public class condition_result_data_property : condition_result
     {
-        public condition_result_data_property(Parser yyp, identobject a0, string a1, abstractbound a2) : base(yyp) { }
+        public condition_result_data_property(Parser yyp, identobject identobject, string text, abstractbound abstractbound) : base(yyp) { }
     }
     public class condition_result_is : condition_result
     {
         public condition_result_is(Parser yyp) : base(yyp) { }
-        public condition_result_is(Parser yyp, identobject a0, identobject a1, condition_kind a2) : base(yyp) { }
+        public condition_result_is(Parser yyp, identobject identobject1, identobject identobject2, condition_kind kind) : base(yyp) { }
     }
     public class condition_result_role : condition_result
     {
-        public condition_result_role(Parser yyp, identobject a0, string a1, identobject a2, condition_kind a3) : base(yyp) { }
+        public condition_result_role(Parser yyp, identobject identobject1, string text, identobject identobject2, condition_kind kind) : base(yyp) { }
     }
     public class condition_result_sub : condition_result
     {
         public condition_result_sub(Parser yyp) : base(yyp) { }
-        public condition_result_sub(Parser yyp, identobject a0, notidentobject a1) : base(yyp) { }
+        public condition_result_sub(Parser yyp, identobject identobject, notidentobject notidentobject) : base(yyp) { }
     }
     public class condition_role : condition
     {
-        public condition_role(Parser yyp, objectr a0, string a1, objectr a2, condition_kind a3) : base(yyp) { }
+        public condition_role(Parser yyp, objectr objectr1, string text, objectr objectr2, condition_kind kind) : base(yyp) { }
     }
     public class datarolesubsumption : SYMBOL
     {
@@ -160,8 +160,8 @@ namespace Maintain.Lordario.CNL.EN
     public class datavalList : SYMBOL
     {
         public datavalList(Parser yyp) : base(yyp) { }
-        public datavalList(Parser yyp, dataval a0, dataval a1) : base(yyp) { }
-        public datavalList(Parser yyp, datavalList a0, dataval a1) : base(yyp) { }
+        public datavalList(Parser yyp, dataval dataval1, dataval dataval2) : base(yyp) { }
+        public datavalList(Parser yyp, datavalList datavalList, dataval dataval) : base(yyp) { }
     }
     public class doesNot : SYMBOL
     {
@@ -201,26 +201,26 @@ namespace Maintain.Lordario.CNL.EN
     }
     public class exclusives : SYMBOL
     {
-        public exclusives(Parser yyp, orObjectRoleExprChain a0, string a1) : base(yyp) { }
+        public exclusives(Parser yyp, orObjectRoleExprChain orObjectRoleExprChain, string text) : base(yyp) { }
     }
     public class exclusiveunion : SYMBOL
     {
-        public exclusiveunion(Parser yyp, string a0, orObjectRoleExprChain a1, string a2) : base(yyp) { }
+        public exclusiveunion(Parser yyp, string text1, orObjectRoleExprChain orObjectRoleExprChain, string text2) : base(yyp) { }
     }
     public class exeargs : SYMBOL
     {
         public exeargs(Parser yyp) : base(yyp) { }
-        public exeargs(Parser yyp, exeargs a0, identobject a1) : base(yyp) { }
-        public exeargs(Parser yyp, identobject a0) : base(yyp) { }
+        public exeargs(Parser yyp, exeargs exeargs, identobject identobject) : base(yyp) { }
+        public exeargs(Parser yyp, identobject identobject) : base(yyp) { }
     }
     public class exerule : SYMBOL
     {
         public exerule(Parser yyp) : base(yyp) { }
-        public exerule(Parser yyp, clause a0, exeargs a1, string a2) : base(yyp) { }
+        public exerule(Parser yyp, clause clause, exeargs exeargs, string text) : base(yyp) { }
     }
     public class haskey : SYMBOL
     {
-        public haskey(Parser yyp, objectRoleExpr a0, andanyrolechain a1) : base(yyp) { }
+        public haskey(Parser yyp, objectRoleExpr objectRoleExpr, andanyrolechain andanyrolechain) : base(yyp) { }
     }
     public class identobject : SYMBOL
     {
@@ -228,11 +228,11 @@ namespace Maintain.Lordario.CNL.EN
     }
     public class identobject_inst : identobject
     {
-        public identobject_inst(Parser yyp, instancer a0) : base(yyp) { }
+        public identobject_inst(Parser yyp, instancer instancer) : base(yyp) { }
     }
     public class identobject_name : identobject
     {
-        public identobject_name(Parser yyp, string a0, string a1) : base(yyp) { }
+        public identobject_name(Parser yyp, string text1, string text2) : base(yyp) { }
     }
     public class instance : SYMBOL
     {
@@ -240,21 +240,21 @@ namespace Maintain.Lordario.CNL.EN
     }
     public class instanceBigName : instance
     {
-        public instanceBigName(Parser yyp, string a0, bool a1) : base(yyp) { }
+        public instanceBigName(Parser yyp, string text, bool flag) : base(yyp) { }
     }
     public class instanceList : SYMBOL
     {
-        public instanceList(Parser yyp, instance a0, instance a1) : base(yyp) { }
-        public instanceList(Parser yyp, instanceList a0, instance a1) : base(yyp) { }
+        public instanceList(Parser yyp, instance instance1, instance instance2) : base(yyp) { }
+        public instanceList(Parser yyp, instanceList instanceList, instance instance) : base(yyp) { }
     }
     public class instanceThe : instance
     {
-        public instanceThe(Parser yyp, bool a0, single a1) : base(yyp) { }
+        public instanceThe(Parser yyp, bool flag, single single) : base(yyp) { }
     }
     public class instancer : SYMBOL
     {
         public instancer(Parser yyp) : base(yyp) { }
-        public instancer(Parser yyp, string a0, bool a1) : base(yyp) { }
+        public instancer(Parser yyp, string text, bool flag) : base(yyp) { }
     }
     public class isBeAre : SYMBOL
     {
@@ -283,12 +283,12 @@ namespace Maintain.Lordario.CNL.EN
     public class notRoleWithXY : SYMBOL
     {
         public notRoleWithXY(Parser yyp) : base(yyp) { }
-        public notRoleWithXY(Parser yyp, string a0, bool a1) : base(yyp) { }
+        public notRoleWithXY(Parser yyp, string text, bool flag) : base(yyp) { }
     }
     public class notidentobject : SYMBOL
     {
         public notidentobject(Parser yyp) : base(yyp) { }
-        public notidentobject(Parser yyp, string a0, string a1, that a2) : base(yyp) { }
+        public notidentobject(Parser yyp, string text1, string text2, that that) : base(yyp) { }
     }
     public class objectRoleExpr : SYMBOL
     {
@@ -297,18 +297,18 @@ namespace Maintain.Lordario.CNL.EN
     public class objectRoleExpr1 : SYMBOL
     {
         public objectRoleExpr1(Parser yyp) : base(yyp) { }
-        public objectRoleExpr1(Parser yyp, bool a0, oobject a1) : base(yyp) { }
+        public objectRoleExpr1(Parser yyp, bool flag, oobject oobject) : base(yyp) { }
     }
     public class objectRoleExpr2 : SYMBOL
     {
         public objectRoleExpr2(Parser yyp) : base(yyp) { }
-        public objectRoleExpr2(Parser yyp, bool a0, oobject a1, role a2) : base(yyp) { }
-        public objectRoleExpr2(Parser yyp, bool a0, oobject a1, string a2, bool a3) : base(yyp) { }
+        public objectRoleExpr2(Parser yyp, bool flag, oobject oobject, role role) : base(yyp) { }
+        public objectRoleExpr2(Parser yyp, bool flag1, oobject oobject, string text, bool flag2) : base(yyp) { }
     }
     public class objectRoleExpr3 : SYMBOL
     {
         public objectRoleExpr3(Parser yyp) : base(yyp) { }
-        public objectRoleExpr3(Parser yyp, that a0, role a1) : base(yyp) { }
+        public objectRoleExpr3(Parser yyp, that that, role role) : base(yyp) { }
     }
     public class objectr : SYMBOL
     {
@@ -316,11 +316,11 @@ namespace Maintain.Lordario.CNL.EN
     }
     public class objectr_io : objectr
     {
-        public objectr_io(Parser yyp, identobject a0) : base(yyp) { }
+        public objectr_io(Parser yyp, identobject identobject) : base(yyp) { }
     }
     public class objectr_nio : objectr
     {
-        public objectr_nio(Parser yyp, notidentobject a0) : base(yyp) { }
+        public objectr_nio(Parser yyp, notidentobject notidentobject) : base(yyp) { }
     }
     public class oobject : SYMBOL
     {
@@ -328,31 +328,31 @@ namespace Maintain.Lordario.CNL.EN
     }
     public class oobjectA : oobject
     {
-        public oobjectA(Parser yyp, single a0) : base(yyp) { }
-        public oobjectA(Parser yyp, string a0) : base(yyp) { }
-        public oobjectA(Parser yyp, string a0, that a1) : base(yyp) { }
+        public oobjectA(Parser yyp, single single) : base(yyp) { }
+        public oobjectA(Parser yyp, string text) : base(yyp) { }
+        public oobjectA(Parser yyp, string text, that that) : base(yyp) { }
     }
     public class oobjectBnd : oobject
     {
         public oobjectBnd(Parser yyp) : base(yyp) { }
-        public oobjectBnd(Parser yyp, abstractbound a0) : base(yyp) { }
+        public oobjectBnd(Parser yyp, abstractbound abstractbound) : base(yyp) { }
     }
     public class oobjectCmp : oobject
     {
         public oobjectCmp(Parser yyp) : base(yyp) { }
-        public oobjectCmp(Parser yyp, string a0, string a1, single a2) : base(yyp) { }
+        public oobjectCmp(Parser yyp, string text1, string text2, single single) : base(yyp) { }
     }
     public class oobjectCmpBnd : oobject
     {
-        public oobjectCmpBnd(Parser yyp, string a0, string a1, abstractbound a2) : base(yyp) { }
+        public oobjectCmpBnd(Parser yyp, string text1, string text2, abstractbound abstractbound) : base(yyp) { }
     }
     public class oobjectCmpInstance : oobject
     {
-        public oobjectCmpInstance(Parser yyp, string a0, string a1, instance a2) : base(yyp) { }
+        public oobjectCmpInstance(Parser yyp, string text1, string text2, instance instance) : base(yyp) { }
     }
     public class oobjectInstance : oobject
     {
-        public oobjectInstance(Parser yyp, instance a0) : base(yyp) { }
+        public oobjectInstance(Parser yyp, instance instance) : base(yyp) { }
     }
     public class oobjectNothing : oobject
     {
@@ -361,15 +361,15 @@ namespace Maintain.Lordario.CNL.EN
     public class oobjectOnly : oobject
     {
         public oobjectOnly(Parser yyp) : base(yyp) { }
-        public oobjectOnly(Parser yyp, single a0) : base(yyp) { }
+        public oobjectOnly(Parser yyp, single single) : base(yyp) { }
     }
     public class oobjectOnlyBnd : oobject
     {
-        public oobjectOnlyBnd(Parser yyp, abstractbound a0) : base(yyp) { }
+        public oobjectOnlyBnd(Parser yyp, abstractbound abstractbound) : base(yyp) { }
     }
     public class oobjectOnlyInstance : oobject
     {
-        public oobjectOnlyInstance(Parser yyp, instance a0) : base(yyp) { }
+        public oobjectOnlyInstance(Parser yyp, instance instance) : base(yyp) { }
     }
     public class oobjectOnlyNothing : oobject
     {
@@ -377,7 +377,7 @@ namespace Maintain.Lordario.CNL.EN
     }
     public class oobjectOnlySomethingThat : oobject
     {
-        public oobjectOnlySomethingThat(Parser yyp, that a0) : base(yyp) { }
+        public oobjectOnlySomethingThat(Parser yyp, that that) : base(yyp) { }
     }
     public class oobjectRelated : oobject
     {
@@ -393,7 +393,7 @@ namespace Maintain.Lordario.CNL.EN
     }
     public class oobjectSomethingThat : oobject
     {
-        public oobjectSomethingThat(Parser yyp, that a0) : base(yyp) { }
+        public oobjectSomethingThat(Parser yyp, that that) : base(yyp) { }
     }
     public class orComma : SYMBOL
     {
@@ -409,14 +409,14 @@ namespace Maintain.Lordario.CNL.EN
     }
     public class orObjectRoleExprChain : SYMBOL
     {
-        public orObjectRoleExprChain(Parser yyp, objectRoleExpr a0, objectRoleExpr a1) : base(yyp) { }
-        public orObjectRoleExprChain(Parser yyp, orObjectRoleExprChain a0, objectRoleExpr a1) : base(yyp) { }
+        public orObjectRoleExprChain(Parser yyp, objectRoleExpr objectRoleExpr1, objectRoleExpr objectRoleExpr2) : base(yyp) { }
+        public orObjectRoleExprChain(Parser yyp, orObjectRoleExprChain orObjectRoleExprChain, objectRoleExpr objectRoleExpr) : base(yyp) { }
     }
     public class orloop : SYMBOL
     {
         public orloop(Parser yyp) : base(yyp) { }
-        public orloop(Parser yyp, andloop a0) : base(yyp) { }
-        public orloop(Parser yyp, orloop a0, andloop a1) : base(yyp) { }
+        public orloop(Parser yyp, andloop andloop) : base(yyp) { }
+        public orloop(Parser yyp, orloop orloop, andloop andloop) : base(yyp) { }
     }
     public class paragraph : SYMBOL
     {
@@ -425,11 +425,11 @@ namespace Maintain.Lordario.CNL.EN
     public class role : SYMBOL
     {
         public role(Parser yyp) : base(yyp) { }
-        public role(Parser yyp, string a0, bool a1) : base(yyp) { }
+        public role(Parser yyp, string text, bool flag) : base(yyp) { }
     }
     public class roleWithXY : role
     {
-        public roleWithXY(Parser yyp, string a0, bool a1) : base(yyp) { }
+        public roleWithXY(Parser yyp, string text, bool flag) : base(yyp) { }
     }
     public class roledisjoint2 : SYMBOL
     {
@@ -458,16 +458,16 @@ namespace Maintain.Lordario.CNL.EN
     public class singleName : single
     {
         public singleName(Parser yyp) : base(yyp) { }
-        public singleName(Parser yyp, string a0) : base(yyp) { }
+        public singleName(Parser yyp, string text) : base(yyp) { }
     }
     public class singleNameThat : single
     {
-        public singleNameThat(Parser yyp, string a0, that a1) : base(yyp) { }
+        public singleNameThat(Parser yyp, string text, that that) : base(yyp) { }
     }
     public class singleOneOf : single
     {
         public singleOneOf(Parser yyp) : base(yyp) { }
-        public singleOneOf(Parser yyp, instanceList a0) : base(yyp) { }
+        public singleOneOf(Parser yyp, instanceList instanceList) : base(yyp) { }
     }
     public class singleThing : single
     {
@@ -475,7 +475,7 @@ namespace Maintain.Lordario.CNL.EN
     }
     public class singleThingThat : single
     {
-        public singleThingThat(Parser yyp, that a0) : base(yyp) { }
+        public singleThingThat(Parser yyp, that that) : base(yyp) { }
     }
     public class subject : SYMBOL
     {
@@ -483,22 +483,22 @@ namespace Maintain.Lordario.CNL.EN
     }
     public class subjectBigName : subject
     {
-        public subjectBigName(Parser yyp, string a0, bool a1) : base(yyp) { }
+        public subjectBigName(Parser yyp, string text, bool flag) : base(yyp) { }
     }
     public class subjectEvery : subject
     {
         public subjectEvery(Parser yyp) : base(yyp) { }
-        public subjectEvery(Parser yyp, single a0) : base(yyp) { }
+        public subjectEvery(Parser yyp, single single) : base(yyp) { }
     }
     public class subjectEverything : subject
     {
         public subjectEverything(Parser yyp) : base(yyp) { }
-        public subjectEverything(Parser yyp, that a0) : base(yyp) { }
+        public subjectEverything(Parser yyp, that that) : base(yyp) { }
     }
     public class subjectNo : subject
     {
         public subjectNo(Parser yyp) : base(yyp) { }
-        public subjectNo(Parser yyp, single a0) : base(yyp) { }
+        public subjectNo(Parser yyp, single single) : base(yyp) { }
     }
     public class subjectNothing : subject
     {
@@ -506,7 +506,7 @@ namespace Maintain.Lordario.CNL.EN
     }
     public class subjectThe : subject
     {
-        public subjectThe(Parser yyp, bool a0, single a1) : base(yyp) { }
+        public subjectThe(Parser yyp, bool flag, single single) : base(yyp) { }
     }
     public class subsumption : SYMBOL
     {
@@ -523,7 +523,7 @@ namespace Maintain.Lordario.CNL.EN
     public class swrlrule : SYMBOL
     {
         public swrlrule(Parser yyp) : base(yyp) { }
-        public swrlrule(Parser yyp, clause a0, clause_result a1) : base(yyp) { }
+        public swrlrule(Parser yyp, clause clause, clause_result clause_result) : base(yyp) { }
     }
     public class that : SYMBOL
     {
@@ -532,7 +532,7 @@ namespace Maintain.Lordario.CNL.EN
     public class thatOrLoop : that
     {
         public thatOrLoop(Parser yyp) : base(yyp) { }
-        public thatOrLoop(Parser yyp, orloop a0) : base(yyp) { }
+        public thatOrLoop(Parser yyp, orloop orloop) : base(yyp) { }
     }
     public class word_number : SYMBOL
     {
