@@ -63,19 +63,21 @@ namespace Lordario.CNL
             bool stop = tokens.Count > 0 && tokens.Last().Value == ".";
             var words = stop ? tokens.Take(tokens.Count - 1).ToList() : tokens;
             int furthest = 0;
+            bool complete = false;
             foreach (var f in Forms)
             {
                 int i = 0;
                 while (i < f.Slots.Length && i < words.Count && Fits(f.Slots[i], words[i].Value)) i++;
                 if (i == f.Slots.Length && i == words.Count && stop)
                     return f.Build(Enumerable.Range(0, i).Where(k => f.Slots[k] == C || f.Slots[k] == V || f.Slots[k] == P).Select(k => words[k].Value).ToList());
-                furthest = Math.Max(furthest, i == f.Slots.Length && i == words.Count ? i + 1 : i);
+                complete |= i == f.Slots.Length && i == words.Count;
+                furthest = Math.Max(furthest, i);
             }
             if (!throwOnError) return null;
             if (furthest < words.Count)
                 throw new ParseException("Syntax error: '" + words[furthest].Value + "' is not expected here.", 1, words[furthest].Index + 1, words[furthest].Index, sentence);
             int end = furthest < tokens.Count ? tokens[furthest].Index : sentence.Length;
-            throw new ParseException(stop ? "Syntax error: the sentence ends too early." : "Syntax error: the sentence does not end with a full stop.", 1, end + 1, end, sentence);
+            throw new ParseException(complete ? "Syntax error: the sentence does not end with a full stop." : "Syntax error: the sentence ends too early.", 1, end + 1, end, sentence);
         }
 
         static string Article(string word) { return "aeiouAEIOU".IndexOf(word[0]) >= 0 ? "an" : "a"; }
