@@ -1,0 +1,167 @@
+// Stand-in for the Fluent ribbon library (namespace Fluent, assembly Fluent), which is not served.
+// Plain WPF shells: each ribbon control derives from the nearest WPF control and adds only the
+// members the editor (023/025) uses in C# and XAML.
+using System.Linq;
+using System.Windows;
+using System.Windows.Controls;
+using System.Windows.Markup;
+
+namespace Fluent
+{
+    /// <summary>The window that hosts a ribbon.</summary>
+    public class RibbonWindow : Window
+    {
+    }
+
+    /// <summary>The ribbon: its tabs are RibbonTabItems.</summary>
+    public class Ribbon : TabControl
+    {
+        public RibbonTabItem SelectedTabItem
+        {
+            get { return SelectedItem as RibbonTabItem; }
+            set { SelectedItem = value; }
+        }
+    }
+
+    /// <summary>A ribbon tab; its content is the row of group boxes.</summary>
+    [ContentProperty("Groups")]
+    public class RibbonTabItem : TabItem
+    {
+        readonly StackPanel _groups = new StackPanel { Orientation = Orientation.Horizontal };
+
+        public RibbonTabItem()
+        {
+            Content = _groups;
+        }
+
+        public UIElementCollection Groups => _groups.Children;
+    }
+
+    /// <summary>A group of tabs shown for a context; FirstVisibleItem is its first shown tab.</summary>
+    public class RibbonContextualTabGroup : HeaderedItemsControl
+    {
+        public RibbonTabItem FirstVisibleItem =>
+            Items.OfType<RibbonTabItem>().FirstOrDefault(t => t.Visibility == Visibility.Visible);
+    }
+
+    /// <summary>A captioned box of ribbon controls; a snapped box keeps its look frozen.</summary>
+    public class RibbonGroupBox : HeaderedItemsControl
+    {
+        public bool IsSnapped
+        {
+            get { return !IsHitTestVisible; }
+            set { IsHitTestVisible = !value; }
+        }
+    }
+
+    /// <summary>The file menu: a page shown over the window while IsOpen.</summary>
+    public class Backstage : ContentControl
+    {
+        public static readonly DependencyProperty IsOpenProperty = DependencyProperty.Register(
+            "IsOpen", typeof(bool), typeof(Backstage), new FrameworkPropertyMetadata(false,
+                (d, e) => ((Backstage)d).Visibility = (bool)e.NewValue ? Visibility.Visible : Visibility.Collapsed));
+
+        public Backstage()
+        {
+            Visibility = Visibility.Collapsed;
+        }
+
+        public bool IsOpen
+        {
+            get { return (bool)GetValue(IsOpenProperty); }
+            set { SetValue(IsOpenProperty, value); }
+        }
+    }
+
+    public class BackstageTabControl : TabControl
+    {
+    }
+
+    public class BackstageTabItem : TabItem
+    {
+    }
+
+    /// <summary>Ribbon button: Header is its caption, SizeDefinition "Large", "Middle" or "Small".</summary>
+    public class Button : System.Windows.Controls.Button
+    {
+        public static readonly DependencyProperty HeaderProperty = DependencyProperty.Register(
+            "Header", typeof(object), typeof(Button), new FrameworkPropertyMetadata(null, (d, e) => ((Button)d).Content = e.NewValue));
+
+        public static readonly DependencyProperty SizeDefinitionProperty = DependencyProperty.Register(
+            "SizeDefinition", typeof(string), typeof(Button), new FrameworkPropertyMetadata("Large"));
+
+        public object Header
+        {
+            get { return GetValue(HeaderProperty); }
+            set { SetValue(HeaderProperty, value); }
+        }
+
+        public string SizeDefinition
+        {
+            get { return (string)GetValue(SizeDefinitionProperty); }
+            set { SetValue(SizeDefinitionProperty, value); }
+        }
+    }
+
+    public class ToggleButton : System.Windows.Controls.Primitives.ToggleButton
+    {
+        public static readonly DependencyProperty HeaderProperty = DependencyProperty.Register(
+            "Header", typeof(object), typeof(ToggleButton), new FrameworkPropertyMetadata(null, (d, e) => ((ToggleButton)d).Content = e.NewValue));
+
+        public object Header
+        {
+            get { return GetValue(HeaderProperty); }
+            set { SetValue(HeaderProperty, value); }
+        }
+    }
+
+    /// <summary>A button that drops down its items in a menu.</summary>
+    public class DropDownButton : System.Windows.Controls.MenuItem
+    {
+    }
+
+    public class MenuItem : System.Windows.Controls.MenuItem
+    {
+    }
+
+    public class ContextMenu : System.Windows.Controls.ContextMenu
+    {
+    }
+
+    public class ContextMenuItem : System.Windows.Controls.MenuItem
+    {
+    }
+
+    /// <summary>Named by the editor's using aliases only; nothing is called on it.</summary>
+    public static class Clipboard
+    {
+    }
+
+    public class CheckBox : System.Windows.Controls.CheckBox
+    {
+    }
+
+    public class ComboBox : System.Windows.Controls.ComboBox
+    {
+    }
+
+    public class StatusBarItem : System.Windows.Controls.Primitives.StatusBarItem
+    {
+    }
+
+    /// <summary>A palette of colours to pick from.</summary>
+    public class ColorGallery : ListBox
+    {
+    }
+
+    /// <summary>Sent when F1 is pressed over a screen tip; HelpTopic is what the tip names.</summary>
+    public class ScreenTipHelpEventArgs : RoutedEventArgs
+    {
+        public ScreenTipHelpEventArgs(object helpTopic)
+        {
+            HelpTopic = helpTopic;
+        }
+
+        public object HelpTopic { get; private set; }
+    }
+}
