@@ -1,7 +1,7 @@
 // Stand-in for the FastColoredTextBox editor control (namespace FastColoredTextBoxNS), which is
-// not served. A Windows Forms RichTextBox that really edits text: ranges of line/column places,
-// text styles (colour, background, font style) applied to a range or to a range's regex matches,
-// delayed change events, find/replace and printing. Only the members the editor (023/025) and
+// not served. A Windows Forms user control around a RichTextBox that really edits text: ranges
+// of line/column places, text styles (colour, background, font style) applied to a range or to
+// a range's regex matches, delayed change events, find/replace and printing. Only the members the editor (023/025) and
 // its controls use are here.
 using System;
 using System.Drawing;
@@ -11,15 +11,22 @@ using System.Windows.Forms;
 
 namespace FastColoredTextBoxNS
 {
-    public class FastColoredTextBox : RichTextBox
+    public class FastColoredTextBox : UserControl
     {
+        readonly RichTextBox _box = new RichTextBox { Dock = DockStyle.Fill, DetectUrls = false, AcceptsTab = true };
         readonly Timer _delay = new Timer { Interval = 100 };
         Range _changed;
         bool _selectionChanged;
 
         public FastColoredTextBox()
         {
-            DetectUrls = false;
+            Controls.Add(_box);
+            _box.TextChanged += (s, e) => OnBoxTextChanged();
+            _box.SelectionChanged += (s, e) => OnBoxSelectionChanged();
+            _box.KeyPress += (s, e) => KeyPressed?.Invoke(this, e);
+            _box.GotFocus += (s, e) => OnGotFocus(e);
+            _box.LostFocus += (s, e) => OnLostFocus(e);
+            _box.MouseClick += (s, e) => OnMouseClick(e);
             _delay.Tick += (s, e) => RaiseDelayed();
         }
 
@@ -29,24 +36,70 @@ namespace FastColoredTextBoxNS
         /// <summary>Raised once the text stops changing for a moment.</summary>
         public event EventHandler<TextChangedEventArgs> TextChangedDelayed;
 
+        public event EventHandler SelectionChanged;
+
         /// <summary>Raised once the selection stops moving for a moment.</summary>
         public event EventHandler SelectionChangedDelayed;
 
+        /// <summary>Raised for each character typed.</summary>
+        public event KeyPressEventHandler KeyPressed;
+
+        internal RichTextBox Box => _box;
+
+        public override string Text
+        {
+            get { return _box.Text; }
+            set { _box.Text = value; }
+        }
+
+        public string SelectedText
+        {
+            get { return _box.SelectedText; }
+            set { _box.SelectedText = value; }
+        }
+
+        public int SelectionStart
+        {
+            get { return _box.SelectionStart; }
+            set { _box.SelectionStart = value; }
+        }
+
+        public int SelectionLength
+        {
+            get { return _box.SelectionLength; }
+            set { _box.SelectionLength = value; }
+        }
+
+        public new bool Focused => _box.Focused;
+
         /// <summary>The whole text.</summary>
-        public Range Range => new Range(this, PlaceOf(0), PlaceOf(TextLength));
+        public Range Range => new Range(this, PlaceOf(0), PlaceOf(_box.TextLength));
 
         /// <summary>The selected text (start and end of the selection).</summary>
-        public Range Selection => new Range(this, PlaceOf(SelectionStart), PlaceOf(SelectionStart + SelectionLength));
+        public Range Selection => new Range(this, PlaceOf(_box.SelectionStart), PlaceOf(_box.SelectionStart + _box.SelectionLength));
 
-        public bool UndoEnabled => CanUndo;
+        public bool UndoEnabled => _box.CanUndo;
 
-        public bool RedoEnabled => CanRedo;
+        public bool RedoEnabled => _box.CanRedo;
 
         public bool ShowLineNumbers { get; set; }
 
-        protected override void OnTextChanged(EventArgs e)
+        public void SelectAll() => _box.SelectAll();
+
+        public void Undo() => _box.Undo();
+
+        public void Redo() => _box.Redo();
+
+        public void Cut() => _box.Cut();
+
+        public void Copy() => _box.Copy();
+
+        public void Paste() => _box.Paste();
+
+        public void ClearUndo() => _box.ClearUndo();
+
+        void OnBoxTextChanged()
         {
-            base.OnTextChanged(e);
             var range = Range;
             TextChanged?.Invoke(this, new TextChangedEventArgs(range));
             _changed = range;
@@ -54,9 +107,9 @@ namespace FastColoredTextBoxNS
             _delay.Start();
         }
 
-        protected override void OnSelectionChanged(EventArgs e)
+        void OnBoxSelectionChanged()
         {
-            base.OnSelectionChanged(e);
+            SelectionChanged?.Invoke(this, EventArgs.Empty);
             _selectionChanged = true;
             _delay.Stop();
             _delay.Start();
@@ -80,14 +133,14 @@ namespace FastColoredTextBoxNS
 
         internal Place PlaceOf(int index)
         {
-            int line = GetLineFromCharIndex(index);
-            return new Place(index - GetFirstCharIndexFromLine(line), line);
+            int line = _box.GetLineFromCharIndex(index);
+            return new Place(index - _box.GetFirstCharIndexFromLine(line), line);
         }
 
         internal int IndexOf(Place place)
         {
-            int first = GetFirstCharIndexFromLine(place.iLine);
-            return first < 0 ? TextLength : Math.Min(first + place.iChar, TextLength);
+            int first = _box.GetFirstCharIndexFromLine(place.iLine);
+            return first < 0 ? _box.TextLength : Math.Min(first + place.iChar, _box.TextLength);
         }
 
         /// <summary>Shows the find dialog: each Find selects the next match after the caret.</summary>
@@ -111,9 +164,8 @@ namespace FastColoredTextBoxNS
             var all = new Button { Left = 250, Top = 38, Width = 85, Text = "Replace all", Visible = replace };
             find.Click += (s, e) =>
             {
-                int at = Find(what.Text, Math.Min(SelectionStart + SelectionLength, TextLength), RichTextBoxFinds.None);
-                if (at < 0)
-                    at = Find(what.Text, 0, RichTextBoxFinds.None);
+                if (_box.Find(what.Text, Math.Min(SelectionStart + SelectionLength, _box.TextLength), RichTextBoxFinds.None) < 0)
+                    _box.Find(what.Text, 0, RichTextBoxFinds.None);
             };
             all.Click += (s, e) =>
             {
@@ -130,7 +182,7 @@ namespace FastColoredTextBoxNS
         /// <summary>Prints the text, through the print or preview dialog as the settings ask.</summary>
         public void Print(PrintDialogSettings settings)
         {
-            var lines = Lines;
+            var lines = _box.Lines;
             int next = 0;
             var doc = new PrintDocument { DocumentName = settings.Title ?? "" };
             doc.BeginPrint += (s, e) => next = 0;
@@ -197,7 +249,7 @@ namespace FastColoredTextBoxNS
             get
             {
                 int from = _tb.IndexOf(Start), to = _tb.IndexOf(End);
-                return to > from ? _tb.Text.Substring(from, to - from) : "";
+                return to > from ? _tb.Box.Text.Substring(from, to - from) : "";
             }
         }
 
@@ -219,10 +271,11 @@ namespace FastColoredTextBoxNS
         {
             if (length <= 0)
                 return;
-            int selStart = _tb.SelectionStart, selLength = _tb.SelectionLength;
-            _tb.Select(start, length);
-            style.ApplyTo(_tb);
-            _tb.Select(selStart, selLength);
+            var box = _tb.Box;
+            int selStart = box.SelectionStart, selLength = box.SelectionLength;
+            box.Select(start, length);
+            style.ApplyTo(box);
+            box.Select(selStart, selLength);
         }
     }
 

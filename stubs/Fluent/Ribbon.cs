@@ -155,7 +155,7 @@ namespace Fluent
     }
 
     /// <summary>Sent when F1 is pressed over a screen tip; HelpTopic is what the tip names.</summary>
-    public class ScreenTipHelpEventArgs : RoutedEventArgs
+    public class ScreenTipHelpEventArgs : System.EventArgs
     {
         public ScreenTipHelpEventArgs(object helpTopic)
         {
