@@ -1,6 +1,7 @@
 // Stand-in for the Fluent ribbon library (namespace Fluent, assembly Fluent), which is not served.
 // Plain WPF shells: each ribbon control derives from the nearest WPF control and adds only the
 // members the editor (023/025) uses in C# and XAML.
+using System.Collections.Generic;
 using System.Linq;
 using System.Windows;
 using System.Windows.Controls;
@@ -23,10 +24,18 @@ namespace Fluent
         }
     }
 
-    /// <summary>A ribbon tab; its content is the row of group boxes.</summary>
+    /// <summary>A ribbon tab; its content is the row of group boxes. Group is its contextual group, if any.</summary>
     [ContentProperty("Groups")]
     public class RibbonTabItem : TabItem
     {
+        public static readonly DependencyProperty GroupProperty = DependencyProperty.Register(
+            "Group", typeof(RibbonContextualTabGroup), typeof(RibbonTabItem), new FrameworkPropertyMetadata(null, (d, e) =>
+            {
+                var tab = (RibbonTabItem)d;
+                (e.OldValue as RibbonContextualTabGroup)?.Tabs.Remove(tab);
+                (e.NewValue as RibbonContextualTabGroup)?.Add(tab);
+            }));
+
         readonly StackPanel _groups = new StackPanel { Orientation = Orientation.Horizontal };
 
         public RibbonTabItem()
@@ -35,13 +44,37 @@ namespace Fluent
         }
 
         public UIElementCollection Groups => _groups.Children;
+
+        public RibbonContextualTabGroup Group
+        {
+            get { return (RibbonContextualTabGroup)GetValue(GroupProperty); }
+            set { SetValue(GroupProperty, value); }
+        }
     }
 
-    /// <summary>A group of tabs shown for a context; FirstVisibleItem is its first shown tab.</summary>
-    public class RibbonContextualTabGroup : HeaderedItemsControl
+    /// <summary>
+    /// The tabs shown for a context (their Group is this): showing or collapsing the group shows
+    /// or collapses its tabs; FirstVisibleItem is its first shown tab.
+    /// </summary>
+    public class RibbonContextualTabGroup : Control
     {
-        public RibbonTabItem FirstVisibleItem =>
-            Items.OfType<RibbonTabItem>().FirstOrDefault(t => t.Visibility == Visibility.Visible);
+        internal readonly List<RibbonTabItem> Tabs = new List<RibbonTabItem>();
+
+        public RibbonTabItem FirstVisibleItem => Tabs.FirstOrDefault(t => t.Visibility == Visibility.Visible);
+
+        internal void Add(RibbonTabItem tab)
+        {
+            Tabs.Add(tab);
+            tab.Visibility = Visibility;
+        }
+
+        protected override void OnPropertyChanged(DependencyPropertyChangedEventArgs e)
+        {
+            base.OnPropertyChanged(e);
+            if (e.Property == VisibilityProperty)
+                foreach (var tab in Tabs)
+                    tab.Visibility = Visibility;
+        }
     }
 
     /// <summary>A captioned box of ribbon controls; a snapped box keeps its look frozen.</summary>
