@@ -37,7 +37,7 @@ namespace DevExpress.Xpf.Grid
 
     public abstract class DataControlBase : DataGrid
     {
-        /// <summary>Lets grids measure in unbounded space (inside scrolling pages).</summary>
+        /// <summary>Lets grids measure in unbounded space; the WPF DataGrid under this shell always may.</summary>
         public static bool AllowInfiniteGridSize { get; set; }
 
         public const int InvalidRowHandle = int.MinValue;
