@@ -20,7 +20,7 @@ namespace knowledgeMANAGER.Services.Core.DataModel
         /// <summary>
         /// Typed as object, so any value is accepted here.
         /// </summary>
-        public object language;
+        public dynamic language;
 
         public bool isSynonymEnabled;
 

@@ -2,7 +2,6 @@ using Cake.Engine;
 using Cake.Engine.Enums;
 using Cake.Services.Core.Domain.Enums;
 using Cake.Services.Core.Utils;
-using Cake.Indexer.PatternsTree;
 using SRL.Utils;
 using System;
 using System.Collections.Generic;

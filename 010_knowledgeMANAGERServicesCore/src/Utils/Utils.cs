@@ -55,7 +55,7 @@ namespace knowledgeMANAGER.Services.Core.Utils
         /// </summary>
         /// <param name="obj"></param>
         /// <returns></returns>
-        public static ExpandoObject ConvertToExpando(object obj)
+        public static ExpandoObject ConvertToExpando(this object obj)
         {
             var getPropsFlags = BindingFlags.Public | BindingFlags.Instance;
             // A null obj throws here.
@@ -101,6 +101,17 @@ namespace knowledgeMANAGER.Services.Core.Utils
         /// <param name="settings"></param>
         /// <param name="name"></param>
         /// <returns></returns>
+        /// <summary>
+        /// Reads the property as the enum T and gives the TermStatus of the same name (None when
+        /// the property is missing or no status has that name).
+        /// </summary>
+        public static TermStatus GetPropAsEnum<T>(object obj, string propertyName) where T : struct
+        {
+            object value = obj?.GetType().GetProperty(propertyName)?.GetValue(obj);
+            if (value != null && Enum.TryParse(value.ToString(), true, out T asEnum) && Enum.TryParse(asEnum.ToString(), true, out TermStatus status))
+                return status;
+            return TermStatus.None;
+        }
         public static bool IsPropertyExist(dynamic settings, string name)
         {
             bool? result;

@@ -42,7 +42,7 @@ namespace knowledgeMANAGER.Services.Controllers
                     // endpoints declared in this assembly replace base ones with the same uri. Two
                     // entities both exposing "x/get" leave only the later one.
                     eps = eps.GroupBy(b => b.uri,
-                          (x) => x.LastOrDefault())
+                          (key, x) => x.LastOrDefault())
                           .Select(x => x)
                           .Where(x => x != null)
                           .ToList();

@@ -8,7 +8,6 @@ using knowledgeMANAGER.Services.Utils;
 using Microsoft.AspNetCore.Http;
 using Microsoft.AspNetCore.Mvc;
 using Microsoft.Extensions.Logging;
-using Nova.Integrity;
 using System;
 using System.Collections.Generic;
 using System.ComponentModel.DataAnnotations;

@@ -29,7 +29,7 @@ namespace knowledgeMANAGER.Services.Controllers
             try
             {
                 if (Cake.Services.Core.Managers.SessionManager.CheckRequestParameters(sessionId,
-                    out dbModel, out outMessage, typeof(Cake.Services.Core.Controllers.SessionController)))
+                    ref dbModel, ref outMessage, typeof(Cake.Services.Core.Controllers.SessionController)))
                 {
                     //Check basic login params and basic DB info. If OK, then, process
                     List<object> listdata = new List<object>();
@@ -89,7 +89,7 @@ namespace knowledgeMANAGER.Services.Controllers
                 string role = body2.role;
 
                 if (Cake.Services.Core.Managers.SessionManager.CheckRequestParameters(sessionId,
-                    out dbModel, out outMessage, typeof(Cake.Services.Core.Controllers.SessionController)))
+                    ref dbModel, ref outMessage, typeof(Cake.Services.Core.Controllers.SessionController)))
                 {
                     //Check basic login params and basic DB info. If OK, then, process
                     User user = dbModel.Engine.UserFromCode(userId);
@@ -164,7 +164,7 @@ namespace knowledgeMANAGER.Services.Controllers
                 string password = body2.password;
 
                 if (Cake.Services.Core.Managers.SessionManager.CheckRequestParameters(sessionId,
-                    out dbModel, out outMessage, typeof(Cake.Services.Core.Controllers.SessionController)))
+                    ref dbModel, ref outMessage, typeof(Cake.Services.Core.Controllers.SessionController)))
                 {
                     User user = null;
                     //Check basic login params and basic DB info. If OK, then, process
@@ -229,7 +229,7 @@ namespace knowledgeMANAGER.Services.Controllers
                 int userId = body2.userId;
 
                 if (Cake.Services.Core.Managers.SessionManager.CheckRequestParameters(sessionId,
-                    out dbModel, out outMessage, typeof(Cake.Services.Core.Controllers.SessionController)))
+                    ref dbModel, ref outMessage, typeof(Cake.Services.Core.Controllers.SessionController)))
                 {
                     User user = dbModel.Engine.UserFromCode(userId);
                     if (user != null && !Cake.Services.Core.Managers.SessionManager.IsUserSessionOpened(user.Name))
@@ -288,7 +288,7 @@ namespace knowledgeMANAGER.Services.Controllers
                 int[] jclanguages = JsonConvert.DeserializeObject<int[]>(JsonConvert.SerializeObject(body2.languages));
 
                 if (Cake.Services.Core.Managers.SessionManager.CheckRequestParameters(sessionId,
-                    out dbModel, out outMessage, typeof(Cake.Services.Core.Controllers.SessionController)))
+                    ref dbModel, ref outMessage, typeof(Cake.Services.Core.Controllers.SessionController)))
                 {
                     List<Language> languages = new List<Language>();
 

@@ -42,7 +42,7 @@ namespace knowledgeMANAGER.Services.Core.Controllers
                 // CheckRequestParameters validates the session and the listed parameters, and
                 // fills dataStore for that session. On failure its message is used when present,
                 // otherwise the generic bad-parameters text.
-                if (SessionManager.CheckRequestParameters(sessionId, out dataStore, out errorMessage, typeof(SessionController), languageId))
+                if (SessionManager.CheckRequestParameters(sessionId, ref dataStore, ref errorMessage, typeof(SessionController), languageId))
                 {
                     Language language = dataStore.Engine.LanguageFromJC(languageId);
                     OR = StatusCode(200, language);
@@ -73,7 +73,7 @@ namespace knowledgeMANAGER.Services.Core.Controllers
 
             try
             {
-                if (SessionManager.CheckRequestParameters(sessionId, out dataStore, out errorMessage, typeof(SessionController), languageId))
+                if (SessionManager.CheckRequestParameters(sessionId, ref dataStore, ref errorMessage, typeof(SessionController), languageId))
                 {
                     Language language = dataStore.Engine.LanguageFromJC(languageId);
 
@@ -112,7 +112,7 @@ namespace knowledgeMANAGER.Services.Core.Controllers
 
             try
             {
-                if (SessionManager.CheckRequestParameters(sessionId, out dataStore, out errorMessage, typeof(LanguageController)))
+                if (SessionManager.CheckRequestParameters(sessionId, ref dataStore, ref errorMessage, typeof(LanguageController)))
                 {
                     // Filters all terms by language. The query is deferred, so it runs again each
                     // time it is enumerated, including by Count here and by the serializer.
@@ -148,7 +148,7 @@ namespace knowledgeMANAGER.Services.Core.Controllers
             
             try
             {
-                if (SessionManager.CheckRequestParameters(sessionId, out dataStore, out errorMessage, typeof(SessionController)))
+                if (SessionManager.CheckRequestParameters(sessionId, ref dataStore, ref errorMessage, typeof(SessionController)))
                 {
                     var languages = dataStore.Engine.Languages.Values.ToList();
                     // Pivot and working languages are taken from the same snapshot by JC. Either
@@ -183,7 +183,7 @@ namespace knowledgeMANAGER.Services.Core.Controllers
             
             try
             {
-                if (SessionManager.CheckRequestParameters(sessionId, out dataStore, out errorMessage, typeof(SessionController)))
+                if (SessionManager.CheckRequestParameters(sessionId, ref dataStore, ref errorMessage, typeof(SessionController)))
                 {
                     var languages = dataStore.Engine.Languages.Values.ToList();
                     Dictionary<string, string> hash = new Dictionary<string, string>();
@@ -231,7 +231,7 @@ namespace knowledgeMANAGER.Services.Core.Controllers
             {
                 // The literal "undefinded" is rejected here, so that one string gets a 400 before
                 // any parsing. Other non-numeric text still reaches Int32.Parse.
-                if (SessionManager.CheckRequestParameters(sessionId, out dataStore, out errorMessage, typeof(SessionController), languageJC) && languageJC != "undefinded")
+                if (SessionManager.CheckRequestParameters(sessionId, ref dataStore, ref errorMessage, typeof(SessionController), languageJC) && languageJC != "undefinded")
                 {
                     // The value must parse as an integer; anything else throws and the request
                     // ends as a 500 rather than a 400.
@@ -278,7 +278,7 @@ namespace knowledgeMANAGER.Services.Core.Controllers
 
             try
             {
-                if (SessionManager.CheckRequestParameters(sessionId, out dataStore, out errorMessage, typeof(SessionController)))
+                if (SessionManager.CheckRequestParameters(sessionId, ref dataStore, ref errorMessage, typeof(SessionController)))
                 {
                     // A rshpTypeId of 0 selects the generalization/specialization relationship.
                     // Any other value is looked up by code, and if the code is unknown the result
@@ -427,7 +427,7 @@ namespace knowledgeMANAGER.Services.Core.Controllers
 
             try
             {
-                if (SessionManager.CheckRequestParameters(sessionId, out dataStore, out errorMessage, typeof(SessionController), id))
+                if (SessionManager.CheckRequestParameters(sessionId, ref dataStore, ref errorMessage, typeof(SessionController), id))
                 {
                     // Looks up the term by id. Translations are gathered across every language,
                     // skipping missing and Deleted ones.
@@ -476,7 +476,7 @@ namespace knowledgeMANAGER.Services.Core.Controllers
 
             try
             {
-                if (SessionManager.CheckRequestParameters(sessionId, out dataStore, out errorMessage, typeof(SessionController), languagesJC))
+                if (SessionManager.CheckRequestParameters(sessionId, ref dataStore, ref errorMessage, typeof(SessionController), languagesJC))
                 {
                     List<Language> langs = new List<Language>();
                     Language language = null;
@@ -521,7 +521,7 @@ namespace knowledgeMANAGER.Services.Core.Controllers
 
             try
             {
-                if (SessionManager.CheckRequestParameters(sessionId, out dataStore, out errorMessage, typeof(SessionController)))
+                if (SessionManager.CheckRequestParameters(sessionId, ref dataStore, ref errorMessage, typeof(SessionController)))
                 {
                     // Returns the list stored by SetAtiveLanguages for this session's vocabulary.
                     List<Language> languages = dataStore.Vocabulary.GetLanguagesForTranslations();
@@ -562,7 +562,7 @@ namespace knowledgeMANAGER.Services.Core.Controllers
                 // CheckRequestParameters.
                 int.TryParse(languageId, out int numLanguageId);
 
-                if (SessionManager.CheckRequestParameters(sessionId, out dataStore, out errorMessage, typeof(LanguageController), numLanguageId))
+                if (SessionManager.CheckRequestParameters(sessionId, ref dataStore, ref errorMessage, typeof(LanguageController), numLanguageId))
                 {
                     // This 500 is the default result. Every path below that ends without a
                     // deletion, such as failed validation, a parent with no children, or shared
@@ -694,7 +694,7 @@ namespace knowledgeMANAGER.Services.Core.Controllers
                 // CheckRequestParameters.
                 int.TryParse(id, out int languageId);
 
-                if (SessionManager.CheckRequestParameters(sessionId, out dataStore, out errorMessage, typeof(SessionController), languageId))
+                if (SessionManager.CheckRequestParameters(sessionId, ref dataStore, ref errorMessage, typeof(SessionController), languageId))
                 {
                     Language language = dataStore.Engine.LanguageFromCode(languageId);
 

@@ -26,7 +26,7 @@ namespace knowledgeMANAGER.Services.Core.Controllers
             var errorMessage = string.Empty;
             try
             {
-                if (searchOptions != null && SessionManager.CheckRequestParameters(sessionId, out dataStore, out errorMessage, typeof(SessionController)))
+                if (searchOptions != null && SessionManager.CheckRequestParameters(sessionId, ref dataStore, ref errorMessage, typeof(SessionController)))
                 {
                     var terms = default(IEnumerable<Term>);
                     #region Terms

@@ -182,7 +182,7 @@ namespace knowledgeMANAGER.Services.Core.Controllers
 
                 string sessionId = requestBody.body.sessionId;
 
-                if (SessionManager.CheckRequestParameters(sessionId, out dataStore, out error, typeof(SessionController)))
+                if (SessionManager.CheckRequestParameters(sessionId, ref dataStore, ref error, typeof(SessionController)))
                 {
                     return StatusCode(200,
                         SessionManager.GetSession(sessionId, out ServiceSession session) && session != null &&

@@ -9,9 +9,7 @@ using Cake.Utilities;
 using Microsoft.AspNetCore.Mvc;
 using Newtonsoft.Json;
 using Newtonsoft.Json.Linq;
-using knowledgeMANAGER.Services.AccessControl;
 using knowledgeMANAGER.Services.Core.DataModel;
-using knowledgeMANAGER.Services.Core.Helpers;
 using knowledgeMANAGER.Services.Core.Properties;
 using knowledgeMANAGER.Services.Utils;
 using SRL.Utils;
@@ -47,7 +45,7 @@ namespace knowledgeMANAGER.Services.Core.Controllers
 
 			try
 			{
-				if (SessionManager.CheckRequestParameters(sessionId, out dataStore, out errorMessage, typeof(SessionController)))
+				if (SessionManager.CheckRequestParameters(sessionId, ref dataStore, ref errorMessage, typeof(SessionController)))
 				{
 					var count = dataStore.Engine.Terms.Values
 										.Where(t => !t.IsVariabilityTerm) // We must not include variability terms as they will be included inside their root business term.
@@ -83,7 +81,7 @@ namespace knowledgeMANAGER.Services.Core.Controllers
 
 			try
 			{
-				if (SessionManager.CheckRequestParameters(sessionId, out dataStore, out errorMessage, typeof(SessionController)))
+				if (SessionManager.CheckRequestParameters(sessionId, ref dataStore, ref errorMessage, typeof(SessionController)))
 				{
 					List<Term> terms = dataStore.Engine.Terms.Values.OrderBy(t => t.NormalizedNameFormat).ToList();
 
@@ -135,7 +133,7 @@ namespace knowledgeMANAGER.Services.Core.Controllers
 
 			try
 			{
-				if (SessionManager.CheckRequestParameters(sessionId, out dataStore, out errorMessage, typeof(SessionController), id))
+				if (SessionManager.CheckRequestParameters(sessionId, ref dataStore, ref errorMessage, typeof(SessionController), id))
 				{
 					dataStore.Engine.Terms.TryGetValue(id, out Term term);
 					List<List<Term>> breadCrumb = new List<List<Term>>();
@@ -258,7 +256,7 @@ namespace knowledgeMANAGER.Services.Core.Controllers
 				string jsonMetaAttribute = JsonConvert.SerializeObject(new { source, sourceURL });
 				string errorUpdateMessage = null;
 
-				if (SessionManager.CheckRequestParameters(sessionId, out dataStore, out errorMessage, typeof(SessionController), databaseCode))
+				if (SessionManager.CheckRequestParameters(sessionId, ref dataStore, ref errorMessage, typeof(SessionController), databaseCode))
 				{
 					dataStore.Engine.Terms.TryGetValue(databaseCode, out Term term);
 
@@ -360,7 +358,7 @@ namespace knowledgeMANAGER.Services.Core.Controllers
 				Language languageParent = null;
 				int languageParentJC;
 
-				if (SessionManager.CheckRequestParameters(sessionId, out dataStore, out errorMessage, typeof(SessionController), nodeId, name))
+				if (SessionManager.CheckRequestParameters(sessionId, ref dataStore, ref errorMessage, typeof(SessionController), nodeId, name))
 				{
 					languageParent = null;
 					if (int.TryParse(nodeId, out languageParentJC))
@@ -448,7 +446,7 @@ namespace knowledgeMANAGER.Services.Core.Controllers
 				string jsonMetaAttribute = JsonConvert.SerializeObject(new { source, sourceURL });
 				string errorCreatingMessage = null;
 
-				if (SessionManager.CheckRequestParameters(sessionId, out dataStore, out errorMessage, typeof(SessionController), id, languageId, name))
+				if (SessionManager.CheckRequestParameters(sessionId, ref dataStore, ref errorMessage, typeof(SessionController), id, languageId, name))
 				{
 					Language targetLang = null;
 					if (int.TryParse(id, out int idOriginalTermJc) && int.TryParse(languageId, out int targetLangJC) &&
@@ -516,7 +514,7 @@ namespace knowledgeMANAGER.Services.Core.Controllers
 
 			try
 			{
-				if (SessionManager.CheckRequestParameters(sessionId, out dataStore, out errorMessage, typeof(SessionController)))
+				if (SessionManager.CheckRequestParameters(sessionId, ref dataStore, ref errorMessage, typeof(SessionController)))
 				{
 					var terms = dataStore.Engine.Terms.Values.ToHashSet();
 					Meta metaResult;
@@ -616,7 +614,7 @@ namespace knowledgeMANAGER.Services.Core.Controllers
 
 			try
 			{
-				if (SessionManager.CheckRequestParameters(sessionId, out dataStore, out errorMessage, typeof(SessionController)))
+				if (SessionManager.CheckRequestParameters(sessionId, ref dataStore, ref errorMessage, typeof(SessionController)))
 				{
 					var terms = dataStore.Engine.Terms.Values.ToHashSet();
 					Meta metaResult;
@@ -670,7 +668,7 @@ namespace knowledgeMANAGER.Services.Core.Controllers
 
 			try
 			{
-				if (SessionManager.CheckRequestParameters(sessionId, out dataStore, out errorMessage, typeof(SessionController)))
+				if (SessionManager.CheckRequestParameters(sessionId, ref dataStore, ref errorMessage, typeof(SessionController)))
 				{
 					var terms = dataStore.Engine.Terms.Values.ToHashSet();
 					Meta metaResult;
@@ -721,7 +719,7 @@ namespace knowledgeMANAGER.Services.Core.Controllers
 
 			try
 			{
-				if (SessionManager.CheckRequestParameters(sessionId, out dataStore, out errorMessage, typeof(SessionController)))
+				if (SessionManager.CheckRequestParameters(sessionId, ref dataStore, ref errorMessage, typeof(SessionController)))
 				{
 					var terms = dataStore.Engine.Terms.Values.ToHashSet();
 					var inconsistentTerms = new HashSet<Term>();
@@ -756,7 +754,7 @@ namespace knowledgeMANAGER.Services.Core.Controllers
 
 			try
 			{
-				if (SessionManager.CheckRequestParameters(sessionId, out dataStore, out errorMessage, typeof(SessionController)))
+				if (SessionManager.CheckRequestParameters(sessionId, ref dataStore, ref errorMessage, typeof(SessionController)))
 				{
 					var terms = dataStore.Engine.Terms.Values.ToHashSet();
 					Meta metaResult;
@@ -810,7 +808,7 @@ namespace knowledgeMANAGER.Services.Core.Controllers
 
 			try
 			{
-				if (SessionManager.CheckRequestParameters(sessionId, out dataStore, out errorMessage, typeof(SessionController)))
+				if (SessionManager.CheckRequestParameters(sessionId, ref dataStore, ref errorMessage, typeof(SessionController)))
 				{
 					var semanticOrg = dataStore.Engine.SemanticItemFromName("organizational", true);
 					var organizationalTerms = dataStore.Engine.SCM_GetAllTermsForRelationship_Type(semanticOrg);

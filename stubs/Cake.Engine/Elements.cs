@@ -1,0 +1,406 @@
+// Stand-in for the CAKE engine object model (assembly Cake.Engine): the elements the web
+// service reads and writes (terms, languages, semantics, relationships, users, metas), held in
+// memory by CAKEEngine. Only the members the callers use; written from the callers.
+using System;
+using System.Collections.Generic;
+using System.Linq;
+using Cake.Engine.Enums;
+using Newtonsoft.Json;
+
+namespace Cake.Engine.Enums
+{
+    public enum CAKEElementState
+    {
+        New,
+        Saved,
+        Modified,
+        Deleted,
+        deleted = Deleted,
+        Removed,
+        Eliminated
+    }
+
+    public enum SemanticType
+    {
+        Class,
+        Cluster,
+        Relationship
+    }
+}
+
+namespace Cake.Engine
+{
+    public enum TermStatus
+    {
+        None,
+        Draft,
+        InReview,
+        inReview = InReview,
+        Accepted,
+        Approved,
+        Verified,
+        Rejected,
+        Reported,
+        Translated,
+        OutOfDate,
+        notReady
+    }
+
+    public enum Permission
+    {
+        None = 0,
+        read = 1,
+        edit = 2,
+        translator = 4,
+        user = 8,
+        admin = 16,
+        FullPermissions = 32
+    }
+
+    /// <summary>Dictionary of engine elements keyed by internal code.</summary>
+    public class CakeIntegerDictionary<T> : Dictionary<int, T>
+    {
+    }
+
+    /// <summary>Base of every stored element: code, state and owning engine.</summary>
+    public class CMElement
+    {
+        public int InternalCode { get; set; }
+
+        public CAKEElementState State { get; set; }
+
+        [JsonIgnore]
+        public CAKEEngine Engine { get; set; }
+
+        public bool Save()
+        {
+            return Save(true);
+        }
+
+        public bool Save(bool incremental)
+        {
+            if (State == CAKEElementState.New || State == CAKEElementState.Modified)
+                State = CAKEElementState.Saved;
+            return true;
+        }
+
+        public bool Save(bool incremental, System.Data.IDbTransaction transaction)
+        {
+            return Save(incremental);
+        }
+    }
+
+    public class Term_Tag : CMElement
+    {
+        public string Name { get; set; }
+
+        public string NameFormat => Name;
+
+        public string Description { get; set; }
+
+        public string DescriptionFormat => Description ?? Name;
+
+        public string Comments { get; set; }
+
+        [JsonIgnore]
+        public IEnumerable<Term_Tag> SortedTermTagChildren => Enumerable.Empty<Term_Tag>();
+
+        public override string ToString()
+        {
+            return Name;
+        }
+    }
+
+    public class Language : CMElement
+    {
+        public int JC
+        {
+            get { return InternalCode; }
+            set { InternalCode = value; }
+        }
+
+        public string WordLanguage { get; set; }
+
+        public string Name => WordLanguage;
+
+        public string NameFormat => WordLanguage;
+
+        public string TwoLetterISORegion { get; set; }
+
+        public string TwoLetterLanguage { get; set; }
+
+        public string Comments { get; set; }
+
+        [JsonIgnore]
+        public Language GenericLanguage_Simple { get; set; }
+
+        public bool IsChild => GenericLanguage_Simple != null && GenericLanguage_Simple != this;
+
+        public bool IsParent => Engine != null && Engine.Languages.Values.Any(l => l != this && l.GenericLanguage_Simple == this);
+
+        [JsonIgnore]
+        public IEnumerable<Language> SortedLanguageChildren => Engine?.Languages.Values.Where(l => l != this && l.GenericLanguage_Simple == this).OrderBy(l => l.WordLanguage);
+
+        public string TwoLetterISORegionName()
+        {
+            return TwoLetterISORegion;
+        }
+
+        public List<Term> Terms()
+        {
+            return Engine.Terms.Values.Where(t => t.Language == this && t.State != CAKEElementState.Deleted).ToList();
+        }
+
+        public override string ToString()
+        {
+            return WordLanguage;
+        }
+    }
+
+    public class Artifact : CMElement
+    {
+        public string Name { get; set; }
+
+        public int SavedTimes { get; private set; }
+
+        public bool SaveIncremental()
+        {
+            SavedTimes++;
+            return Save(true);
+        }
+    }
+
+    public class Meta : CMElement
+    {
+        public string TagAsString { get; set; }
+
+        public string ValueAsString { get; set; }
+
+        [JsonIgnore]
+        public Artifact Artifact { get; set; }
+
+        [JsonIgnore]
+        public Term Owner { get; set; }
+
+        public bool Delete()
+        {
+            State = CAKEElementState.Deleted;
+            return Owner != null && Owner.Metas.Remove(this);
+        }
+    }
+
+    public class Term : CMElement
+    {
+        internal readonly Dictionary<Language, Term> Translations = new Dictionary<Language, Term>();
+        internal readonly List<Meta> Metas = new List<Meta>();
+
+        public string Name { get; set; }
+
+        public string NormalizedName => Name;
+
+        public string NormalizedNameFormat => Name;
+
+        public string ScopeNote { get; set; }
+
+        public string ScopeNoteB { get; set; }
+
+        public string FreeText { get; set; }
+
+        public string FreeTextB { get; set; }
+
+        public string HistoryNote { get; set; }
+
+        public string Sources { get; set; }
+
+        public string Acc_Alias { get; set; }
+
+        public string Acc_Key { get; set; }
+
+        public string Acc_ShpCode { get; set; }
+
+        public string ClassificationCode { get; set; }
+
+        public Language Language { get; set; }
+
+        public Term_Tag Kind { get; set; }
+
+        public string TermTagDescriptionFormat => Kind?.DescriptionFormat;
+
+        public TermStatus Status { get; set; }
+
+        public bool IsSynonym { get; set; }
+
+        public bool IsVariabilityTerm { get; set; }
+
+        [JsonIgnore]
+        public List<SemanticItem> Clusters { get; } = new List<SemanticItem>();
+
+        [JsonIgnore]
+        public Term TranslationInPivot { get; internal set; }
+
+        public bool IsPivotLanguage()
+        {
+            return Engine != null && Language == Engine.PivotLanguage;
+        }
+
+        public Term GetTranslationTerm(Language language)
+        {
+            if (language == null)
+                return null;
+            if (language == Language)
+                return this;
+            Term pivot = IsPivotLanguage() ? this : TranslationInPivot;
+            if (pivot == null)
+                return null;
+            if (language == pivot.Language)
+                return pivot;
+            return pivot.Translations.TryGetValue(language, out Term translation) ? translation : null;
+        }
+
+        public IEnumerable<Meta> GetMetasOfThisTerm()
+        {
+            return Metas.ToList();
+        }
+
+        public Meta CreateSimpleMetaInThisTerm(string tag, string value, bool save)
+        {
+            var meta = new Meta { TagAsString = tag, ValueAsString = value, Owner = this, Engine = Engine, Artifact = Engine?.DomainArtifact, InternalCode = Engine?.NextCode() ?? 0 };
+            Metas.Add(meta);
+            if (save)
+                meta.Artifact?.SaveIncremental();
+            return meta;
+        }
+
+        /// <summary>A translation must not stand in the language of the term it translates.</summary>
+        public bool CheckLanguageConsistency()
+        {
+            if (IsPivotLanguage())
+                return Translations.All(p => p.Value.Language == p.Key && p.Key != Language);
+            return TranslationInPivot == null || TranslationInPivot.Language != Language;
+        }
+
+        public bool IsRoot(SemanticItem semantic)
+        {
+            return Engine.IsRootIn(this, semantic);
+        }
+
+        public bool get_IsRoot(SemanticItem semantic)
+        {
+            return IsRoot(semantic);
+        }
+
+        public override string ToString()
+        {
+            return Name;
+        }
+    }
+
+    public class SemanticItem : Term
+    {
+        public string NameFormat => Name;
+
+        public string Description
+        {
+            get { return ScopeNote; }
+            set { ScopeNote = value; }
+        }
+
+        public SemanticType Type { get; set; }
+
+        public string RoleA { get; set; }
+
+        public string RoleB { get; set; }
+
+        public string RoleAbreviationA { get; set; }
+
+        public string RoleAbreviationB { get; set; }
+
+        public bool IsSymmetrical { get; set; }
+
+        public bool ReflexiveAllowed { get; set; }
+
+        public bool LoopsAllowed { get; set; }
+
+        public bool TransitiveAllowed { get; set; }
+
+        public bool IsRotatedConcept { get; set; }
+
+        public byte DefaultPonderation { get; set; }
+
+        public int KmCode { get; set; }
+
+        [JsonIgnore]
+        public SemanticItem Parent { get; set; }
+
+        [JsonIgnore]
+        public IEnumerable<SemanticItem> SortedSemanticChildren => Engine?.Semantics.Values.Where(s => s.Parent == this && s.State != CAKEElementState.Deleted).OrderBy(s => s.Name);
+    }
+
+    /// <summary>The node of a term inside the graph of one semantic.</summary>
+    public class KE
+    {
+        public int InternalCode { get; set; }
+
+        public Term Term { get; set; }
+
+        [JsonIgnore]
+        public SemanticItem Semantic { get; set; }
+    }
+
+    /// <summary>A relationship of one semantic from A to B (in hierarchies A is the parent).</summary>
+    public class RSHP : CMElement
+    {
+        public SemanticItem Semantic { get; set; }
+
+        public KE A { get; set; }
+
+        public KE B { get; set; }
+
+        public string Role { get; set; }
+    }
+
+    public class User : CMElement
+    {
+        public string Name { get; set; }
+
+        public string Login { get; set; }
+
+        [JsonIgnore]
+        public string Password { get; set; }
+
+        public Permission Permission { get; set; }
+
+        [JsonIgnore]
+        public List<Language> Languages { get; } = new List<Language>();
+    }
+
+    public class Affix { }
+
+    public class Pattern { }
+
+    public class Qualification { }
+
+    public static class PermisionExTensions
+    {
+        /// <summary>Permission named by a role text, else the default.</summary>
+        public static Permission GetExpectedPermissionPermission_Smart(string role, Permission defaultPermission)
+        {
+            if (!string.IsNullOrWhiteSpace(role) && Enum.TryParse(role.Trim(), true, out Permission permission))
+                return permission;
+            return defaultPermission;
+        }
+    }
+
+    public class BuiltInRules
+    {
+        public bool IMO_User2Languages(User user, List<Language> languages)
+        {
+            if (user == null)
+                return false;
+            user.Languages.Clear();
+            user.Languages.AddRange(languages.Where(l => l != null).Distinct());
+            user.State = CAKEElementState.Modified;
+            return true;
+        }
+    }
+}
