@@ -78,6 +78,7 @@ namespace Cake.Engine
         public CAKEEngine(string pivotLanguage = "English", string pivotTwoLetters = "GB")
         {
             DomainArtifact = new Artifact { Name = "Domain", Engine = this, InternalCode = NextCode() };
+            PivotLanguage = WorkingLanguage = AddLanguage(pivotLanguage, pivotTwoLetters);
             Semantics_AntonymType = AddSemantic("antonymy", "opposite of", "opposite of");
             Semantics_AssociationType = AddSemantic("association", "associated to", "associated to");
             Semantics_Acc_MetadataCatalog = AddSemantic("metadata", "contains", "is contained by");
@@ -93,7 +94,6 @@ namespace Cake.Engine
             NounType = AddTermTag("Noun");
             Unclassified_NounType = AddTermTag("Unclassified");
             StopWordType = AddTermTag("StopWord");
-            PivotLanguage = WorkingLanguage = AddLanguage(pivotLanguage, pivotTwoLetters);
         }
 
         public int NextCode()
@@ -108,7 +108,7 @@ namespace Cake.Engine
 
         private SemanticItem AddSemantic(string name, string roleA, string roleB)
         {
-            var semantic = new SemanticItem { Name = name, RoleA = roleA, RoleB = roleB, Type = SemanticType.Relationship, Engine = this, InternalCode = NextCode(), State = CAKEElementState.Saved };
+            var semantic = new SemanticItem { Name = name, RoleA = roleA, RoleB = roleB, Type = SemanticType.Relationship, Language = PivotLanguage, Engine = this, InternalCode = NextCode(), State = CAKEElementState.Saved };
             Semantics[semantic.InternalCode] = semantic;
             return semantic;
         }

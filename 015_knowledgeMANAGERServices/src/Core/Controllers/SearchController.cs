@@ -212,9 +212,9 @@ namespace knowledgeMANAGER.Services.Core.Controllers
                             new
                             {
                                 term = new TreeInfo("term", "list", terms?.ToList<object>(), dataStore),
-                                cluster = new TreeInfo("cluster", "list", semantics?.ToList<object>()),
+                                cluster = new TreeInfo("cluster", "list", semantics?.ToList<object>(), dataStore),
                                 tag = new TreeInfo("tag", "list", termtags?.ToList<object>()),
-                                relationship = new TreeInfo("relationship", "list", relationships?.ToList<object>()),
+                                relationship = new TreeInfo("relationship", "list", relationships?.ToList<object>(), dataStore),
                                 language = new TreeInfo("language", "list", languages?.ToList<object>())
                             });
                 }
