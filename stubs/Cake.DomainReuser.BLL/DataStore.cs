@@ -205,7 +205,7 @@ namespace Cake.DomainReuser.BLL
             deletedSemantics = new List<SemanticItem>();
             foreach (var semantic in semantics)
             {
-                if (semantic == null || semantic.State == CAKEElementState.Saved && semantic.InternalCode <= Engine.Semantics_NegationType.InternalCode)
+                if (semantic == null || semantic.InternalCode <= Engine.Semantics_NegationType.InternalCode)
                 {
                     errorMessage = semantic == null ? "No " + propertyName : semantic.Name + " is built in";
                     return false;

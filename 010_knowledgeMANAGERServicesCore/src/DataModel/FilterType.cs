@@ -8,6 +8,8 @@ namespace knowledgeMANAGER.Services.Core.DataModel
         Custom,
         LastWeek,
         LastMonth,
-        LastYear
+        LastYear,
+        All,
+        Disabled
     }
 }
