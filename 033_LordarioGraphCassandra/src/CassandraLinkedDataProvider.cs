@@ -382,6 +382,79 @@ namespace Lordario.Graph.Cassandra
             batch.First().Append(session.GetTable<graph_invdatadomains>(keyspace: keyspace).Where(x => x.datarole == roleName && x.domain == conceptName).Delete());
         }
 
+        public void AddDifferentFrom(string instanceAName, string instanceBName)
+        {
+            // Stored in both directions like sameAs.
+            batch.Last().Append(session.GetTable<graph_differentFrom>(keyspace: keyspace).Insert(new graph_differentFrom { source = instanceAName, destination = instanceBName }));
+            batch.Last().Append(session.GetTable<graph_differentFrom>(keyspace: keyspace).Insert(new graph_differentFrom { source = instanceBName, destination = instanceAName }));
+        }
+
+        public void RemoveDifferentFrom(string instanceAName, string instanceBName)
+        {
+            batch.First().Append(session.GetTable<graph_differentFrom>(keyspace: keyspace).Where(x => x.source == instanceAName && x.destination == instanceBName).Delete());
+            batch.First().Append(session.GetTable<graph_differentFrom>(keyspace: keyspace).Where(x => x.source == instanceBName && x.destination == instanceAName).Delete());
+        }
+
+        /// <summary>
+        /// Equivalence is kept as subsumption both ways, so the sub/super tables answer for it.
+        /// </summary>
+        public void AddEquivalentConcepts(string conceptCName, string conceptDName)
+        {
+            AddSubsumption(conceptCName, conceptDName);
+            AddSubsumption(conceptDName, conceptCName);
+        }
+
+        public void AddEquivalentRoles(string roleCName, string roleDName)
+        {
+            AddRoleInclusion(roleCName, roleDName);
+            AddRoleInclusion(roleDName, roleCName);
+        }
+
+        public void RemoveEquivalentRoles(string roleCName, string roleDName)
+        {
+            RemoveRoleInclusion(roleCName, roleDName);
+            RemoveRoleInclusion(roleDName, roleCName);
+        }
+
+        public void AddEquivalentDataRoles(string roleCName, string roleDName)
+        {
+            AddDataRoleInclusion(roleCName, roleDName);
+            AddDataRoleInclusion(roleDName, roleCName);
+        }
+
+        public void RemoveEquivalentDataRoles(string roleCName, string roleDName)
+        {
+            RemoveDataRoleInclusion(roleCName, roleDName);
+            RemoveDataRoleInclusion(roleDName, roleCName);
+        }
+
+        /// <summary>
+        /// Disjointness is symmetric, so each pair is stored under both of its members.
+        /// </summary>
+        public void AddDisjointConcepts(string conceptCName, string conceptDName)
+        {
+            batch.Last().Append(session.GetTable<graph_disjointconcepts>(keyspace: keyspace).Insert(new graph_disjointconcepts { concept = conceptCName, disjoint = conceptDName }));
+            batch.Last().Append(session.GetTable<graph_disjointconcepts>(keyspace: keyspace).Insert(new graph_disjointconcepts { concept = conceptDName, disjoint = conceptCName }));
+        }
+
+        public void RemoveDisjointConcepts(string conceptCName, string conceptDName)
+        {
+            batch.First().Append(session.GetTable<graph_disjointconcepts>(keyspace: keyspace).Where(x => x.concept == conceptCName && x.disjoint == conceptDName).Delete());
+            batch.First().Append(session.GetTable<graph_disjointconcepts>(keyspace: keyspace).Where(x => x.concept == conceptDName && x.disjoint == conceptCName).Delete());
+        }
+
+        public void AddDisjointRoles(string roleCName, string roleDName)
+        {
+            batch.Last().Append(session.GetTable<graph_disjointroles>(keyspace: keyspace).Insert(new graph_disjointroles { role = roleCName, disjoint = roleDName }));
+            batch.Last().Append(session.GetTable<graph_disjointroles>(keyspace: keyspace).Insert(new graph_disjointroles { role = roleDName, disjoint = roleCName }));
+        }
+
+        public void AddDisjointDataRoles(string roleCName, string roleDName)
+        {
+            batch.Last().Append(session.GetTable<graph_disjointdataroles>(keyspace: keyspace).Insert(new graph_disjointdataroles { datarole = roleCName, disjoint = roleDName }));
+            batch.Last().Append(session.GetTable<graph_disjointdataroles>(keyspace: keyspace).Insert(new graph_disjointdataroles { datarole = roleDName, disjoint = roleCName }));
+        }
+
 
         /// <summary>
         /// The session passed to the constructor is disposed here, so it must not be used by other

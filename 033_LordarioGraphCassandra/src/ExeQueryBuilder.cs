@@ -939,6 +939,33 @@ namespace Lordario.Graph.Cassandra
 			return null;
 		}
 
+		/// <summary>
+		/// A concept atom on a variable restricts the variable to the concept's instances; on a
+		/// named instance it becomes a deferred test like a relation between constants.
+		/// </summary>
+		public override object Visit(SwrlInstance e)
+		{
+			if (!(e.C is Atomic)) {
+				NotImplemented();
+				return null;
+			}
+			var cid = (e.C as Atomic).id;
+			if (e.I is SwrlIVar) {
+				var ivar = (e.I as SwrlIVar).VAR;
+				allVarNames.Add(ivar);
+				if (!nodes.ContainsKey(ivar)) {
+					nodes.Add(ivar, new HashSet<INode>());
+				}
+				nodes[ivar].Add(new InstanceOfConcept(cid));
+			} else {
+				var iname = (e.I as SwrlIVal).I;
+				tests.Add(
+					() =>
+						(from x in cldp.InstancesOf where x.concept == cid && x.instance == iname select x).Take(1).Count().Execute() > 0);
+			}
+			return null;
+		}
+
 		public override object Visit(SwrlSameAs e)
 		{
 			NotImplemented();

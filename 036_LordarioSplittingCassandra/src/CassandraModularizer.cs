@@ -9,6 +9,8 @@ using Cassandra.Data.Linq;
 using CassandraUtils;
 
 using System.Threading;
+// Lordario.CNL.DL has a String node of its own; String here is System.String
+using String = System.String;
 
 namespace Lordario.Splitting.Cassandra {
     public class CassandraModularizer: Modularizer {

@@ -1,0 +1,41 @@
+using System.Linq;
+using Cassandra.Data.Linq;
+using Lordario.CNL.DL;
+using Lordario.Splitting.Cassandra;
+using Xunit;
+
+namespace Lordario.Tests
+{
+    public class ModuleTests
+    {
+        static ScriptLine[] Lines(params string[] lines)
+        {
+            return lines.Select(l => new ScriptLine(l)).ToArray();
+        }
+
+        [Fact]
+        public void ModulesAreStoredSplitAndDeleted()
+        {
+            var session = Backend.NewSession();
+            var modules = new CassandraModularizer(session, session.Keyspace);
+            modules.Begin();
+            modules.Insert(Lines("cat ⊑ animal", "mouse ⊑ animal", "cat(_Tom)", "likes(_Tom, _Jerry)", "Annotations: _Tom comment 'grey'."), false);
+            modules.Apply(true, false);
+
+            var module = modules.GetModule(new[] { "I:_Tom" }, LocalityKind.BOT, 0, true, true, false).Select(l => l.Logic());
+            Assert.Equal(new[] { "cat(_Tom)", "cat ⊑ animal" }, module);
+            // a radius of 1 takes in the statements reaching other local instances too
+            Assert.Contains("likes(_Tom, _Jerry)", modules.GetModule(new[] { "I:_Tom" }, LocalityKind.BOT, 1, true, true, false).Select(l => l.Logic()));
+            Assert.Equal(5, modules.GetEverything().Count());
+            Assert.Equal(new[] { "Annotations: x." }, modules.GetNewAnnotationsSet(new[] { "Annotations: _Tom comment 'grey'.", "Annotations: x." }));
+
+            modules.Begin();
+            modules.Delete(Lines("cat ⊑ animal"), false);
+            modules.Apply(true, false);
+
+            Assert.Equal(new[] { "cat(_Tom)" }, modules.GetModule(new[] { "I:_Tom" }, LocalityKind.BOT, 0, true, true, false).Select(l => l.Logic()));
+            Assert.Equal(4, modules.GetEverything().Count());
+            Assert.Equal(0, session.GetTable<module_lock>(null, session.Keyspace).Count().Execute());
+        }
+    }
+}
