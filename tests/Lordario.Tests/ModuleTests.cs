@@ -37,5 +37,34 @@ namespace Lordario.Tests
             Assert.Equal(4, modules.GetEverything().Count());
             Assert.Equal(0, session.GetTable<module_lock>(null, session.Keyspace).Count().Execute());
         }
+
+        [Fact]
+        public void NamespacedModuleLeavesOtherNamespacesOut()
+        {
+            var session = Backend.NewSession();
+            var modules = new CassandraModularizer(session, session.Keyspace);
+            modules.Begin();
+            modules.Insert(Lines("cat ⊑ animal", "cat(_Tom[zoo])", "likes(_Tom[zoo], _Rex[farm])"), true);
+            modules.Apply(false, false);
+
+            var module = modules.GetModule(new[] { "I:_Tom[zoo]" }, LocalityKind.BOT, 1, false, true, true).Select(l => l.Logic());
+
+            Assert.Equal(new[] { "cat(_Tom[zoo])", "cat ⊑ animal" }, module);
+        }
+
+        [Fact]
+        public void TopModuleTakesWhatLimitsItsSignature()
+        {
+            var session = Backend.NewSession();
+            var modules = new CassandraModularizer(session, session.Keyspace);
+            modules.Begin();
+            modules.Insert(Lines("cat ⊑ animal", "dog ⊑ animal", "animal ⊑ thing", "cat ⊓ dog ⊑ ⊥"), false);
+            modules.Apply(false, false);
+
+            var module = modules.GetModule(new[] { "C:animal" }, LocalityKind.TOP, 0, false, true, false).Select(l => l.Logic());
+
+            // statements whose right side limits animal, and the disjointness every ⊤-module takes
+            Assert.Equal(new[] { "cat ⊑ animal", "cat ⊓ dog ⊑ ⊥", "dog ⊑ animal" }, module.OrderBy(l => l, System.StringComparer.Ordinal));
+        }
     }
 }
