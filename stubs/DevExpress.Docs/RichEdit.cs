@@ -285,11 +285,18 @@ namespace DevExpress.XtraRichEdit.API.Native
         {
             int start = Clamp(range.Start.Value);
             int end = Math.Min(range.End.Value, Entries.Count - 1);
+            // The new text takes the format of the first replaced character.
+            CharFormat format = start < end && !Entries[start].IsParagraphMark ? Entries[start].Format : null;
             for (int i = end - 1; i >= start; i--) {
                 if (!Entries[i].IsCellEnd)
                     RemoveAt(i);
             }
-            return InsertText(new DocumentPosition(this, start), text);
+            DocumentRange inserted = InsertText(new DocumentPosition(this, start), text);
+            if (format != null) {
+                for (int i = inserted.Start.Value; i < inserted.End.Value; i++)
+                    Entries[i].Format = format.Clone();
+            }
+            return inserted;
         }
 
         public CharacterProperties BeginUpdateCharacters(DocumentRange range)
