@@ -78,11 +78,6 @@ namespace DevExpress.XtraRichEdit.API.Native
         {
             return Value;
         }
-
-        public override string ToString()
-        {
-            return Value.ToString();
-        }
     }
 
     public class DocumentRange
@@ -96,8 +91,6 @@ namespace DevExpress.XtraRichEdit.API.Native
         public DocumentPosition Start { get; }
 
         public DocumentPosition End { get; }
-
-        public int Length => End.Value - Start.Value;
     }
 
     /// <summary>Character format of one character; null members take the defaults.</summary>
@@ -354,7 +347,6 @@ namespace DevExpress.XtraRichEdit.API.Native
     {
         internal float PageWidth = 8.5f * 300, PageHeight = 11 * 300;
         internal float MarginLeft = 300, MarginRight = 300, MarginTop = 300, MarginBottom = 300;
-        internal readonly List<Table> TableList = new List<Table>();
         internal readonly List<AbstractNumberingList> AbstractLists = new List<AbstractNumberingList>();
         internal readonly List<NumberingList> Lists = new List<NumberingList>();
 
@@ -386,11 +378,9 @@ namespace DevExpress.XtraRichEdit.API.Native
         {
             return Header;
         }
-
-        public void EndUpdateHeader(SubDocument header) { }
     }
 
-    public class SectionCollection : IEnumerable<Section>
+    public class SectionCollection
     {
         private readonly List<Section> sections;
 
@@ -400,12 +390,6 @@ namespace DevExpress.XtraRichEdit.API.Native
         }
 
         public Section this[int index] => sections[index];
-
-        public int Count => sections.Count;
-
-        public IEnumerator<Section> GetEnumerator() => sections.GetEnumerator();
-
-        IEnumerator IEnumerable.GetEnumerator() => GetEnumerator();
     }
 
     public class DocumentImageSource
@@ -451,10 +435,6 @@ namespace DevExpress.XtraRichEdit.API.Native
             shapes.Add(shape);
             return shape;
         }
-
-        public int Count => shapes.Count;
-
-        public Shape this[int index] => shapes[index];
 
         public IEnumerator<Shape> GetEnumerator() => shapes.GetEnumerator();
 
@@ -526,10 +506,6 @@ namespace DevExpress.XtraRichEdit.API.Native
             this.document = document;
         }
 
-        public AbstractNumberingList this[int index] => document.AbstractLists[index];
-
-        public int Count => document.AbstractLists.Count;
-
         public AbstractNumberingList Add()
         {
             AbstractNumberingList list = new AbstractNumberingList(document.AbstractLists.Count);
@@ -546,10 +522,6 @@ namespace DevExpress.XtraRichEdit.API.Native
         {
             this.document = document;
         }
-
-        public NumberingList this[int index] => document.Lists[index];
-
-        public int Count => document.Lists.Count;
 
         /// <summary>A list instance of the abstract list at <paramref name="abstractNumberingListIndex"/>.</summary>
         public NumberingList Add(int abstractNumberingListIndex)

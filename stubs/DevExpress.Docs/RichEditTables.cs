@@ -8,7 +8,7 @@ using System.Linq;
 
 namespace DevExpress.XtraRichEdit.API.Native
 {
-    public class TableCollection : IEnumerable<Table>
+    public class TableCollection
     {
         private readonly Document document;
 
@@ -16,10 +16,6 @@ namespace DevExpress.XtraRichEdit.API.Native
         {
             this.document = document;
         }
-
-        public Table this[int index] => document.TableList[index];
-
-        public int Count => document.TableList.Count;
 
         /// <summary>Puts an empty table before the paragraph at the position (splitting it when the position is inside it).</summary>
         public Table Create(DocumentPosition position, int rowCount, int columnCount)
@@ -34,13 +30,8 @@ namespace DevExpress.XtraRichEdit.API.Native
             for (int r = 0; r < rowCount; r++)
                 added.AddRange(table.NewRow(columnCount, document.Entries[at].Format));
             document.InsertEntries(at, added);
-            document.TableList.Add(table);
             return table;
         }
-
-        public IEnumerator<Table> GetEnumerator() => document.TableList.GetEnumerator();
-
-        IEnumerator IEnumerable.GetEnumerator() => GetEnumerator();
     }
 
     public class Table
@@ -110,10 +101,6 @@ namespace DevExpress.XtraRichEdit.API.Native
         public TableRow this[int index] => table.RowList[index];
 
         public int Count => table.RowList.Count;
-
-        public TableRow First => table.RowList.First();
-
-        public TableRow Last => table.RowList.Last();
 
         /// <summary>Adds an empty row under the last one, with as many cells.</summary>
         public TableRow Append()

@@ -248,8 +248,6 @@ namespace DevExpress.Spreadsheet
             return new Formatting(this);
         }
 
-        public void EndUpdateFormatting(Formatting formatting) { }
-
         /// <summary>Lines between the cells of the range (not around it).</summary>
         public void SetInsideBorders(Color color, BorderLineStyle style)
         {
@@ -313,12 +311,6 @@ namespace DevExpress.Spreadsheet
         {
             XValue = value;
         }
-
-        public bool IsEmpty => XValue.IsBlank;
-
-        public string TextValue => XValue.IsText ? XValue.GetText() : null;
-
-        public double NumericValue => XValue.IsNumber ? XValue.GetNumber() : 0;
 
         public static CellValue FromObject(object value)
         {
@@ -506,8 +498,6 @@ namespace DevExpress.Spreadsheet
 
         public Column this[string columnLetter] => new Column(worksheet, worksheet.Sheet.Column(columnLetter));
 
-        public Column this[int index] => new Column(worksheet, worksheet.Sheet.Column(index + 1));
-
         /// <summary>Fits the widths of the columns from first to last to their contents.</summary>
         public void AutoFit(int first, int last)
         {
@@ -532,14 +522,6 @@ namespace DevExpress.Spreadsheet
                 return new SpreadsheetImageSource(stream.ToArray());
             }
         }
-
-        public static SpreadsheetImageSource FromStream(Stream stream)
-        {
-            using (MemoryStream copy = new MemoryStream()) {
-                stream.CopyTo(copy);
-                return new SpreadsheetImageSource(copy.ToArray());
-            }
-        }
     }
 
     public class Picture
@@ -550,8 +532,6 @@ namespace DevExpress.Spreadsheet
         {
             XPicture = picture;
         }
-
-        public string Name => XPicture.Name;
     }
 
     public class PictureCollection
@@ -562,8 +542,6 @@ namespace DevExpress.Spreadsheet
         {
             this.worksheet = worksheet;
         }
-
-        public int Count => worksheet.Sheet.Pictures.Count;
 
         /// <summary>Places the image with its top left corner on the cell, at its own size.</summary>
         public Picture AddPicture(SpreadsheetImageSource source, Cell topLeftCell)
