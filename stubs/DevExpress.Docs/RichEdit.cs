@@ -93,7 +93,7 @@ namespace DevExpress.XtraRichEdit.API.Native
         public DocumentPosition End { get; }
     }
 
-    /// <summary>Character format of one character; null members take the defaults.</summary>
+    /// <summary>Character format of one character.</summary>
     internal class CharFormat
     {
         internal bool Bold;
@@ -273,7 +273,7 @@ namespace DevExpress.XtraRichEdit.API.Native
             return InsertText(CreatePosition(Entries.Count), text);
         }
 
-        /// <summary>Puts the text in place of the range's text; paragraph and cell ends inside it stay.</summary>
+        /// <summary>Puts the text in place of the range's text; table cell ends inside it stay.</summary>
         public DocumentRange Replace(DocumentRange range, string text)
         {
             int start = Clamp(range.Start.Value);
