@@ -46,10 +46,7 @@ namespace Cake.EngineManagement
             return true;
         }
     }
-}
 
-namespace Cake.Services.Core.DataModel
-{
     public class BaseCakeSession
     {
         public static EngineConnectionManager EngineConnectionManager { get; } = new EngineConnectionManager();
@@ -62,7 +59,10 @@ namespace Cake.Services.Core.DataModel
 
         public CAKEEngine Engine => DataStore?.Engine;
     }
+}
 
+namespace Cake.Services.Core.DataModel
+{
     /// <summary>A client session: its settings, its licence client and, once connected, its data store.</summary>
     public class ServiceSession : BaseCakeSession
     {

@@ -20,6 +20,7 @@ namespace Cake.DomainReuser.BLL
             Languages = new LanguagesRepository(engine);
             Semantics = new GrammaticalsRepository(engine);
             TermTags = new TermTagsRepository(engine);
+            Indexer = new Cake.Indexer.Indexer(engine);
         }
 
         public CAKEEngine Engine { get; }
@@ -35,6 +36,8 @@ namespace Cake.DomainReuser.BLL
         public GrammaticalsRepository Semantic => Semantics;
 
         public TermTagsRepository TermTags { get; }
+
+        public Cake.Indexer.Indexer Indexer { get; }
     }
 
     /// <summary>One row of a term's relationships: the semantic, the role and the terms on the other side.</summary>
@@ -326,17 +329,6 @@ namespace Cake.DomainReuser.BLL
             externalUser = true;
             return false;
         }
-    }
-
-    public class Ontology_Baseline : CMElement
-    {
-        public string BaselineName { get; set; }
-
-        public DateTime CreationDate { get; set; }
-
-        public string Comments { get; set; }
-
-        public bool IsMajor { get; set; }
     }
 }
 

@@ -12,7 +12,10 @@ namespace Cake.Engine
 {
     public class CAKEEngine
     {
-        private int lastCode;
+        /// <summary>The pivot language's code, which the callers know; the other codes come after it.</summary>
+        public const int PivotLanguageJC = 99;
+
+        private int lastCode = PivotLanguageJC;
         private readonly List<RSHP> rshps = new List<RSHP>();
         private readonly Dictionary<Tuple<Term, SemanticItem>, KE> kes = new Dictionary<Tuple<Term, SemanticItem>, KE>();
 
@@ -42,6 +45,12 @@ namespace Cake.Engine
 
         public CakeIntegerDictionary<Term_Tag> TermTags { get; } = new CakeIntegerDictionary<Term_Tag>();
 
+        public CakeIntegerDictionary<ArtifactType> ArtifactTypes { get; } = new CakeIntegerDictionary<ArtifactType>();
+
+        public CakeIntegerDictionary<Artifact> Artifacts { get; } = new CakeIntegerDictionary<Artifact>();
+
+        public CakeIntegerDictionary<Suggestion> Suggestions { get; } = new CakeIntegerDictionary<Suggestion>();
+
         public Language PivotLanguage { get; set; }
 
         public Language WorkingLanguage { get; set; }
@@ -63,6 +72,7 @@ namespace Cake.Engine
         public SemanticItem Semantics_Acc_MetadataCatalog { get; }
         public SemanticItem Semantics_Dependency { get; }
         public SemanticItem Semantics_GeneralizationSpecialization { get; }
+        public SemanticItem Semantics_Hierarchy => Semantics_GeneralizationSpecialization;
         public SemanticItem Semantics_Acc_MetadataInstances { get; }
         public SemanticItem Semantics_EquivalenceType { get; }
         public SemanticItem Semantics_Thesaurus { get; }
@@ -79,6 +89,9 @@ namespace Cake.Engine
         {
             DomainArtifact = new Artifact { Name = "Domain", Engine = this, InternalCode = NextCode() };
             PivotLanguage = WorkingLanguage = AddLanguage(pivotLanguage, pivotTwoLetters);
+            Languages.Remove(PivotLanguage.JC);
+            PivotLanguage.JC = PivotLanguageJC;
+            Languages[PivotLanguageJC] = PivotLanguage;
             Semantics_AntonymType = AddSemantic("antonymy", "opposite of", "opposite of");
             Semantics_AssociationType = AddSemantic("association", "associated to", "associated to");
             Semantics_Acc_MetadataCatalog = AddSemantic("metadata", "contains", "is contained by");
@@ -189,6 +202,117 @@ namespace Cake.Engine
             ActiveUser = UserFromLoginOrName(login, name);
         }
 
+        #region Artifacts
+
+        public ArtifactType ArtifactTypeFromName(string name, bool ignoreCase)
+        {
+            return ArtifactTypes.Values.FirstOrDefault(t => string.Compare(t.Name, name, ignoreCase) == 0);
+        }
+
+        public ArtifactType GetOrCreateAnArtifactType(int jc, string name)
+        {
+            if (!ArtifactTypes.TryGetValue(jc, out ArtifactType type))
+            {
+                type = new ArtifactType { Engine = this, JC = jc, Name = name };
+                type.Save(false);
+            }
+            return type;
+        }
+
+        /// <summary>Loads the artifacts of the type from the database: the in-memory engine holds them all already.</summary>
+        public void LoadArtifacts(ArtifactType artifactType, bool withMetas, bool withRSHPs, bool reload)
+        {
+        }
+
+        /// <summary>The artifact of the code; the in-memory engine has no database to load a missing one from (null).</summary>
+        public Artifact GetOrLoadArtifact(int code, string name, bool withMetas, bool withRSHPs)
+        {
+            Artifacts.TryGetValue(code, out Artifact artifact);
+            return artifact;
+        }
+
+        /// <summary>The artifact holding the translations into the language (made on first use).</summary>
+        public Artifact GetOrCreateCreateLanguageContentArtifact(Language language)
+        {
+            if (language == null)
+                return null;
+            ArtifactType type = ArtifactTypeFromName("LanguageContent", false) ?? new ArtifactType(this, "LanguageContent");
+            type.Save(false);
+            Artifact artifact = Artifacts.Values.FirstOrDefault(a => a.ArtifactType == type && a.Language == language);
+            if (artifact == null)
+            {
+                artifact = new Artifact(this, language.WordLanguage, type, null, null, language);
+                artifact.Save(false);
+            }
+            artifact.RSHPs.Clear();
+            artifact.RSHPs.AddRange(Terms.Values.Where(t => t.Language == language && t.TranslationInPivot != null)
+                .Select(t => new RSHP { Semantic = Semantics_Translation, A = GetOrCreateKE(t.TranslationInPivot, Semantics_Translation), B = GetOrCreateKE(t, Semantics_Translation), Engine = this }));
+            return artifact;
+        }
+
+        /// <summary>Closes the engine's database connection: the in-memory engine holds none, its data stays.</summary>
+        public void Dispose(bool disposing)
+        {
+        }
+
+        #endregion
+
+        #region Baselines
+
+        private readonly CakeIntegerDictionary<Cake.DomainReuser.BLL.Ontology_Baseline> baselines = new CakeIntegerDictionary<Cake.DomainReuser.BLL.Ontology_Baseline>();
+
+        /// <summary>A baseline: the terms as they stand now, kept under a new code.</summary>
+        public bool CM_CreateBaseline(string name, string comments, bool isMajor, bool forceNewLightBaseline, string createdBy, bool metrics,
+            ref System.Diagnostics.Stopwatch swHelpMethods, ref System.Diagnostics.Stopwatch swMethods, ref int principalOwlBaselineId, ref string errorMessage, ref Cake.DomainReuser.BLL.Ontology_Baseline baseline)
+        {
+            if (baselines.Values.Any(b => string.Compare(b.BaselineName, name, true) == 0))
+            {
+                errorMessage = "There is already a baseline named " + name;
+                return false;
+            }
+            swMethods.Start();
+            baseline = new Cake.DomainReuser.BLL.Ontology_Baseline
+            {
+                BaselineName = name, Comments = comments, IsMajor = isMajor, CreatedBy = createdBy, CreationDate = DateTime.Now,
+                Engine = this, InternalCode = NextCode(), State = CAKEElementState.Saved,
+                Elements = Terms.Values.Where(t => t.State != CAKEElementState.Deleted).Select(CMElementSnapshot.Of).ToList()
+            };
+            baselines[baseline.InternalCode] = baseline;
+            swMethods.Stop();
+            return true;
+        }
+
+        public Cake.DomainReuser.BLL.Ontology_Baseline BaselineFromCode(int code)
+        {
+            baselines.TryGetValue(code, out var baseline);
+            return baseline;
+        }
+
+        /// <summary>
+        /// The terms added, removed and changed since the baseline. The in-memory engine keeps a
+        /// baseline as a copy of its terms, not as an engine: baselineEngine stays as given.
+        /// </summary>
+        public bool CM_Diff(int baselineCode, ref ChangesOnCMElements differences, ref CAKEEngine baselineEngine, ref string errorMessage)
+        {
+            var baseline = BaselineFromCode(baselineCode);
+            if (baseline == null)
+            {
+                errorMessage = "No baseline with code " + baselineCode;
+                return false;
+            }
+            var then = baseline.Elements.ToDictionary(e => e.InternalCode);
+            var now = Terms.Values.Where(t => t.State != CAKEElementState.Deleted).Select(CMElementSnapshot.Of).ToDictionary(e => e.InternalCode);
+            differences = new ChangesOnCMElements
+            {
+                Added = now.Values.Where(e => !then.ContainsKey(e.InternalCode)).ToList(),
+                Removed = then.Values.Where(e => !now.ContainsKey(e.InternalCode)).ToList(),
+                Modified = now.Values.Where(e => then.TryGetValue(e.InternalCode, out var old) && !old.Equals(e)).ToList()
+            };
+            return true;
+        }
+
+        #endregion
+
         #region Look-ups
 
         public Language LanguageFromJC(int jc)
@@ -230,6 +354,11 @@ namespace Cake.Engine
             return user;
         }
 
+        public User UserFromLoginOrName(string loginOrName)
+        {
+            return UserFromLoginOrName(loginOrName, loginOrName);
+        }
+
         public User UserFromLoginOrName(string login, string name)
         {
             return Users.Values.FirstOrDefault(u => u.State != CAKEElementState.Removed && (string.Compare(u.Login, login, true) == 0 || string.Compare(u.Name, name, true) == 0));
@@ -262,13 +391,18 @@ namespace Cake.Engine
             return Term_TagFromCode(code);
         }
 
-        public List<Language> GetLanguagesAvailableForUser(User user, bool editablesOnly)
+        public HashSet<Language> GetLanguagesAvailableForUser(User user, bool editablesOnly)
         {
             if (user == null)
-                return new List<Language>();
+                return new HashSet<Language>();
             if (user.Permission == Permission.admin || user.Permission == Permission.FullPermissions)
-                return Languages.Values.ToList();
-            return user.Languages.ToList();
+                return Languages.Values.ToHashSet();
+            return user.Languages.ToHashSet();
+        }
+
+        public Dictionary<User, HashSet<Language>> GetAllUser2Languages()
+        {
+            return Users.Values.Where(u => u.State != CAKEElementState.Removed).ToDictionary(u => u, u => GetLanguagesAvailableForUser(u, false));
         }
 
         #endregion
@@ -303,6 +437,11 @@ namespace Cake.Engine
         public IEnumerable<RSHP> RSHPs(SemanticItem semantic)
         {
             return rshps.Where(r => r.Semantic == semantic && r.State != CAKEElementState.Deleted).ToList();
+        }
+
+        public int TotalNumOfRSHPsInEngine()
+        {
+            return rshps.Count(r => r.State != CAKEElementState.Deleted);
         }
 
         public IEnumerable<RSHP> RSHPsOfTerm(Term term)

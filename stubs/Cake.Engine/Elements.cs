@@ -20,6 +20,19 @@ namespace Cake.Engine.Enums
         Eliminated
     }
 
+    /// <summary>Kinds of artifact the callers name by number.</summary>
+    public enum ArtifactTypes
+    {
+        OntologyStatNode = 700000
+    }
+
+    public enum SuggestionStatus
+    {
+        Pending,
+        Accepted,
+        Rejected
+    }
+
     public enum SemanticType
     {
         Class,
@@ -77,7 +90,7 @@ namespace Cake.Engine
             return Save(true);
         }
 
-        public bool Save(bool incremental)
+        public virtual bool Save(bool incremental)
         {
             if (State == CAKEElementState.New || State == CAKEElementState.Modified)
                 State = CAKEElementState.Saved;
@@ -146,6 +159,8 @@ namespace Cake.Engine
             return TwoLetterISORegion;
         }
 
+        public int TermsCount => Terms().Count;
+
         public List<Term> Terms()
         {
             return Engine.Terms.Values.Where(t => t.Language == this && t.State != CAKEElementState.Deleted).ToList();
@@ -157,9 +172,68 @@ namespace Cake.Engine
         }
     }
 
+    public class ArtifactType : CMElement
+    {
+        public ArtifactType()
+        {
+        }
+
+        public ArtifactType(CAKEEngine engine, string name)
+        {
+            Engine = engine;
+            Name = name;
+            InternalCode = engine.NextCode();
+        }
+
+        public int JC
+        {
+            get { return InternalCode; }
+            set { InternalCode = value; }
+        }
+
+        public string Name { get; set; }
+
+        /// <summary>Saving puts the type into the engine.</summary>
+        public override bool Save(bool incremental)
+        {
+            if (Engine != null)
+                Engine.ArtifactTypes[JC] = this;
+            return base.Save(incremental);
+        }
+    }
+
     public class Artifact : CMElement
     {
+        public Artifact()
+        {
+        }
+
+        public Artifact(CAKEEngine engine, string name, ArtifactType artifactType, Artifact parent, string codeInSource, Language language)
+        {
+            Engine = engine;
+            Name = name;
+            ArtifactType = artifactType;
+            CodeInSource = codeInSource;
+            Language = language;
+            InternalCode = engine.NextCode();
+        }
+
         public string Name { get; set; }
+
+        public string CodeInSource { get; set; }
+
+        [JsonIgnore]
+        public ArtifactType ArtifactType { get; set; }
+
+        [JsonIgnore]
+        public Language Language { get; set; }
+
+        [JsonIgnore]
+        public List<Meta> MetaProperties { get; } = new List<Meta>();
+
+        /// <summary>The relationships the artifact holds (a language content artifact: its translations).</summary>
+        [JsonIgnore]
+        public List<RSHP> RSHPs { get; } = new List<RSHP>();
 
         public int SavedTimes { get; private set; }
 
@@ -168,10 +242,34 @@ namespace Cake.Engine
             SavedTimes++;
             return Save(true);
         }
+
+        /// <summary>Saving puts the artifact into the engine; its deleted metas go.</summary>
+        public override bool Save(bool incremental)
+        {
+            MetaProperties.RemoveAll(m => m.State == CAKEElementState.Deleted);
+            if (Engine != null && this != Engine.DomainArtifact)
+                Engine.Artifacts[InternalCode] = this;
+            return base.Save(incremental);
+        }
     }
 
     public class Meta : CMElement
     {
+        public Meta()
+        {
+        }
+
+        /// <summary>A meta of the artifact, tagged.</summary>
+        public Meta(Artifact artifact, bool isNew, string tag, string value)
+        {
+            Artifact = artifact;
+            Engine = artifact.Engine;
+            TagAsString = tag;
+            ValueAsString = value;
+            InternalCode = Engine?.NextCode() ?? 0;
+            artifact.MetaProperties.Add(this);
+        }
+
         public string TagAsString { get; set; }
 
         public string ValueAsString { get; set; }
@@ -185,8 +283,18 @@ namespace Cake.Engine
         public bool Delete()
         {
             State = CAKEElementState.Deleted;
+            Artifact?.MetaProperties.Remove(this);
             return Owner != null && Owner.Metas.Remove(this);
         }
+    }
+
+    public class Suggestion : CMElement
+    {
+        public Term Term1 { get; set; }
+
+        public Term Term2 { get; set; }
+
+        public SuggestionStatus Status { get; set; }
     }
 
     public class Term : CMElement
@@ -257,18 +365,39 @@ namespace Cake.Engine
             return pivot.Translations.TryGetValue(language, out Term translation) ? translation : null;
         }
 
-        public IEnumerable<Meta> GetMetasOfThisTerm()
+        public IEnumerable<Meta> GetMetasOfThisTerm(bool load = true)
         {
             return Metas.ToList();
         }
 
-        public Meta CreateSimpleMetaInThisTerm(string tag, string value, bool save)
+        /// <summary>A head term: other terms are its synonyms.</summary>
+        public bool IsHead => Engine != null && Engine.RSHPs(Engine.Semantics_EquivalenceType).Any(r => r.A.Term == this);
+
+        /// <summary>The relationships of the term, of the semantic (of any when null).</summary>
+        public List<RSHP> GetRSHPsWhereInvolved(SemanticItem semantic)
+        {
+            return Engine.RSHPsOfTerm(this).Where(r => semantic == null || r.Semantic == semantic).ToList();
+        }
+
+        /// <summary>The terms right above this one in the semantic's hierarchy.</summary>
+        public HashSet<Term> GetAscendantsForSemantic(SemanticItem semantic)
+        {
+            return Engine.RSHPs(semantic).Where(r => r.B.Term == this).Select(r => r.A.Term).ToHashSet();
+        }
+
+        public Meta CreateSimpleMetaInThisTerm(string tag, string value, bool save = true, bool incremental = true)
         {
             var meta = new Meta { TagAsString = tag, ValueAsString = value, Owner = this, Engine = Engine, Artifact = Engine?.DomainArtifact, InternalCode = Engine?.NextCode() ?? 0 };
             Metas.Add(meta);
             if (save)
                 meta.Artifact?.SaveIncremental();
             return meta;
+        }
+
+        /// <summary>The main term the synonym stands for (the term itself when it is no synonym).</summary>
+        public Term FirstHeadTerm(Artifact artifact = null)
+        {
+            return Engine?.RSHPs(Engine.Semantics_EquivalenceType).FirstOrDefault(r => r.B.Term == this)?.A.Term ?? this;
         }
 
         /// <summary>A translation must not stand in the language of the term it translates.</summary>
@@ -355,6 +484,9 @@ namespace Cake.Engine
         public KE A { get; set; }
 
         public KE B { get; set; }
+
+        [JsonIgnore]
+        public IEnumerable<KE> KEs => new[] { A, B };
 
         public string Role { get; set; }
     }

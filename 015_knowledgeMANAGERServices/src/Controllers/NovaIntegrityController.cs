@@ -8,6 +8,7 @@ using knowledgeMANAGER.Services.Properties;
 using knowledgeMANAGER.Services.Services;
 using Microsoft.AspNetCore.Mvc;
 using Nova.Integrity;
+using NovaIntegrityManager = knowledgeMANAGER.Services.Core.Managers.NovaIntegrityManager;
 using Newtonsoft.Json;
 using SRL.Mappings.Statistics.Enums;
 using System;

@@ -2,6 +2,7 @@ using knowledgeMANAGER.Services.Services;
 using knowledgeMANAGER.Services.Core.Managers;
 using knowledgeMANAGER.Services.Core.DataModel;
 using Nova.Integrity;
+using NovaIntegrityManager = knowledgeMANAGER.Services.Core.Managers.NovaIntegrityManager;
 
 using System.Collections.Generic;
 
