@@ -66,6 +66,12 @@ namespace Cake.Tests
             return (response.StatusCode, response.Content.ReadAsStringAsync().Result);
         }
 
+        public (HttpStatusCode status, string text) Delete(string path)
+        {
+            var response = client.DeleteAsync(path).Result;
+            return (response.StatusCode, response.Content.ReadAsStringAsync().Result);
+        }
+
         public JToken GetJson(string path)
         {
             var (status, text) = Get(path);
