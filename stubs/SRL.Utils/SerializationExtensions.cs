@@ -39,20 +39,21 @@ namespace SRL.Utils
             }
         }
 
+        /// <summary>The object of the JSON text; a text with members T lacks is refused (the callers tell the shapes of stored values apart by this).</summary>
         public static T Deserialize<T>(this string json)
         {
-            return JsonConvert.DeserializeObject<T>(json);
+            return JsonConvert.DeserializeObject<T>(json, new JsonSerializerSettings { MissingMemberHandling = MissingMemberHandling.Error });
         }
 
         /// <summary>
-        /// For an interface or abstract T the text names its type ($type), which must be one of
-        /// T's implementations.
+        /// As above; for an interface or abstract T the text names its type ($type), which must be
+        /// one of T's implementations.
         /// </summary>
         public static T Deserialize<T>(this string json, bool compressed)
         {
             if (!typeof(T).IsInterface && !typeof(T).IsAbstract)
-                return JsonConvert.DeserializeObject<T>(json);
-            return JsonConvert.DeserializeObject<T>(json, new JsonSerializerSettings { TypeNameHandling = TypeNameHandling.Auto, SerializationBinder = new ImplementationBinder(typeof(T)) });
+                return json.Deserialize<T>();
+            return JsonConvert.DeserializeObject<T>(json, new JsonSerializerSettings { MissingMemberHandling = MissingMemberHandling.Error, TypeNameHandling = TypeNameHandling.Auto, SerializationBinder = new ImplementationBinder(typeof(T)) });
         }
 
         private class ImplementationBinder : DefaultSerializationBinder

@@ -24,9 +24,8 @@ namespace knowledgeMANAGER.Services.Core.Managers
         {
             _dataStore = dataStore;
             // Custom tests are stored in the ConversationTests folder under the application base
-            // directory; BaseDirectory normally ends with a separator, so plain concatenation
-            // gives a valid path.
-            _testManager = new Nova.Integrity.NovaIntegrityManager(dataStore.Engine, dataStore.Indexer, AppContext.BaseDirectory + customTestFolder);
+            // directory (which ends with a separator in some hosts and not in others).
+            _testManager = new Nova.Integrity.NovaIntegrityManager(dataStore.Engine, dataStore.Indexer, System.IO.Path.Combine(AppContext.BaseDirectory, customTestFolder));
         }
 
         public List<TestResultsDTO> CalculateAllIntegrityTests(IntegrityFilter filter)
