@@ -277,7 +277,7 @@ namespace Cake.DomainReuser.BLL
         }
     }
 
-    public class UsersRepository
+    public partial class UsersRepository
     {
         public UsersRepository(CAKEEngine engine)
         {

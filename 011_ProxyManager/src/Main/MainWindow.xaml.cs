@@ -42,7 +42,7 @@ namespace ProxyManager.Main
             
             // Runs before the user controls are built because its out message is handed to the
             // directory-rules control's Init below.
-            ValidationSystemManager.ReadConfigurations(out var siteHealthyMessage);
+            ActiveDirectoryIntegration.ValidationSystemManager.ReadConfigurations(out var siteHealthyMessage);
             
             _configurationControl = new ServiceConfigurationUserControl(this);
             _servicesViewUserControl = new ServicesViewUserControl(this);

@@ -9,8 +9,7 @@ using System.Windows;
 using ProxyManager.ActiveDirectoryIntegration;
 using ProxyManager.Bll;
 using ProxyManager.ServiceConfiguration;
-using ProxyManager.Login.LoginManager.ViewModel;
-using ProxyManager.ServicesView.ViewModel;
+using ProxyManager.ServicesView;
 using ProxyManager.Login;
 using Core.Windows.Constants;
 using Cake.ConnectionFactory.Proxy.Library;
@@ -22,7 +21,6 @@ using Core.Windows.Service;
 using Trc.Windows;
 using Cake.ConnectionFactory.Proxy.Library.Configuration.Settings;
 using DevExpress.Xpf.WindowsUI;
-using ProxyManager.ActiveDirectoryIntegration.ViewModel;
 using ProxyManager.Login.LoginManager;
 using SortOrder = DevExpress.Xpf.Grid.SortOrder;
 

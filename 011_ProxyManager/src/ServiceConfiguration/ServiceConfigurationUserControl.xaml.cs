@@ -32,7 +32,7 @@ using System.Windows.Threading;
 using Cake.ConnectionFactory;
 using Cake.Utilities;
 using Cake.ConnectionFactory.Enums;
-using static Cake.ConnectionFactory.Proxy.Library.Configuration.Settings;
+using Cake.ConnectionFactory.Proxy.Library.Configuration.Settings;
 
 namespace ProxyManager.ServiceConfiguration
 {
