@@ -50,6 +50,12 @@ namespace ProxyManager.Main
             _activeDirectoryIntegrationUserControl = new ActiveDirectoryIntegrationUserControl();
             
             _activeDirectoryIntegrationUserControl.Init(siteHealthyMessage);
+            // The rules page binds none of its commands: the ribbon's rule buttons run them.
+            AddADRule.Command = _activeDirectoryIntegrationUserControl.ViewModel.AddRuleCommand;
+            EditADRule.Command = _activeDirectoryIntegrationUserControl.ViewModel.EditRuleCommand;
+            DeleteADRule.Command = _activeDirectoryIntegrationUserControl.ViewModel.DeleteRuleCommand;
+            SaveADRules.Command = _activeDirectoryIntegrationUserControl.ViewModel.SaveCommand;
+            RefreshADRules.Command = _activeDirectoryIntegrationUserControl.ViewModel.RefreshCommand;
             
             ViewModel.LoginManagementPageView = new PageViewItem
             {
