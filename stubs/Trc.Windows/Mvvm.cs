@@ -66,6 +66,12 @@ namespace Trc.Windows.MVVM.ViewModels
         protected void OnPropertyChanged(string propertyName)
         {
             _hasChanged = true;
+            RaisePropertyChanged(propertyName);
+        }
+
+        /// <summary>Notifies a change the view model made itself (such as its validation error), which HasChanged doesn't count.</summary>
+        internal void RaisePropertyChanged(string propertyName)
+        {
             PropertyChanged?.Invoke(this, new PropertyChangedEventArgs(propertyName));
         }
 
@@ -90,7 +96,7 @@ namespace Trc.Windows.MVVM.ViewModels
         /// <summary>Raises the change of every public property once the view has filled the view model.</summary>
         public void OnViewModelInitialized()
         {
-            OnPropertyChanged(string.Empty);
+            RaisePropertyChanged(string.Empty);
             _hasChanged = false;
         }
     }
@@ -111,7 +117,7 @@ namespace Trc.Windows.MVVM.ViewModels
             protected set
             {
                 _error = value;
-                OnPropertyChanged(nameof(Error));
+                RaisePropertyChanged(nameof(Error));
             }
         }
 

@@ -108,6 +108,17 @@ namespace ProxyManager.Tests
         }
 
         [Fact]
+        public void RefusesANewServiceUnderATakenName()
+        {
+            string error = string.Empty;
+            Assert.NotNull(ServicesControllerBL.CreateProxyService("ProxyF", "Proxy F", MariaDbSettings(28006), ref error));
+
+            Assert.Null(ServicesControllerBL.CreateProxyService("ProxyF", "Proxy F again", MariaDbSettings(28007), ref error));
+            Assert.Equal("A service named ProxyF already exists.", error);
+            Assert.Equal("28006", ServicesControllerBL.GetProxySettingsFromService(ServicesControllerBL.GetProxyServices().Single(), ref error).DeploymentSettings.Port);
+        }
+
+        [Fact]
         public void TestsTheDatabaseConnectionOfAServiceConfiguration()
         {
             string error = string.Empty;
