@@ -1,6 +1,6 @@
 // Stand-in for the maker's utilities library (assembly Cake.Utilities): the V15 log, the CAKE
-// database connection data and its connection types, as the web service (015) and the integrity
-// tests (009) call them. Written from the callers.
+// database connection data, as the web service (015), the integrity tests (009) and ProxyManager
+// (011) call them. Written from the callers.
 using System;
 using Cake.Engine;
 
@@ -20,6 +20,16 @@ namespace Cake.Utilities
         {
             GenericLog.GetInstance().WriteException(exception);
         }
+
+        public void WriteEntry(string entry)
+        {
+            lock (instance)
+            {
+                string path = System.IO.Path.Combine(AppDomain.CurrentDomain.BaseDirectory, "Log", "LogV15.log");
+                System.IO.Directory.CreateDirectory(System.IO.Path.GetDirectoryName(path));
+                System.IO.File.AppendAllText(path, string.Format("{0:u} {1}{2}", DateTime.Now, entry, Environment.NewLine));
+            }
+        }
     }
 
     /// <summary>Where and how to reach the CAKE database.</summary>
@@ -31,14 +41,5 @@ namespace Cake.Utilities
         public string User { get; set; }
         public string Password { get; set; }
         public bool UseWindowsAuthentication { get; set; }
-    }
-}
-
-namespace Cake.ConnectionFactory.Enums
-{
-    public enum CAKEDBConnectionType
-    {
-        SqlServer,
-        Oracle
     }
 }

@@ -42,7 +42,7 @@ namespace ProxyManager.Main
             
             // Runs before the user controls are built because its out message is handed to the
             // directory-rules control's Init below.
-            ValidationSystemManager.ReadConfigurations(out var siteHealthyMessage);
+            ActiveDirectoryIntegration.ValidationSystemManager.ReadConfigurations(out var siteHealthyMessage);
             
             _configurationControl = new ServiceConfigurationUserControl(this);
             _servicesViewUserControl = new ServicesViewUserControl(this);
@@ -50,6 +50,12 @@ namespace ProxyManager.Main
             _activeDirectoryIntegrationUserControl = new ActiveDirectoryIntegrationUserControl();
             
             _activeDirectoryIntegrationUserControl.Init(siteHealthyMessage);
+            // The rules page binds none of its commands: the ribbon's rule buttons run them.
+            AddADRule.Command = _activeDirectoryIntegrationUserControl.ViewModel.AddRuleCommand;
+            EditADRule.Command = _activeDirectoryIntegrationUserControl.ViewModel.EditRuleCommand;
+            DeleteADRule.Command = _activeDirectoryIntegrationUserControl.ViewModel.DeleteRuleCommand;
+            SaveADRules.Command = _activeDirectoryIntegrationUserControl.ViewModel.SaveCommand;
+            RefreshADRules.Command = _activeDirectoryIntegrationUserControl.ViewModel.RefreshCommand;
             
             ViewModel.LoginManagementPageView = new PageViewItem
             {
