@@ -41,7 +41,7 @@ namespace Cake.DomainReuser.BLL
     }
 
     /// <summary>One row of a term's relationships: the semantic, the role and the terms on the other side.</summary>
-    public class RelationshipsByRole
+    public class RelationshipsTreeListViewItem
     {
         public SemanticItem Semantic { get; set; }
 
@@ -92,9 +92,9 @@ namespace Cake.DomainReuser.BLL
         }
 
         /// <summary>The term's relationships grouped by semantic and by the role the other terms play.</summary>
-        public List<RelationshipsByRole> GetSortedRelationshipsByRole(Term term, bool excludeDeleted)
+        public List<RelationshipsTreeListViewItem> GetSortedRelationshipsByRole(Term term, bool excludeDeleted)
         {
-            var rows = new List<RelationshipsByRole>();
+            var rows = new List<RelationshipsTreeListViewItem>();
             foreach (var group in Engine.RSHPsOfTerm(term).Where(r => r.Semantic != Engine.Semantics_Translation)
                 .Select(r => r.A.Term == term
                     ? new { r.Semantic, Role = r.Semantic.RoleA, Other = r.B.Term }
@@ -102,7 +102,7 @@ namespace Cake.DomainReuser.BLL
                 .Where(x => !excludeDeleted || x.Other.State != CAKEElementState.Deleted)
                 .GroupBy(x => new { x.Semantic, x.Role }))
             {
-                rows.Add(new RelationshipsByRole { Semantic = group.Key.Semantic, Category = group.Key.Role, Terms = group.Select(x => x.Other).ToHashSet() });
+                rows.Add(new RelationshipsTreeListViewItem { Semantic = group.Key.Semantic, Category = group.Key.Role, Terms = group.Select(x => x.Other).ToHashSet() });
             }
             return rows.OrderBy(r => r.Semantic.Name).ThenBy(r => r.Category).ToList();
         }
@@ -334,7 +334,7 @@ namespace Cake.DomainReuser.BLL
 
 namespace Cake.ThesaurusLibrary.BLL
 {
-    public class ThesaurusRepository
+    public partial class ThesaurusRepository
     {
         public ThesaurusRepository(CAKEEngine engine)
         {

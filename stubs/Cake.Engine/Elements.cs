@@ -124,7 +124,7 @@ namespace Cake.Engine
         }
     }
 
-    public class Language : CMElement
+    public partial class Language : CMElement
     {
         public int JC
         {
@@ -297,7 +297,7 @@ namespace Cake.Engine
         public SuggestionStatus Status { get; set; }
     }
 
-    public class Term : CMElement
+    public partial class Term : CMElement
     {
         internal readonly Dictionary<Language, Term> Translations = new Dictionary<Language, Term>();
         internal readonly List<Meta> Metas = new List<Meta>();
@@ -373,10 +373,13 @@ namespace Cake.Engine
         /// <summary>A head term: other terms are its synonyms.</summary>
         public bool IsHead => Engine != null && Engine.RSHPs(Engine.Semantics_EquivalenceType).Any(r => r.A.Term == this);
 
-        /// <summary>The relationships of the term, of the semantic (of any when null).</summary>
-        public List<RSHP> GetRSHPsWhereInvolved(SemanticItem semantic)
+        /// <summary>The relationships of the term, of the semantic (of any when null), by code.</summary>
+        public CakeIntegerDictionary<RSHP> GetRSHPsWhereInvolved(SemanticItem semantic)
         {
-            return Engine.RSHPsOfTerm(this).Where(r => semantic == null || r.Semantic == semantic).ToList();
+            var result = new CakeIntegerDictionary<RSHP>();
+            foreach (var rshp in Engine.RSHPsOfTerm(this).Where(r => semantic == null || r.Semantic == semantic))
+                result[rshp.InternalCode] = rshp;
+            return result;
         }
 
         /// <summary>The terms right above this one in the semantic's hierarchy.</summary>
@@ -466,7 +469,7 @@ namespace Cake.Engine
     }
 
     /// <summary>The node of a term inside the graph of one semantic.</summary>
-    public class KE
+    public partial class KE
     {
         public int InternalCode { get; set; }
 
@@ -477,7 +480,7 @@ namespace Cake.Engine
     }
 
     /// <summary>A relationship of one semantic from A to B (in hierarchies A is the parent).</summary>
-    public class RSHP : CMElement
+    public partial class RSHP : CMElement
     {
         public SemanticItem Semantic { get; set; }
 
@@ -486,7 +489,7 @@ namespace Cake.Engine
         public KE B { get; set; }
 
         [JsonIgnore]
-        public IEnumerable<KE> KEs => new[] { A, B };
+        public List<KE> KEs => new List<KE> { A, B };
 
         public string Role { get; set; }
     }

@@ -59,6 +59,13 @@ namespace Cake.Tests
             return (response.StatusCode, response.Content.ReadAsStringAsync().Result);
         }
 
+        public byte[] GetBytes(string path)
+        {
+            var response = client.GetAsync(path).Result;
+            Assert.True(response.StatusCode == HttpStatusCode.OK, path + ": " + response.StatusCode);
+            return response.Content.ReadAsByteArrayAsync().Result;
+        }
+
         public (HttpStatusCode status, string text) Post(string path, object body)
         {
             var content = new StringContent(JsonConvert.SerializeObject(body), Encoding.UTF8, "application/json");

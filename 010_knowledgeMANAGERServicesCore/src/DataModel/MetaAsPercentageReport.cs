@@ -46,7 +46,7 @@ namespace knowledgeMANAGER.Services.Core.DataModel
                             // Metas that fail to parse are dropped, as are those missing any of
                             // the four rationales.
                             var metasLieAs = term.GetMetasOfThisTerm(true)?
-                                              .Select(meta => TryParseJson<MetaAsQuestion>(meta.ValueAsString, schema, out MetaAsQuestion metaLieModel) ? metaLieModel : null)
+                                              .Select(meta => Utils.Utils.TryParseJson<MetaAsQuestion>(meta.ValueAsString, schema, out MetaAsQuestion metaLieModel) ? metaLieModel : null)
                                               .Where(meta => meta != null)
                                               .Where(meta => !(string.IsNullOrEmpty(meta.legislativeRationale) ||
                                                                string.IsNullOrEmpty(meta.lrRangeRationale) ||

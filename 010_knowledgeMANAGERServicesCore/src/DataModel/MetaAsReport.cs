@@ -44,7 +44,7 @@ namespace knowledgeMANAGER.Services.Core.DataModel
                             // Keeps only metas that parse and carry all four rationales, so every
                             // rationale added below is non-empty.
                             var metasLieAs = term.GetMetasOfThisTerm(true)?
-                                              .Select(meta => TryParseJson<MetaAsQuestion>(meta.ValueAsString, schema, out MetaAsQuestion metaLieModel) ? metaLieModel : null)
+                                              .Select(meta => Utils.Utils.TryParseJson<MetaAsQuestion>(meta.ValueAsString, schema, out MetaAsQuestion metaLieModel) ? metaLieModel : null)
                                               .Where(meta => meta != null)
                                               .Where(meta => !(string.IsNullOrEmpty(meta.legislativeRationale) ||
                                                                string.IsNullOrEmpty(meta.lrRangeRationale) ||

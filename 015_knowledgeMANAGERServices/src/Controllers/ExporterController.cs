@@ -760,7 +760,7 @@ namespace knowledgeMANAGER.Services.Controllers
                             using (RichEditDocumentServer wordProcessor = new RichEditDocumentServer()) {
                                 wordProcessor.LoadDocument(templateWord, DevExpress.XtraRichEdit.DocumentFormat.OpenXml);
                                 //get country flag
-                                string flag = System.IO.Path.Combine(Environment.CurrentDirectory, "wwwroot\\assets\\flags\\4x3\\", string.Format("{0}.svg", Cake.Engine.Extensions.TwoLetterISORegionName(curLanguage)));
+                                string flag = System.IO.Path.Combine(Environment.CurrentDirectory, "wwwroot", "assets", "flags", "4x3", string.Format("{0}.svg", Cake.Engine.Extensions.TwoLetterISORegionName(curLanguage)));
                                 if (System.IO.File.Exists(flag)) {
                                     var flagHeader = wordProcessor.Document.Sections[0].BeginUpdateHeader();
                                     DevExpress.XtraRichEdit.API.Native.Shape shape = flagHeader.Shapes.InsertPicture(flagHeader.Range.End, DevExpress.XtraRichEdit.API.Native.DocumentImageSource.FromImage(knowledgeMANAGER.Services.Core.Utils.Utils.ConvertSVGToImage(flag)));
@@ -985,7 +985,7 @@ namespace knowledgeMANAGER.Services.Controllers
                             using (RichEditDocumentServer wordProcessor = new RichEditDocumentServer()) {
                                 wordProcessor.LoadDocument(templateWord, DevExpress.XtraRichEdit.DocumentFormat.OpenXml);
                                 //get country flag
-                                string flag = System.IO.Path.Combine(Environment.CurrentDirectory, "wwwroot\\assets\\flags\\4x3\\", string.Format("{0}.svg", Cake.Engine.Extensions.TwoLetterISORegionName(actualLanguage)));
+                                string flag = System.IO.Path.Combine(Environment.CurrentDirectory, "wwwroot", "assets", "flags", "4x3", string.Format("{0}.svg", Cake.Engine.Extensions.TwoLetterISORegionName(actualLanguage)));
                                 if (System.IO.File.Exists(flag)) {
                                     var flagHeader = wordProcessor.Document.Sections[0].BeginUpdateHeader();
                                     DevExpress.XtraRichEdit.API.Native.Shape shape = flagHeader.Shapes.InsertPicture(flagHeader.Range.End, DevExpress.XtraRichEdit.API.Native.DocumentImageSource.FromImage(knowledgeMANAGER.Services.Core.Utils.Utils.ConvertSVGToImage(flag)));
