@@ -24,6 +24,7 @@ namespace FastColoredTextBoxNS
             _box.TextChanged += (s, e) => OnBoxTextChanged();
             _box.SelectionChanged += (s, e) => OnBoxSelectionChanged();
             _box.KeyPress += (s, e) => KeyPressed?.Invoke(this, e);
+            _box.KeyDown += (s, e) => OnKeyDown(e);
             _box.GotFocus += (s, e) => OnGotFocus(e);
             _box.LostFocus += (s, e) => OnLostFocus(e);
             _box.MouseClick += (s, e) => OnMouseClick(e);
@@ -45,6 +46,9 @@ namespace FastColoredTextBoxNS
         public event KeyPressEventHandler KeyPressed;
 
         internal RichTextBox Box => _box;
+
+        /// <summary>Set while a range is styled: the selection moves then, but neither it nor the text changes.</summary>
+        internal bool Styling;
 
         public override string Text
         {
@@ -100,6 +104,8 @@ namespace FastColoredTextBoxNS
 
         void OnBoxTextChanged()
         {
+            if (Styling)
+                return;
             var range = Range;
             TextChanged?.Invoke(this, new TextChangedEventArgs(range));
             _changed = range;
@@ -109,6 +115,8 @@ namespace FastColoredTextBoxNS
 
         void OnBoxSelectionChanged()
         {
+            if (Styling)
+                return;
             SelectionChanged?.Invoke(this, EventArgs.Empty);
             _selectionChanged = true;
             _delay.Stop();
@@ -142,6 +150,13 @@ namespace FastColoredTextBoxNS
             int first = _box.GetFirstCharIndexFromLine(place.iLine);
             return first < 0 ? _box.TextLength : Math.Min(first + place.iChar, _box.TextLength);
         }
+
+        public Place PositionToPlace(int pos) => PlaceOf(pos);
+
+        public int PlaceToPosition(Place place) => IndexOf(place);
+
+        /// <summary>The point of a place in client coordinates.</summary>
+        public Point PlaceToPoint(Place place) => _box.GetPositionFromCharIndex(IndexOf(place));
 
         /// <summary>Shows the find dialog: each Find selects the next match after the caret.</summary>
         public void ShowFindDialog()
@@ -273,9 +288,11 @@ namespace FastColoredTextBoxNS
                 return;
             var box = _tb.Box;
             int selStart = box.SelectionStart, selLength = box.SelectionLength;
+            _tb.Styling = true;
             box.Select(start, length);
             style.ApplyTo(box);
             box.Select(selStart, selLength);
+            _tb.Styling = false;
         }
     }
 
