@@ -176,13 +176,15 @@ namespace Drasatro
 
         /// <summary>
         /// Styles the whole text again: keywords, the module's words (in Lordario mode), the marked
-        /// words and, out of query mode, the sentences that the CNL core can't parse.
+        /// words and, out of query mode, the sentences that the CNL core can't parse. In query mode
+        /// the fixed start of the query keeps the style its owner gave it.
         /// </summary>
         public void HighlightAll()
         {
             if (tools == null)
                 return;
-            var all = Range;
+            int from = QueryMode ? Math.Min(MinEmptyPrefixLength, Text.Length) : 0;
+            var all = RangeOf(from, Text.Length - from);
             all.SetStyle(plainStyle);
             all.SetStyle(keywordStyle, WordsRegex(tools.GetAllKeywords()));
             if (IsLordarioMode && InModule != null)
