@@ -10,7 +10,7 @@ using Cake.Engine.Enums;
 
 namespace Cake.Engine
 {
-    public class CAKEEngine
+    public partial class CAKEEngine
     {
         /// <summary>The pivot language's code, which the callers know; the other codes come after it.</summary>
         public const int PivotLanguageJC = 99;

@@ -71,7 +71,7 @@ namespace Cake.Engine
     }
 
     /// <summary>Dictionary of engine elements keyed by internal code.</summary>
-    public class CakeIntegerDictionary<T> : Dictionary<int, T>
+    public partial class CakeIntegerDictionary<T> : Dictionary<int, T>
     {
     }
 
@@ -202,7 +202,7 @@ namespace Cake.Engine
         }
     }
 
-    public class Artifact : CMElement
+    public partial class Artifact : CMElement
     {
         public Artifact()
         {
@@ -297,7 +297,7 @@ namespace Cake.Engine
         public SuggestionStatus Status { get; set; }
     }
 
-    public class Term : CMElement
+    public partial class Term : CMElement
     {
         internal readonly Dictionary<Language, Term> Translations = new Dictionary<Language, Term>();
         internal readonly List<Meta> Metas = new List<Meta>();
@@ -424,7 +424,7 @@ namespace Cake.Engine
         }
     }
 
-    public class SemanticItem : Term
+    public partial class SemanticItem : Term
     {
         public string NameFormat => Name;
 
@@ -466,7 +466,7 @@ namespace Cake.Engine
     }
 
     /// <summary>The node of a term inside the graph of one semantic.</summary>
-    public class KE
+    public partial class KE
     {
         public int InternalCode { get; set; }
 
@@ -477,7 +477,7 @@ namespace Cake.Engine
     }
 
     /// <summary>A relationship of one semantic from A to B (in hierarchies A is the parent).</summary>
-    public class RSHP : CMElement
+    public partial class RSHP : CMElement
     {
         public SemanticItem Semantic { get; set; }
 
@@ -508,7 +508,7 @@ namespace Cake.Engine
 
     public class Affix { }
 
-    public class Pattern { }
+    public partial class Pattern { }
 
     public class Qualification { }
 

@@ -5,6 +5,7 @@ using Cake.Transformations.Utils;
 using Core.Logging;
 using SRL.ResourceShape;
 using SRL.Utils;
+using Strix;
 using System;
 using System.Collections.Generic;
 using System.Linq;
@@ -389,6 +390,7 @@ namespace Cake.Transformations.Transformations.Executable.Strix
 					}
 				}
 
+				ltlFormula = StrixClient.Run(Configuration.IPMachine, Configuration.PublicKeyRSAPath, partA, inputVariables, outputVariables);
 				//Parsing of the result
 				if (string.IsNullOrWhiteSpace(ltlFormula))
 				{
@@ -485,9 +487,9 @@ namespace Cake.Transformations.Transformations.Executable.Strix
 					{
 						//Check if the request is realizable
 						//Message given after ending the execution
+						executionResult = StrixClient.Run(Configuration.IPMachine, Configuration.PublicKeyRSAPath, ltlFormula, inputVariables, outputVariables);
 						string realizableBool = "\\b(REALIZABLE)\\b";
-						// executionResult is still empty at this point, so the pattern never
-						// matches and the bisection always runs.
+						// The bisection runs when Strix finds the whole specification not realizable.
 						if (string.IsNullOrEmpty(Regex.Match(executionResult, realizableBool, RegexOptions.None, TimeSpan.FromMilliseconds(500)).Value))
 						{
 							//Recursive call

@@ -1,0 +1,72 @@
+using System.Collections.Generic;
+using System.Linq;
+using Cake.Engine;
+using Cake.Indexer;
+using Cake.Transformations;
+using Cake.Transformations.Base;
+using Cake.Transformations.Transformations.LTL.Implementation;
+using Xunit;
+
+namespace CakeLibs.Tests
+{
+    public class TransformationTests
+    {
+        /// <summary>An engine knowing the words of the requirements: nouns, "is", "the", and the LTL words by their clusters.</summary>
+        internal static CAKEEngine RequirementsEngine()
+        {
+            var engine = new CAKEEngine();
+            foreach (string noun in new[] { "door", "window", "alarm", "light", "open", "on" })
+                engine.CreateTerm(noun, null, null);
+            engine.CreateTerm("is", null, engine.VerbToBEType);
+            engine.CreateTerm("the", null, engine.StopWordType);
+            engine.CreateTerm("if", null, null).Clusters.Add(engine.Semantics_LTL_State_Condition);
+            engine.CreateTerm("then", null, null).Clusters.Add(engine.Semantics_LTL_State_Action);
+            engine.CreateTerm("not", null, null).Clusters.Add(engine.Semantics_LTL_Unary_Operators_Negation);
+            engine.CreateTerm("or", null, null).Clusters.Add(engine.Semantics_LTL_Links_Or);
+            return engine;
+        }
+
+        [Fact]
+        public void Nlp2LtlTurnsRequirementsIntoFormulas()
+        {
+            CAKEEngine engine = RequirementsEngine();
+            var configuration = new LTLTransformationConfiguration(engine, "LTL", "requirements");
+            configuration.SetMode(Modes.Strix);
+            configuration.SetInputAsStrings(new[] { "If the door is open then the alarm is on.", "If the door is not open or the window is open then the light is on." });
+            TransformationBase transformation = Factory.CreateTransformation(configuration, new Indexer(engine));
+
+            List<string> formulas = transformation.RunForStrings(out string log, out IEnumerable<string> all).ToList();
+
+            Assert.Equal(new[] { "door_open -> alarm_on", "!door_open || window_open -> light_on" }, formulas);
+            Assert.True(configuration.GetInputAndOutputVariablesAsString(formulas[1], out string inputs, out string outputs));
+            Assert.Equal("door_open, window_open", inputs);
+            Assert.Equal("alarm_on, light_on", outputs);
+        }
+
+        [Fact]
+        public void StrixBisectionFindsTheUnrealizableRequirement()
+        {
+            var configuration = Factory.GetAllTransformations(null).OfType<StrixTransformationConfiguration>().Single();
+            configuration.SetIPMachine("127.0.0.1");
+            configuration.SetPublicKeyRSA("strix.pub");
+            configuration.SetInputAsString("G(door -> alarm) && G(window -> light) && G(door -> !alarm)");
+            configuration.InputLTLFormulaInputVariables = "door, window";
+            configuration.InputLTLFormulaOutputVariables = "alarm, light";
+
+            string result = Factory.CreateTransformation(configuration, null).RunForString(out string log, out IEnumerable<string> all);
+
+            Assert.Contains("The requirement  G(door -> !alarm) UNREALIZABLE", result);
+            Assert.Equal(string.Empty, log);
+        }
+
+        [Fact]
+        public void FactoryGivesEachTransformation()
+        {
+            CAKEEngine engine = RequirementsEngine();
+            List<TransformationConfigurationBase> configurations = Factory.GetAllTransformations(engine).ToList();
+
+            Assert.Equal(new[] { "LTL Transformation", "Strix Execution" }, configurations.Select(c => c.Name));
+            Assert.Equal(new[] { "LTLTransformation", "StrixTransformation" }, configurations.Select(c => Factory.CreateTransformation(c, new Indexer(engine)).GetType().Name));
+        }
+    }
+}
