@@ -30,8 +30,8 @@ namespace Quarinor.Licensing
         [DllImport("kernel32.dll", EntryPoint="GetDriveType")]
         private static extern uint GetDriveType(string lpRootPathName);
         
-        [DllImport("kernel32.dll", EntryPoint="GetVolumeInformation")]
-        private static extern bool GetVolumeInformation(string lpRootPathName, StringBuilder lpVolumeNameBuffer, int nVolumeNameSize, ref int lpVolumeSerialNumber, ref int lpMaximumComponentLength, ref int lpFileSystemFlags, StringBuilder lpFileSystemNameBuffer, int nFileSystemNameSize);
+        private static bool GetVolumeInformation(string lpRootPathName, StringBuilder lpVolumeNameBuffer, int nVolumeNameSize, ref int lpVolumeSerialNumber, ref int lpMaximumComponentLength, ref int lpFileSystemFlags, StringBuilder lpFileSystemNameBuffer, int nFileSystemNameSize)
+            => Kernel32.VolumeInformation.GetVolumeInformation(lpRootPathName, lpVolumeNameBuffer, nVolumeNameSize, ref lpVolumeSerialNumber, ref lpMaximumComponentLength, ref lpFileSystemFlags, lpFileSystemNameBuffer, nFileSystemNameSize);
         
         internal static string GetVolumeName(string strRootPath)
         {

@@ -7,7 +7,7 @@ using Cake.Engine;
 namespace Cake.Utilities
 {
     /// <summary>Log of the V15 layer: entries go to the engine log.</summary>
-    public class LogV15
+    public partial class LogV15
     {
         private static readonly LogV15 instance = new LogV15();
 
