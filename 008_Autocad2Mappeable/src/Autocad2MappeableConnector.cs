@@ -25,6 +25,8 @@ using System.IO;
 using System.Windows.Media;
 using Cake.BaseRepositoryConnectionManager;
 using ConstructorInfo = System.Reflection.ConstructorInfo;
+using Artifact = SRL.ResourceShape.Artifact;
+using ArtifactType = SRL.ResourceShape.ArtifactType;
 using ParameterInfo = System.Reflection.ParameterInfo;
 
 namespace Autocad2Mappeable
@@ -336,6 +338,7 @@ namespace Autocad2Mappeable
                         ConfiguredProject = project;
                     }
                     _DefaultContentManagerConfiguration = DefaultContentManagerConfiguration;
+                    result = error == null;
                 }
             }
             return result;

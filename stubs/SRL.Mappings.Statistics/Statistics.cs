@@ -22,21 +22,6 @@ namespace SRL.Mapping.Statistics.Interfaces
     }
 }
 
-namespace SRL.Mappings.Core
-{
-    /// <summary>An element kept in the engine under its code in the source.</summary>
-    public abstract class MappeableElement
-    {
-        public string CodeInSource { get; set; }
-
-        public string ME_Name { get; set; }
-
-        public string ME_Description { get; set; }
-
-        public abstract bool PERSIST_in_SAS(bool incremental, bool save, object transaction);
-    }
-}
-
 namespace SRL.Mappings.Statistics.StatisticModels
 {
     /// <summary>Values over time: one value per calculation.</summary>

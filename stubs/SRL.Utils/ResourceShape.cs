@@ -1,8 +1,11 @@
-// Stand-in for the SRL resource shapes (SRL.ResourceShape, SRL.DataManagement): the artifact of
-// the SRL repositories with its named properties, as the transformations (021) read and build it.
-// Written from the callers.
+// Stand-in for the SRL resource shapes (SRL.ResourceShape, SRL.DataManagement, SRLUtilities): the
+// artifact of the SRL repositories with its named properties and owned artifacts, its JSON form
+// (JsonSerialize, on Newtonsoft.Json), as the transformations (021) and the AutoCAD connector
+// (008) read and build it. Written from the callers.
 using System.Collections.Generic;
 using System.Linq;
+using Newtonsoft.Json;
+using SRLUtilities;
 
 namespace SRL.ResourceShape
 {
@@ -36,9 +39,36 @@ namespace SRL.ResourceShape
         }
     }
 
+    public class ArtifactType
+    {
+        public ArtifactType()
+        {
+        }
+
+        public ArtifactType(string name)
+        {
+            Name = name;
+        }
+
+        public string Name { get; set; }
+    }
+
     public static class SRLShapeConstants
     {
-        public const string EngineeringStudioWorkproductArtifactType = "EngineeringStudioWorkproduct";
+        public static readonly ArtifactType EngineeringStudioWorkproductArtifactType = new ArtifactType("EngineeringStudioWorkproduct");
+    }
+
+    /// <summary>An artifact inside another one, at a concept order.</summary>
+    public class ArtifactOccurrence
+    {
+        public Artifact Artifact { get; set; }
+
+        public int ConceptOrder { get; set; }
+
+        public static ArtifactOccurrence GetOccurrenceFromArtifact(Artifact artifact, bool isOptional, int minOccurs, int maxOccurs, object role, int conceptOrder)
+        {
+            return new ArtifactOccurrence { Artifact = artifact, ConceptOrder = conceptOrder };
+        }
     }
 
     public class Artifact
@@ -49,15 +79,17 @@ namespace SRL.ResourceShape
 
         public string Description { get; set; }
 
-        public string Type { get; set; }
+        public ArtifactType Type { get; set; }
 
-        public List<Property> Properties { get; set; } = new List<Property>();
+        public TRCQueryableHashSet<Property, string> Properties { get; set; } = new TRCQueryableHashSet<Property, string>(p => p.Key);
+
+        public List<ArtifactOccurrence> OwnedArtifacts { get; set; } = new List<ArtifactOccurrence>();
 
         /// <summary>Adds the property's value as general data, in place of a property of the same key unless repeated keys are allowed.</summary>
         public void AddProperty(Property property, bool allowRepeatedKey = false)
         {
             if (!allowRepeatedKey)
-                Properties.RemoveAll(p => p.Key == property.Key);
+                Properties.RemoveWhere(p => p.Key == property.Key);
             Properties.Add(property as GeneralData ?? new GeneralData(property.Key, property.Value));
         }
 
@@ -65,6 +97,24 @@ namespace SRL.ResourceShape
         public Property GetPropertyByKey(string key)
         {
             return Properties?.FirstOrDefault(p => p.Key == key);
+        }
+
+        /// <summary>The data of the key, or null.</summary>
+        public GeneralData GetData(string key)
+        {
+            return GetPropertyByKey(key) as GeneralData;
+        }
+
+        public int GetNextConceptOrder()
+        {
+            return OwnedArtifacts.Count == 0 ? 1 : OwnedArtifacts.Max(o => o.ConceptOrder) + 1;
+        }
+
+        public void AddOwnedArtifact(ArtifactOccurrence occurrence, bool replace)
+        {
+            if (replace)
+                OwnedArtifacts.RemoveAll(o => o.Artifact?.Identifier == occurrence.Artifact?.Identifier);
+            OwnedArtifacts.Add(occurrence);
         }
     }
 }
@@ -76,5 +126,74 @@ namespace SRL.DataManagement
     {
         Artifact,
         Property
+    }
+}
+
+namespace SRLUtilities
+{
+    /// <summary>A set of items with unique keys, in the order added.</summary>
+    public class TRCQueryableHashSet<T, TKey> : ICollection<T>
+    {
+        private readonly List<T> items = new List<T>();
+        private readonly System.Func<T, TKey> keyOf;
+
+        public TRCQueryableHashSet() : this(null)
+        {
+        }
+
+        public TRCQueryableHashSet(System.Func<T, TKey> keyOf)
+        {
+            this.keyOf = keyOf;
+        }
+
+        public int Count => items.Count;
+
+        public bool IsReadOnly => false;
+
+        /// <summary>Adds the item unless one of its key is there already.</summary>
+        public void Add(T item)
+        {
+            if (keyOf == null || !items.Any(i => EqualityComparer<TKey>.Default.Equals(keyOf(i), keyOf(item))))
+                items.Add(item);
+        }
+
+        public int RemoveWhere(System.Predicate<T> match)
+        {
+            return items.RemoveAll(match);
+        }
+
+        public void Clear() => items.Clear();
+        public bool Contains(T item) => items.Contains(item);
+        public void CopyTo(T[] array, int arrayIndex) => items.CopyTo(array, arrayIndex);
+        public bool Remove(T item) => items.Remove(item);
+        public IEnumerator<T> GetEnumerator() => items.GetEnumerator();
+        System.Collections.IEnumerator System.Collections.IEnumerable.GetEnumerator() => GetEnumerator();
+    }
+
+    /// <summary>The JSON form of SRL artifacts (types named where they differ from the declared ones).</summary>
+    public static class JsonSerialize
+    {
+        private static readonly JsonSerializerSettings settings = new JsonSerializerSettings { TypeNameHandling = TypeNameHandling.Auto, NullValueHandling = NullValueHandling.Ignore };
+
+        public static string SerializeToJson(object value, bool indented, bool withTypes)
+        {
+            return JsonConvert.SerializeObject(value, indented ? Formatting.Indented : Formatting.None, withTypes ? settings : new JsonSerializerSettings());
+        }
+
+        public static SRL.ResourceShape.Artifact DeserializeFromJsonString(string json)
+        {
+            return string.IsNullOrWhiteSpace(json) ? null : JsonConvert.DeserializeObject<SRL.ResourceShape.Artifact>(json, settings);
+        }
+    }
+}
+
+namespace SRLUtilities.Extensions
+{
+    public static class StringExtensions
+    {
+        public static bool IsNullOrWhiteSpace(this string text)
+        {
+            return string.IsNullOrWhiteSpace(text);
+        }
     }
 }
