@@ -49,12 +49,6 @@ namespace Cake.Engine
         public string NameFormat => Term?.NormalizedNameFormat;
     }
 
-    public partial class RSHP
-    {
-        /// <summary>The kind of relationship: its semantic.</summary>
-        public SemanticItem Kind => Semantic;
-    }
-
     public static class Extensions
     {
         public static string TwoLetterISORegionName(this Language language)

@@ -71,7 +71,7 @@ namespace Cake.Engine
     }
 
     /// <summary>Dictionary of engine elements keyed by internal code.</summary>
-    public class CakeIntegerDictionary<T> : Dictionary<int, T>
+    public partial class CakeIntegerDictionary<T> : Dictionary<int, T>
     {
     }
 
@@ -202,7 +202,7 @@ namespace Cake.Engine
         }
     }
 
-    public class Artifact : CMElement
+    public partial class Artifact : CMElement
     {
         public Artifact()
         {
@@ -427,7 +427,7 @@ namespace Cake.Engine
         }
     }
 
-    public class SemanticItem : Term
+    public partial class SemanticItem : Term
     {
         public string NameFormat => Name;
 
@@ -511,7 +511,7 @@ namespace Cake.Engine
 
     public class Affix { }
 
-    public class Pattern { }
+    public partial class Pattern { }
 
     public class Qualification { }
 

@@ -53,32 +53,6 @@ namespace Core.GUI
         }
     }
 
-    public static class WindowExtension
-    {
-        /// <summary>Lets the dispatcher run everything queued above idle priority (layout, render, input).</summary>
-        public static void WaitForApplicationIdle()
-        {
-            if (Application.Current != null)
-            {
-                Application.Current.Dispatcher.Invoke(DispatcherPriority.ApplicationIdle, new Action(() => { }));
-            }
-        }
-
-        /// <summary>The icon of the running program file, or null when it has none.</summary>
-        public static ImageSource GetCurrentExeIcon()
-        {
-            string exe = System.Reflection.Assembly.GetEntryAssembly()?.Location;
-            if (string.IsNullOrEmpty(exe))
-            {
-                return null;
-            }
-            using (System.Drawing.Icon icon = System.Drawing.Icon.ExtractAssociatedIcon(exe))
-            {
-                return icon == null ? null : Imaging.CreateBitmapSourceFromHIcon(icon.Handle, Int32Rect.Empty, BitmapSizeOptions.FromEmptyOptions());
-            }
-        }
-    }
-
     public static class UIElementExtensions
     {
         /// <summary>Gives element the keyboard focus once the window has loaded.</summary>
