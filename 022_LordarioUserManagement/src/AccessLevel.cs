@@ -15,6 +15,12 @@ namespace Lordario.UserManagement
         [EnumMember]
         ReadWrite = 7, // Read  & Save
         [EnumMember]
-        Master = 10
+        Master = 10,
+        // The client (028) names the same levels so.
+        Read = ReadOnly,
+        READ = ReadOnly,
+        QUERY = ReadOnly,
+        WRITEADD = ReadWrite,
+        OWNER = Master
     }
 }

@@ -22,6 +22,14 @@ namespace Lordario.UserManagement
         LordarioUser   = 3,
         User           = LordarioUser,
         [EnumMember]
-        LordarioAdministrator = 20
+        LordarioAdministrator = 20,
+        // The client (028) names the same roles so.
+        none = None,
+        guest = ReaderOnly,
+        ontouser = LordarioUser,
+        DbAdmin = Master,
+        Admin = LordarioAdministrator,
+        Administrator = LordarioAdministrator,
+        sysadmin = LordarioAdministrator
     }
 }

@@ -103,7 +103,8 @@ namespace Lordario.Client
         OWLXML,
 
         [EnumMember]
-        RDFXML
+        RDFXML,
+        OwlXml = OWLXML
     }
     #endregion
 
@@ -143,7 +144,14 @@ namespace Lordario.Client
         /// These are never used for properties
         /// </summary>
         [EnumMember]
-        PluralForm
+        PluralForm,
+        // the editor support (029) names these word kinds too
+        [EnumMember]
+        Zero,
+        [EnumMember]
+        Inverse,
+        [EnumMember]
+        SAnd
     }
     #endregion
 
@@ -189,6 +197,12 @@ namespace Lordario.Client
         /// </summary>
         [EnumMember]
         Constraint,
+
+        /// <summary>
+        /// A statement fragment (GetQueryForFragmentOf).
+        /// </summary>
+        [EnumMember]
+        Statement,
     }
     #endregion
 }

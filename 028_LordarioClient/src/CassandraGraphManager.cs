@@ -2,7 +2,7 @@ using Cassandra;
 using Cassandra.Data.Linq;
 using Lordario.CNL;
 using Lordario.CNL.DL;
-using Lordario.CNL.EN.endict;
+using static Lordario.CNL.EN.endict;
 using Lordario.Graph;
 using Lordario.Graph.Cassandra;
 using Lordario.OwlIntegration.Cassandra;
@@ -18,7 +18,7 @@ namespace Lordario.Client
     /// controlled-English names and converting to and from DL names through dlEnConverter. The
     /// keyspace is always the dbName argument.
     /// </summary>
-    class CassandraGraphManager
+    partial class CassandraGraphManager
     {
         private Func<string, CassandraNamespaceManager> getGlobalNamespaceManager;
 

@@ -1,7 +1,7 @@
 using System.Collections.Generic;
 using System.Runtime.Serialization;
 using Lordario.CNL;
-using Lordario.CNL.DL.Statement;
+using static Lordario.CNL.DL.Statement;
 
 namespace Lordario.Client
 {

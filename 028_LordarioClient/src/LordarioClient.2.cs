@@ -29,6 +29,7 @@ using Lordario.Configuration.Cassandra;
 using Lordario.CassandraTools;
 using Lordario.XmlCommand;
 using Cassandra;
+using Statement = Lordario.CNL.DL.Statement;
 
 namespace Lordario.Client
 {
@@ -389,7 +390,7 @@ namespace Lordario.Client
             try
             {
                 if (!IsDatabaseExist(dbName))
-                    CreateDatabase(dbName, defaultNamespace: "http://ontology.example/testontology.owl#");
+                    CreateDatabase(dbName, default_namespace: "http://ontology.example/testontology.owl#");
 
 
                 CheckLoggedUserAccess(AccessLevel.WRITEADD, dbName); // check user's write access
@@ -414,7 +415,7 @@ namespace Lordario.Client
             try
             {
                 if (!IsDatabaseExist(dbName))
-                    CreateDatabase(dbName, defaultNamespace: "http://ontology.example/testontology.owl#");
+                    CreateDatabase(dbName, default_namespace: "http://ontology.example/testontology.owl#");
 
 
                 CheckLoggedUserAccess(AccessLevel.WRITEADD, dbName); // check user's write access

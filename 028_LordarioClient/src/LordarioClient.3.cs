@@ -92,7 +92,7 @@ namespace Lordario.Client
             accesses.AddOrUpdate(key, kv => DateTimeOffset.Now.AddMinutes(1), (kv, v) => DateTimeOffset.Now.AddMinutes(1));
         }
 
-        public System.Guid SparqlQueryGraphAsk(string dbName, String querySelect)
+        public System.Guid SparqlQueryGraphAsk(string dbName, string querySelect)
         {
             try
             {
@@ -107,7 +107,7 @@ namespace Lordario.Client
                 return jobRequester.AddJob(KEYSPACE_PFX + dbName,
                     this.GetLoggedInUsername(),
                     LordarioCommands.ToXml(command),
-                    defaultPageSize: 0);
+                    pageSize: 0);
 
             }
             catch (Exception ex)
@@ -156,7 +156,7 @@ namespace Lordario.Client
                 return jobRequester.AddJob(KEYSPACE_PFX + dbName,
                     this.GetLoggedInUsername(),
                     LordarioCommands.ToXml(command),
-                    defaultPageSize: 0);
+                    pageSize: 0);
 
             }
             catch (Exception ex)
@@ -217,7 +217,7 @@ namespace Lordario.Client
                 return jobRequester.AddJob(KEYSPACE_PFX + dbName,
                     this.GetLoggedInUsername(),
                     LordarioCommands.ToXml(command),
-                    defaultPageSize: 0);
+                    pageSize: 0);
 
             }
             catch (Exception ex)

@@ -79,7 +79,7 @@ namespace Lordario.Client
         {
             try
             {
-                JobInfo job;
+                Lordario.Dispaching.JobInfo job;
                 if (jobRequester.TryGetJobResult(JobID, out job))
                 {
                     var table = tracingSession.GetTable<annotation_by_subject>(keyspace: job.CommandDatabase);
@@ -185,7 +185,7 @@ namespace Lordario.Client
         {
             try
             {
-                JobInfo job;
+                Lordario.Dispaching.JobInfo job;
                 if (jobRequester.TryGetJobResult(JobID, out job))
                 {
                     var rows = ((LordarioCommands.ParseXml(job.Result)) as ConstraintRows).Rows;

@@ -2,7 +2,7 @@ namespace Lordario.Client
 {
     using Cassandra;
     using Cassandra.Data.Linq;
-    using Lordario.CassandraUtils;
+    using CassandraUtils;
     using Lordario.Configuration;
     using Lordario.Dispatching;
     using Lordario.LogManagement;
@@ -119,7 +119,7 @@ using Lordario.Graph;
                 throw new LordarioException("Nothing to save.");
             }
 
-            return SaveChangesDL(dbName, toAdd.ToArray(), toRemove.ToArray());            
+            return SaveChangesDL(dbName, toAdd.ToArray(), toRemove.ToArray(), false);            
         }
 
         /// <summary>

@@ -30,6 +30,7 @@ using Lordario.Splitting.Cassandra;
 using Lordario.UserManagement;
 using Lordario.XmlCommand;
 
+using Statement = Lordario.CNL.DL.Statement;
 using KnowledgeSentenceLineJS = System.Tuple<System.Guid, System.DateTime, string, System.Collections.Generic.List<string>>;
 
 namespace Lordario.Client
@@ -95,6 +96,25 @@ namespace Lordario.Client
                 getRuleGraph.ruleToStart = dlstartRule;
 
                 return jobRequester.AddJob(KEYSPACE_PFX + dbName, GetLoggedInUsername(), LordarioCommands.ToXml(getRuleGraph));
+            }
+            catch (Exception ex)
+            {
+                System.Diagnostics.Trace.TraceError(ex.GetXmlString());
+                throw new LordarioException(ex.GetXmlString(), ex);
+            }
+        }
+
+        public List<Tuple<string, string, string>> GetRuleGraphResult(Guid jobID)
+        {
+            try
+            {
+                Lordario.Dispaching.JobInfo result;
+                if (jobRequester.TryGetJobResult(jobID, out result))
+                {
+                    var rows = LordarioCommands.ParseXml(result.Result) as RuleGraphRows;
+                    return rows.graph.Select(r => Tuple.Create(r.leftSide, r.rightSide, r.linkLabel)).ToList();
+                }
+                return null;
             }
             catch (Exception ex)
             {
@@ -427,7 +447,7 @@ namespace Lordario.Client
             if (pageSize == 0)
                 pageSize = _defaultPageSize;
 
-            JobInfo jInfo;
+            Lordario.Dispaching.JobInfo jInfo;
             bool exists = jobRequester.TryGetJobResult(jobId, out jInfo);
 
             if (exists)

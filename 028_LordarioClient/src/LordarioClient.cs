@@ -58,7 +58,7 @@ namespace Lordario.Client
         DLENConverter dlEnConverter;
 
         [ThreadStatic]
-        private Ordering _ordering = null;
+        private Ordering _ordering = Ordering.None;
 
         private Cluster traceingCluster;
         private Session tracingSession;
@@ -232,7 +232,7 @@ namespace Lordario.Client
                 Guid pid = jobRequester.AddJob(null, GetLoggedInUsername(), LordarioCommands.ToXml(new GetServerVersion()), 0);
                 WaitForCheckServerVersionJobIsCompleted(pid);
 
-                    JobInfo jobInfoResult;
+                    Lordario.Dispaching.JobInfo jobInfoResult;
                     if (jobRequester.TryGetJobResult(pid, out jobInfoResult)) {
                         _lordarioServerVersion = (LordarioCommands.ParseXml(jobInfoResult.Result) as ServerVersion).LordarioServerVersion;
                         return _lordarioServerVersion;
@@ -334,7 +334,7 @@ namespace Lordario.Client
 
             foreach (var lang in langs)
             {
-                var factoryType = Assembly.LoadWithPartialName(lang).GetType("Lordario.CNL." + lang.ToUpper() + ".CNLFactory");
+                var factoryType = (Assembly.LoadWithPartialName(lang) ?? typeof(CNLTools).Assembly).GetType("Lordario.CNL." + lang.ToUpper() + ".CNLFactory");
                 CNLTools.RegisterCNLFactory(lang, factoryType);
             }
 

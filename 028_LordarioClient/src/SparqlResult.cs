@@ -1,7 +1,7 @@
 using System.Runtime.Serialization;
 using System.Collections.Generic;
 using Lordario.CNL;
-using Lordario.CNL.DL.Statement;
+using static Lordario.CNL.DL.Statement;
 
 namespace Lordario.Client
 {

@@ -29,7 +29,7 @@ namespace Lordario {
             string error = "";
             foreach (string l in langs)
             {
-                Assembly CNLlang = Assembly.LoadWithPartialName(l);
+                Assembly CNLlang = Assembly.LoadWithPartialName(l) ?? typeof(CNLTools).Assembly;
                 if (CNLlang != null)
                 {
                     Type CNLF = CNLlang.GetType("Lordario.CNL." + l.ToUpper() + ".CNLFactory");
@@ -94,7 +94,7 @@ namespace Lordario {
                 {
                     foreach (string l in langs)
                     {
-                        Assembly CNLlang = Assembly.LoadWithPartialName(l);
+                        Assembly CNLlang = Assembly.LoadWithPartialName(l) ?? typeof(CNLTools).Assembly;
                         Type CNLF = CNLlang.GetType("Lordario.CNL." + l.ToUpper() + ".CNLFactory");
                         CNLTools.RegisterCNLFactory(l, CNLF);
                     }

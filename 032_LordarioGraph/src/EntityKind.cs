@@ -11,6 +11,13 @@ namespace Lordario.ARS
         Datatype,
         Instance,
         SWRLVariable,
-        Annotation
+        Annotation,
+        // names the client (028) and the uploader (035) use
+        Statement,
+        ObjectProperty,
+        DataProperty,
+        Ontology,
+        DataType = Datatype,
+        CLASS = Concept
     }
 }

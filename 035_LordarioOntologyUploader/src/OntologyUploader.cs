@@ -19,6 +19,7 @@ using Lordario.CNL.Tools;
 using Lordario.Client.TransferClasses;
 using Tools;
 using System.Runtime.Remoting.Messaging;
+using StatementType = Lordario.CNL.DL.StatementType;
 
 namespace Lordario.OntologyUploader
 {
@@ -52,8 +53,8 @@ public static class OntologyUploader
         if (string.IsNullOrWhiteSpace(refLine)) return result;
         foreach (Match r in CNLTools.CacheLine.refsRg.Matches(refLine))
         {
-            string prefix, loca, namespac;
-            CNLTools.GetReferencePieces(r, out prefix, out loca, out namespac);
+            string prefix = null, loca = null, namespac = null;
+            CNLTools.GetReferencePieces(r, ref prefix, ref loca, ref namespac);
 
             if (!result.ContainsKey(prefix))
             {
@@ -454,7 +455,7 @@ public static class OntologyUploader
 
         var d2C = new OWL2DLConverter();
 
-        client.CreateDatabaseIfNotExists(DbName, "http://ontology.example/testontology.owl#", selectedBackend: GraphBackend.InMemory, number_of_cores: 1);
+        client.CreateDatabaseIfNotExists(DbName, "http://ontology.example/testontology.owl#", grapdb: GraphBackend.InMemory, replicationFactor: 1);
         parseAndAdd(statements, storage);
         if (uploadImports)
             if (alreadyImported != null)

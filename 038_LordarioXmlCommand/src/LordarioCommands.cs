@@ -8,7 +8,7 @@ using Lordario.ARS;
 
 namespace Lordario.XmlCommand
 {
-    public enum EmptyCommandType {CreateSchema, CreateGraphSchema, DropGraphDb, TruncateGraphSchema};
+    public enum EmptyCommandType {CreateSchema, CreateGraphSchema, DropGraphDb, TruncateGraphSchema, CreateDatabaseStart, CreateDatabaseFinish, deleteproc, deletedata};
 
     /// <summary>
     /// Element names come from class and member names, so renaming either changes the XML, and the
@@ -300,7 +300,7 @@ namespace Lordario.XmlCommand
     /// All is 3, which is Role and Attribute combined. Without [Flags] only the named values 1, 2
     /// and 3 have names.
     /// </summary>
-    public enum InstancePropertyType {Role=0x1, Attribute=0x2, All = 0x1 | 0x2};
+    public enum InstancePropertyType {Role=0x1, Attribute=0x2, All = 0x1 | 0x2, roles = Role, attributes = Attribute, Both = All};
     [DataContract]
     public class DescribeInstances
     {

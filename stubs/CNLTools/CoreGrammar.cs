@@ -117,6 +117,14 @@ namespace Lordario.CNL
             return null;
         }
 
+        /// <summary>The slots that may follow the given words in the forms they start.</summary>
+        public static IEnumerable<string> NextSlots(string start)
+        {
+            var w = start.Trim().Split(new[] { ' ' }, StringSplitOptions.RemoveEmptyEntries);
+            return Forms.Where(f => f.Slots.Length > w.Length && w.Select((x, i) => Fits(f.Slots[i], x)).All(b => b))
+                .Select(f => f.Slots[w.Length]).Distinct().ToList();
+        }
+
         /// <summary>The shortest form starting with the given words, its slots filled with "thing", "has" and "John".</summary>
         public static string Example(string start)
         {

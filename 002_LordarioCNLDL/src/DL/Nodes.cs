@@ -39,6 +39,7 @@ namespace Lordario.CNL.DL
         public Statement(Parser yyp) : base(yyp) { }
     }
 
+    [StatementAttr(StatementType.ConceptDescription)]
     public class Subsumption : Statement
     {
         public Node C, D;
@@ -48,6 +49,7 @@ namespace Lordario.CNL.DL
         public override object accept(GenericVisitor v) { return v.Visit(this); }
     }
 
+    [StatementAttr(StatementType.ConceptDescription)]
     public class Equivalence : Statement
     {
         public List<Node> Equivalents = new List<Node>();
@@ -57,6 +59,7 @@ namespace Lordario.CNL.DL
         public override object accept(GenericVisitor v) { return v.Visit(this); }
     }
 
+    [StatementAttr(StatementType.ConceptDescription)]
     public class Disjoint : Statement
     {
         public List<Node> Disjoints = new List<Node>();
@@ -66,6 +69,7 @@ namespace Lordario.CNL.DL
         public override object accept(GenericVisitor v) { return v.Visit(this); }
     }
 
+    [StatementAttr(StatementType.ConceptDescription)]
     public class DisjointUnion : Statement
     {
         public string name;
@@ -76,6 +80,7 @@ namespace Lordario.CNL.DL
         public override object accept(GenericVisitor v) { return v.Visit(this); }
     }
 
+    [StatementAttr(StatementType.Axiom)]
     public class HasKey : Statement
     {
         public Node C;
@@ -86,6 +91,7 @@ namespace Lordario.CNL.DL
         public override object accept(GenericVisitor v) { return v.Visit(this); }
     }
 
+    [StatementAttr(StatementType.MemberList)]
     public class InstanceOf : Statement
     {
         public Node C;
@@ -96,6 +102,7 @@ namespace Lordario.CNL.DL
         public override object accept(GenericVisitor v) { return v.Visit(this); }
     }
 
+    [StatementAttr(StatementType.MemberList)]
     public class RelatedInstances : Statement
     {
         public Node R;
@@ -107,6 +114,7 @@ namespace Lordario.CNL.DL
     }
 
     /// <summary>A data value of an instance: R(I, V).</summary>
+    [StatementAttr(StatementType.MemberList)]
     public class InstanceValue : Statement
     {
         public Node R;
@@ -118,6 +126,7 @@ namespace Lordario.CNL.DL
         public override object accept(GenericVisitor v) { return v.Visit(this); }
     }
 
+    [StatementAttr(StatementType.MemberList)]
     public class SameInstances : Statement
     {
         public InstanceList Instances;
@@ -133,6 +142,7 @@ namespace Lordario.CNL.DL
         public override object accept(GenericVisitor v) { return v.Visit(this); }
     }
 
+    [StatementAttr(StatementType.Rule)]
     public class SwrlStatement : Statement
     {
         public SwrlItemList slp, slc;
@@ -142,6 +152,7 @@ namespace Lordario.CNL.DL
         public override object accept(GenericVisitor v) { return v.Visit(this); }
     }
 
+    [StatementAttr(StatementType.Rule)]
     public class ExeStatement : Statement
     {
         public SwrlItemList slp;

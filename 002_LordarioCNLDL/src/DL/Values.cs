@@ -33,7 +33,7 @@ namespace Lordario.CNL.DL
                 case "B": v = new Bool(null); break;
                 case "D": v = new DateTimeVal(null); break;
                 case "U": v = new Duration(null); break;
-                case "S": v = new String(null); break;
+                case "S": v = new StringValue(null); break;
                 default: throw new ArgumentException("Unknown value type " + typeTag);
             }
             v.val = val;
@@ -96,10 +96,10 @@ namespace Lordario.CNL.DL
         public override string getTypeTag() { return "U"; }
     }
 
-    /// <summary>A string value; inside this namespace "String" means this node, not System.String.</summary>
-    public class String : Value
+    /// <summary>A string value (named so that String stays System.String where this namespace is used).</summary>
+    public class StringValue : Value
     {
-        public String(Parser yyp) : base(yyp) { }
+        public StringValue(Parser yyp) : base(yyp) { }
         public override string getTypeTag() { return "S"; }
     }
 

@@ -1,0 +1,108 @@
+// Stand-in for the CNL engine's ontology loader (part of the CNLTools stand-in, see CNLTools.cs):
+// it reads the reference lines of a CNL text ("[pfx] 'namespace' ('location')") and a CNL file's
+// sentences; OWL files need the OWL API, which can't be had here, so loading one fails.
+using System;
+using System.Collections.Generic;
+using System.IO;
+using System.Linq;
+using System.Text.RegularExpressions;
+using Lordario.CNL.DL;
+
+namespace Lordario.CNL.Tools
+{
+    public enum NameingConventionKind { Parent, Smart, Clear }
+
+    public class ReferenceManager
+    {
+        public enum WhatToLoad { File, Body }
+        public enum ReferenceTags { None, References }
+        public enum OWLMissingOntologyReferencesStrategy { Fail, Ignore, LoadFromGraph }
+
+        Func<string, List<string>> wordForms;
+        Dictionary<string, List<Exception>> exceptions = new Dictionary<string, List<Exception>>();
+
+        public string CurrentFilePath { get; set; }
+        /// <summary>Prefix → namespace of every reference read.</summary>
+        public Dictionary<string, string> AllReferences { get; private set; }
+        /// <summary>Namespace → location of the references that name a location.</summary>
+        public Dictionary<string, string> DirectImports { get; private set; }
+        public string DefaultNamespace { get; private set; }
+
+        public ReferenceManager(Func<string, List<string>> wordForms)
+        {
+            this.wordForms = wordForms;
+            AllReferences = new Dictionary<string, string>();
+            DirectImports = new Dictionary<string, string>();
+        }
+
+        static string Unquote(string s)
+        {
+            s = s.Trim();
+            return s.Length >= 2 && s.StartsWith("'") && s.EndsWith("'") ? s.Substring(1, s.Length - 2).Replace("''", "'") : s;
+        }
+
+        public bool LoadOntology(WhatToLoad what, CNLTools tools, string source, out HashSet<string> alreadyImported, out ReferenceTags refsTag, out Paragraph statements,
+            object renamingManager = null, NameingConventionKind onConvRelativeNameingConvention = NameingConventionKind.Parent, string defaultNamespaceOverride = null,
+            bool onlyOntologyName = false, bool allowLocalReferences = false, OWLMissingOntologyReferencesStrategy missingReferencesStrategy = OWLMissingOntologyReferencesStrategy.Fail,
+            bool ignoreImportsinOntology = false, bool ignoreOWLImproperKeyEntities = false, bool failOnMissingOntologies = false)
+        {
+            alreadyImported = new HashSet<string>();
+            refsTag = ReferenceTags.None;
+            statements = new Paragraph(null);
+            DefaultNamespace = defaultNamespaceOverride;
+            string text = source;
+            if (what == WhatToLoad.File)
+            {
+                if (!source.EndsWith(".encnl") && !source.EndsWith(".encdl"))
+                {
+                    exceptions[source] = new List<Exception> { new NotSupportedException("Reading OWL files needs the OWL API, which this server lacks: " + source) };
+                    return false;
+                }
+                text = File.ReadAllText(source);
+            }
+            foreach (var line in tools.splitSentences(text))
+            {
+                if (line.isReference)
+                {
+                    refsTag = ReferenceTags.References;
+                    foreach (Match m in CNLTools.ParseReferences(line.text.Substring(line.text.IndexOf(':') + 1)))
+                    {
+                        string pfx = null, ont = null, ns = null;
+                        CNLTools.GetReferencePieces(m, ref pfx, ref ont, ref ns);
+                        ont = Unquote(ont);
+                        ns = string.IsNullOrEmpty(ns) ? ont : Unquote(ns);
+                        if (!AllReferences.ContainsKey(pfx)) AllReferences.Add(pfx, ns);
+                        if (ont != ns && !DirectImports.ContainsKey(ns)) DirectImports.Add(ns, ont);
+                    }
+                }
+                else if (line.text.TrimStart().StartsWith("Namespace:"))
+                    DefaultNamespace = DefaultNamespace ?? tools.GetNamespaceFromNamespaceLine(line.text);
+                else if (what == WhatToLoad.File && !line.isAnnotation)
+                {
+                    var p = tools.GetEN2DLAst(line.text, true);
+                    statements.Statements.AddRange(p.Statements);
+                }
+            }
+            return true;
+        }
+
+        public IEnumerable<Exception> GetExceptionsOnImports(string source)
+        {
+            List<Exception> ex;
+            return exceptions.TryGetValue(source, out ex) ? ex : new List<Exception>();
+        }
+
+        public IEnumerable<string> GetErrorsOnImports(string name)
+        {
+            return GetExceptionsOnImports(name).Select(e => e.Message);
+        }
+    }
+}
+
+namespace OWLServices
+{
+    /// <summary>Turns OWL axioms into DL statements; OWL is read through the OWL API, which can't be had here.</summary>
+    public class OWL2DLConverter
+    {
+    }
+}
