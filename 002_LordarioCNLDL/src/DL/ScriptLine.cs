@@ -63,9 +63,19 @@ namespace Lordario.CNL.DL
             return new Serializer().Serialize(p, false);
         }
 
+        /// <summary>
+        /// The kind code the client (028) reads statements by: "C" a constraint (a modal
+        /// statement), "SC" a concept statement, "SI" an instance statement, "RU" a rule, "AR" an
+        /// executed rule.
+        /// </summary>
         public string GetKind()
         {
-            return statement == null ? "Annotation" : statement.GetType().Name;
+            if (statement == null) return "Annotation";
+            if (statement.modality != Statement.Modality.IS) return "C";
+            if (statement is InstanceOf || statement is RelatedInstances || statement is InstanceValue || statement is SameInstances) return "SI";
+            if (statement is SwrlStatement) return "RU";
+            if (statement is ExeStatement) return "AR";
+            return "SC";
         }
 
         public IEnumerable<string> GetSignature()

@@ -86,13 +86,13 @@ namespace Lordario.Client.WCF
             // if we are on the server we need to take configuration from web.config
             if (HttpRuntime.AppDomainAppVirtualPath != null)
             {
-                strAppConfig = Path.Combine(HttpRuntime.AppDomainAppPath, "App_Data\\Web.config");
+                strAppConfig = Path.Combine(HttpRuntime.AppDomainAppPath, "App_Data", "Web.config");
             }
             // if we are on the client we need to take configuration from app.config
             // and it must be in the same directory with all dll files
             else
             {
-                strAppConfig = Path.GetDirectoryName(Assembly.GetExecutingAssembly().Location) + "\\App.config";
+                strAppConfig = Path.Combine(Path.GetDirectoryName(Assembly.GetExecutingAssembly().Location), "App.config");
             }
 
             return strAppConfig ?? string.Empty;

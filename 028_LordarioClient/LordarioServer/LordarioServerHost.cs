@@ -1,0 +1,61 @@
+using System;
+using System.IdentityModel.Selectors;
+using System.IO;
+using System.ServiceModel;
+using Cassandra;
+using Lordario.Client;
+using Lordario.Client.WCF;
+using Lordario.UserManagement;
+using Lordario.UserManagement.Cassandra;
+using Lordario.UserManagement.Cassandra.CassandraTableStorage;
+
+namespace Lordario.Server
+{
+    /// <summary>
+    /// The Lordario server: LordarioClient served over WCF at an address, with the bindings and
+    /// behaviours of the server's configuration file (WCFHelper), and the job worker.
+    /// </summary>
+    public class LordarioServerHost : IDisposable
+    {
+        public ServiceHost Host { get; private set; }
+        public JobWorker Worker { get; private set; }
+
+        public static LordarioServerHost Start(string address)
+        {
+            var helper = new WCFHelper();
+            var config = helper.GetConfigFile(Path.Combine(Path.GetDirectoryName(typeof(LordarioServerHost).Assembly.Location), "LordarioServer.exe.config"));
+            var cluster = Cluster.Builder().AddContactPoints(helper.GetEndpointsFromConfiguration()).Build();
+            var server = new LordarioServerHost { Worker = new JobWorker(cluster) };
+            // the back end's first client sets up the system keyspace and the first admin user
+            new LordarioClient(helper.GetEndpointsFromConfiguration()).Dispose();
+            server.Worker.Start();
+            var baseAddress = new Uri(address);
+            server.Host = new ServiceHost(typeof(LordarioClient), baseAddress);
+            helper.AddBindings(server.Host, config, baseAddress);
+            helper.AddBehaviors(server.Host, config);
+            server.Host.Description.Behaviors.Add(new SignedInClients());
+            server.Host.Open();
+            return server;
+        }
+
+        public void Dispose()
+        {
+            Host.Close();
+            Worker.Stop();
+        }
+    }
+
+    /// <summary>Checks the user name and password of a call against the Lordario users.</summary>
+    public class UserValidator : UserNamePasswordValidator
+    {
+        static IUserManager users;
+
+        public override void Validate(string userName, string password)
+        {
+            if (users == null)
+                users = new UserManager(new PasswordOperator(), new CassandraUserTableStorageDataSource((Session)Cluster.Builder().AddContactPoints(new WCFHelper().GetEndpointsFromConfiguration()).Build().Connect()));
+            if (!users.Connect(userName, password))
+                throw new FaultException("Unknown user name or wrong password.");
+        }
+    }
+}
