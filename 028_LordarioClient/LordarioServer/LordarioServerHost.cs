@@ -34,6 +34,9 @@ namespace Lordario.Server
             helper.AddBindings(server.Host, config, baseAddress);
             helper.AddBehaviors(server.Host, config);
             server.Host.Description.Behaviors.Add(new SignedInClients());
+            // PerSession over a binding without sessions means one instance per call; Mono's WCF
+            // keeps one per connection instead, so the call's user could be another's.
+            server.Host.Description.Behaviors.Find<ServiceBehaviorAttribute>().InstanceContextMode = InstanceContextMode.PerCall;
             server.Host.Open();
             return server;
         }
