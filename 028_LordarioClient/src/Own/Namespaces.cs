@@ -17,4 +17,3 @@ namespace Lordario.Graph.Directory { }
 namespace Lordario.OntologyUploader.Visual { }
 namespace Lordario.Client.TransferClasses { }
 
-namespace Cassandra.Scaffolding { }
