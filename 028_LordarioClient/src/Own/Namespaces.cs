@@ -17,3 +17,5 @@ namespace Lordario.Graph.Directory { }
 namespace Lordario.OntologyUploader.Visual { }
 namespace Lordario.Client.TransferClasses { }
 
+// the driver namespace 028 names in a using directive (an empty namespace of a referenced assembly is not seen)
+namespace Cassandra.Scaffolding { }
