@@ -1,6 +1,3 @@
-// Stand-in for the CNL engine's ontology loader (part of the CNLTools stand-in, see CNLTools.cs):
-// it reads the reference lines of a CNL text ("[pfx] 'namespace' ('location')") and a CNL file's
-// sentences; OWL files need the OWL API, which can't be had here, so loading one fails.
 using System;
 using System.Collections.Generic;
 using System.IO;
@@ -12,6 +9,11 @@ namespace Lordario.CNL.Tools
 {
     public enum NameingConventionKind { Parent, Smart, Clear }
 
+    /// <summary>
+    /// Loads the references of a CNL text ("[pfx] 'namespace' ('location')") and, from a CNL file,
+    /// its sentences. OWL files are read through the OWL API, which can't be had here: loading one
+    /// fails, with the reason kept for GetExceptionsOnImports.
+    /// </summary>
     public class ReferenceManager
     {
         public enum WhatToLoad { File, Body }
@@ -96,13 +98,5 @@ namespace Lordario.CNL.Tools
         {
             return GetExceptionsOnImports(name).Select(e => e.Message);
         }
-    }
-}
-
-namespace OWLServices
-{
-    /// <summary>Turns OWL axioms into DL statements; OWL is read through the OWL API, which can't be had here.</summary>
-    public class OWL2DLConverter
-    {
     }
 }
