@@ -57,6 +57,7 @@ namespace LordarioServer.Tests
             Assert.True(client.CreateUser(user, "secret-word", UserRole.ontouser));
             Assert.Contains(client.GetUsers(), u => u.Username == user);
             Assert.DoesNotContain(db, server.Client(user, "secret-word").GetDatabases());
+            Assert.Contains("does not have access", Assert.Throws<FaultException<LordarioExceptionFault>>(() => server.Client(user, "secret-word").GetStatements(db)).Message);
 
             client.SetUserAccess(user, AccessLevel.Read, db);
             var ann = server.Client(user, "secret-word");
