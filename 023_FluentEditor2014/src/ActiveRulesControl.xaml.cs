@@ -1,4 +1,4 @@
-namespace FluentEditor2014
+namespace FluentEditor2015
 {
     using System.Windows;
     using System.Windows.Controls;

@@ -10,7 +10,7 @@ using Fluent;
 using Microsoft.Win32;
 using System.Threading;
 
-namespace FluentEditor2014
+namespace FluentEditor2015
 {
     /// <summary>
     /// Interaction logic for AddReferenceWindow.xaml

@@ -13,7 +13,7 @@ using System.Windows.Media;
 using System.Net;
 using System.Windows.Documents;
 
-namespace FluentEditor2014
+namespace FluentEditor2015
 {
     public static class AnnotationTags
     {
@@ -201,7 +201,7 @@ namespace FluentEditor2014
             if (listLangs == null)
             {
                 listLangs = new List<string>();
-                foreach (string langName in Enum.GetNames(typeof(FluentEditor2014.Langs)))
+                foreach (string langName in Enum.GetNames(typeof(FluentEditor2015.Langs)))
                 {
                     listLangs.Add(langName);
                 }

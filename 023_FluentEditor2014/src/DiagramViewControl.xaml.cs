@@ -1,12 +1,11 @@
 using DisplayGraphControl;
 using Microsoft.Msagl.Drawing;
-using Lordario.Executing.HermiTClient.OWLReasoningService;
 using System.Collections.Generic;
 using System.Linq;
 using System.Windows;
 using System.Windows.Controls;
 
-namespace FluentEditor2014
+namespace FluentEditor2015
 {
     public partial class DiagramViewControl : UserControl
     {

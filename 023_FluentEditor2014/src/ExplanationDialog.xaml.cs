@@ -9,7 +9,7 @@ using System.Windows.Documents;
 
 
 
-namespace FluentEditor2014
+namespace FluentEditor2015
 {
     public partial class ExplanationDialog : Window
     {

@@ -1,42 +1,24 @@
 using AppLimit.NetSparkle;
 using Drasatro;
 using CommandLine;
-using FluentEditor2014.AnnotationTypes;
-using FluentEditor2014.Dialogs;
-using FluentEditor2014.HtmlExport;
-using FluentEditor2014.LordarioInterop;
-using FluentEditor2014.Printing;
-using FluentEditor2014.Properties;
-using FluentEditor2014.QueryDialogs;
-using FluentEditor2014.UserSupport;
-using FluentEditorKeyMakerLibrary.Part;
+using FluentEditor2015.LordarioInterop;
+using FluentEditor2015.Properties;
+using FluentEditor2015.UserSupport;
 using Fluent;
-using FluentEditor2014.CNLExport;
-using FluentAutomatedReasoning;
-using FluentEditorXtensions;
-using FluentEditorXtensions.Extension;
-using FluentOwlapiConversion;
-using FluentSerialization;
 using Microsoft.Win32;
-using OwlApi.Reasoner;
-using FluentEditor2014.References;
 using RDotNet;
-using SplashScreenApp;
 using System;
 using System.Collections.Concurrent;
 using System.Diagnostics;
-using OntoDebug;
 using Lordario;
-using Lordario.CNLClientUtils;
+using static Lordario.CNLClientUtils;
 using Lordario.Collections;
-using Lordario.ManachesterSyntax;
 using System.Resources;
 using Lordario.LogManagement;
 using Lordario.OntologyUploader;
 using Lordario.UserManagement;
 using Path = System.IO.Path;
 using Lordario.Configuration;
-using Lordario.Web.Service.Client.REST;
 using System.ComponentModel;
 using System.Drawing;
 using System.IO;
@@ -64,13 +46,12 @@ using VerticalAlignment = System.Windows.VerticalAlignment;
 using Xceed.Wpf.AvalonDock.Layout;
 
 
-namespace FluentEditor2014
+namespace FluentEditor2015
 {
     using WpfMenuItem = System.Windows.Controls.MenuItem;
 
     using WpfMessageBox = System.Windows.MessageBox;
 
-    using Lordario.Web.Service.Client.AutoUpdate;
 
 
 
@@ -419,12 +400,12 @@ namespace FluentEditor2014
         /// </summary>
         private FastColoredTextBoxNS.FastColoredTextBox GetFocuesedCnlEditor()
         {
-            if (paneReasoner != null && paneReasoner.Content != null && ((paneReasoner.Content as global::FluentEditor2014.ReasonerControl)).CnlEditorControl.Focused)
-                return (paneReasoner.Content as global::FluentEditor2014.ReasonerControl).CnlEditorControl;
-            if (paneMaterializedGraph != null && paneMaterializedGraph.Content != null && ((paneMaterializedGraph.Content as global::FluentEditor2014.MaterializedGraphControl)).CnlEditorControl.Focused)
-                return (paneMaterializedGraph.Content as global::FluentEditor2014.MaterializedGraphControl).CnlEditorControl;
-            if (paneSparqlQuery != null && paneSparqlQuery.Content != null && ((paneSparqlQuery.Content as global::FluentEditor2014.SparqlControl)).SparqlTextBoxControl.Focused)
-                return (paneSparqlQuery.Content as global::FluentEditor2014.SparqlControl).SparqlTextBoxControl;
+            if (paneReasoner != null && paneReasoner.Content != null && ((paneReasoner.Content as global::FluentEditor2015.ReasonerControl)).CnlEditorControl.Focused)
+                return (paneReasoner.Content as global::FluentEditor2015.ReasonerControl).CnlEditorControl;
+            if (paneMaterializedGraph != null && paneMaterializedGraph.Content != null && ((paneMaterializedGraph.Content as global::FluentEditor2015.MaterializedGraphControl)).CnlEditorControl.Focused)
+                return (paneMaterializedGraph.Content as global::FluentEditor2015.MaterializedGraphControl).CnlEditorControl;
+            if (paneSparqlQuery != null && paneSparqlQuery.Content != null && ((paneSparqlQuery.Content as global::FluentEditor2015.SparqlControl)).SparqlTextBoxControl.Focused)
+                return (paneSparqlQuery.Content as global::FluentEditor2015.SparqlControl).SparqlTextBoxControl;
             return CnlEditorControl;
         }
 
@@ -962,87 +943,7 @@ namespace FluentEditor2014
             bool dummy = false;
             return this.connectToLordario(out dummy);
         }
-        /// <summary>
-        /// For an export, the dialog works on a fresh manager so the current connection data is not
-        /// touched until the dialog succeeds. Sync checking is turned off while the dialog is open
-        /// and back on only after a successful interactive connection.
-        /// </summary>
-        public bool connectToLordario(out bool overwriteDbContent, bool isExport = false)
-        {
-            overwriteDbContent = false;
-            LordarioModuleManager manager = currentModuleManager;
-            if (isExport)
-            {
-                manager = new LordarioModuleManager(this, tools,
-                    new LordarioInteropConnectionData(tools));
-            }
-            LordarioConnect connectWindow = new LordarioConnect(this, manager.connData, isExport);
-            LordarioCheckSync = false;
-            bool? res = connectWindow.ShowDialog();
-            if (res.HasValue && res.Value)
-            {
-                currentModuleManager.connData = connectWindow.CurrentConnectionData;
-                overwriteDbContent = connectWindow.overwriteDb;
-                // Recent connections are stored as "endpoint::database::user". Settings are saved
-                // only when a new entry is added, which avoids duplicates.
-                string lordarioConnectionString = currentModuleManager.connData.lordarioEndpoint + "::" + currentModuleManager.connData.dbName + "::" + currentModuleManager.connData.username;
-                if (!Settings.Default.LordarioEndpoint.Contains(lordarioConnectionString))
-                {
-                    Settings.Default.LordarioEndpoint.Add(lordarioConnectionString);
-                    Settings.Default.Save();
-                }
-                LoadRecentLordarioConnections();
-                SetLordarioStatus(LordarioStatus.Connected, "Connected to Lordario @" + currentModuleManager.connData.lordarioEndpoint
-                    + " with username: " + currentModuleManager.connData.username);
-                SetLordarioStatus(LordarioStatus.Synced, null);
-                // An export only needs the connection. It returns before Lordario mode is
-                // activated and before the sync version is read.
-                if (isExport)
-                {
-                    return true;
-                }
 
-                this.Activate();
-                activateLordarioMode(true);
-                // The server's knowledge version is recorded before sync checking starts again, so
-                // later checks compare against this connection.
-                lastLordarioSyncVersion = currentModuleManager.connData.Lordario.GetKnowledgeVersion(currentModuleManager.connData.dbName);
-                LordarioCheckSync = true;
-                return true;
-            }
-            else
-            {
-                // A cancelled dialog leaves no error message. Only a failed connection closes the
-                // server connection and sets the error status, but the UI is reset in both cases.
-                if (!string.IsNullOrEmpty(connectWindow.errorMessage))
-                {
-                    currentModuleManager.connData.CloseLordarioConnection();
-                    SetLordarioStatus(LordarioStatus.Error, connectWindow.errorMessage);
-                }
-
-                closeLordarioConnection();
-            }
-            return false;
-        }
-
-        private void LordarioCloseConnection_Click(object sender, RoutedEventArgs e)
-        {
-            closeLordarioConnection();
-        }
-
-        /// <summary>
-        /// Clears the server module, local annotations, editor text and both views.
-        /// curTaxonomyBrowser is created only in activateLordarioMode, so it is null if no
-        /// connection was ever made.
-        /// </summary>
-        private void LordarioClearModule_Click(object sender, RoutedEventArgs e)
-        {
-            currentModuleManager.ClearModule();
-            annotMan.clearAnnotations();
-            CnlEditorControl.Text = "";
-            serverView.refreshSignature();
-            curTaxonomyBrowser.ClearModule();
-        }
         #endregion connect to lordario
     }
 }

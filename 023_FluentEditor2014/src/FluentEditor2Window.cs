@@ -20,35 +20,22 @@ using System.Windows.Threading;
 using Microsoft.Win32;
 
 using System.ServiceModel;
-using Lordario.OWL;
-using Lordario.OWLService.Clients;
-using Lordario.OwlSynchronization;
-using Lordario.CNL.DL.TOSearch;
-using Lordario.ReferenceModel.ReferenceSearch;
-using Lordario.ReferenceModel.AmbiguousReferenceSearch;
-using Drasatro.DebugHelper;
-using Drasatro.Common;
 using Fluent;
-using Drasatro.OwlApi.Net;
-using FluentEditor2014;
-using FluentEditor2014.LordarioInterop;
+using FluentEditor2015;
+using FluentEditor2015.LordarioInterop;
 using Xceed.Wpf.AvalonDock.Layout;
-using Drasatro.EditorTools;
 using System.Windows.Input.StylusPlugIns;
 using System.Windows.Forms.Integration;
 using System.Windows.Documents;
-using Drasatro.Common.CNLTools;
 using System.Threading;
-using FluentEditor2014.Controls;
 using AppLimit.NetSparkle;
-using FluentEditor2014.RBox;
-using Drasatro.Common.VsInteroperability;
+using FluentEditor2015.RBox;
 using System.Diagnostics;
 using System.Windows.Threading;
-using FluentEditor2014.RBox.RPlugins;
+using FluentEditor2015.RBox.RPlugins;
 
 
-namespace FluentEditor2014
+namespace FluentEditor2015
 {
     public partial class FluentEditor2Window : Fluent.RibbonWindow, Lordario.Collections.IInvokable
     {
@@ -584,9 +571,9 @@ namespace FluentEditor2014
 
         private Drasatro.OwlApi.Net.NetReasonerFactory _currentReasoner;
 
-        public FluentEditor2014.RBox.RPlugins.RPluginFactory RplugFact = null;
+        public FluentEditor2015.RBox.RPlugins.RPluginFactory RplugFact = null;
 
-        public Dictionary<string, FluentEditor2014.RBox.RPlugins.RPlugin> Rplugins;
+        public Dictionary<string, FluentEditor2015.RBox.RPlugins.RPlugin> Rplugins;
 
         private string old_footer = EditorApp.App.updater.FooterDefaultMessage;
         private string old_header = EditorApp.App.updater.HeaderDefaultMessage;
@@ -595,8 +582,6 @@ namespace FluentEditor2014
         private System.Collections.ObjectModel.ObservableCollection<RefTotal> referenceElemsRoot;
 
         static FluentEditor2Window _currentFluentEditor2Window;
-
-        private static Sparkle _sparkle;
 
 
         #region WebExportPipe
@@ -753,7 +738,7 @@ namespace FluentEditor2014
         internal Xceed.Wpf.AvalonDock.Layout.LayoutAnchorable paneXmlPreview;
         internal XmlPreviewControl xmlPreviewControl;
         internal Xceed.Wpf.AvalonDock.Layout.LayoutAnchorable paneRBox;
-        internal FluentEditor2014.RBox.RControl rBox;
+        internal FluentEditor2015.RBox.RControl rBox;
         internal Xceed.Wpf.AvalonDock.Layout.LayoutAnchorable paneMaterializedGraph;
         internal MaterializedGraphControl materializedGraphControl;
         internal Xceed.Wpf.AvalonDock.Layout.LayoutAnchorable paneSparqlQuery;

@@ -20,9 +20,9 @@ using MessageBox = System.Windows.MessageBox;
 using TextChangedEventArgs = FastColoredTextBoxNS.TextChangedEventArgs;
 using Maintain;
 using Fluent;
-using FluentEditor2014.UserSupport;
+using FluentEditor2015.UserSupport;
 
-namespace FluentEditor2014
+namespace FluentEditor2015
 {
     public partial class FluentEditor2Window : RibbonWindow, IInvokable
     {

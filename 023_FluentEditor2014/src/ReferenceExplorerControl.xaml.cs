@@ -1,7 +1,7 @@
 using System.Windows;
 using System.Windows.Controls;
 
-namespace FluentEditor2014
+namespace FluentEditor2015
 {
     /// <summary>
     /// Interaction logic for ReferenceExplorerControl.xaml

@@ -9,11 +9,10 @@ using System.Windows.Controls;
 using System.Windows.Data;
 using System.Windows.Documents;
 using System.Windows.Input;
-using Drasatro.OwlApi.Net.ReasonerInterface;
 using CNLEditor;
 using Drasatro;
 using Microsoft.VisualBasic;
-namespace FluentEditor2014{
+namespace FluentEditor2015{
     public partial class SparqlControl : UserControl
     {
         // initialization
@@ -473,7 +472,7 @@ namespace FluentEditor2014{
             }
 
             // Get the new query
-            var saveWindow = new FluentEditor2014.SparqlWindow.SparqlSaveWindow();
+            var saveWindow = new FluentEditor2015.SparqlWindow.SparqlSaveWindow();
             saveWindow.Owner = fluentWnd;
 
             var result = saveWindow.ShowDialog();

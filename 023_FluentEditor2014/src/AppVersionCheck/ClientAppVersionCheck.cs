@@ -1,4 +1,4 @@
-namespace FluentEditor2014.AppVersionCheck
+namespace FluentEditor2015.AppVersionCheck
 {
     using System.Runtime.Serialization;
     using System.ServiceModel;
@@ -11,12 +11,12 @@ namespace FluentEditor2014.AppVersionCheck
     public partial class CheckForNewAppVersionRequest {
         
         [System.ServiceModel.MessageBodyMemberAttribute(Name="CheckForNewAppVersion", Namespace="http://www.drasatro.eu/", Order=0)]
-        public FluentEditor2014.AppVersionCheck.CheckForNewAppVersionRequestBody Body;
+        public FluentEditor2015.AppVersionCheck.CheckForNewAppVersionRequestBody Body;
         
         public CheckForNewAppVersionRequest() {
         }
         
-        public CheckForNewAppVersionRequest(FluentEditor2014.AppVersionCheck.CheckForNewAppVersionRequestBody Body) {
+        public CheckForNewAppVersionRequest(FluentEditor2015.AppVersionCheck.CheckForNewAppVersionRequestBody Body) {
             this.Body = Body;
         }
     }
@@ -53,12 +53,12 @@ namespace FluentEditor2014.AppVersionCheck
     public partial class CheckForNewAppVersionResponse {
         
         [System.ServiceModel.MessageBodyMemberAttribute(Name="CheckForNewAppVersionResponse", Namespace="http://www.drasatro.eu/", Order=0)]
-        public FluentEditor2014.AppVersionCheck.CheckForNewAppVersionResponseBody Body;
+        public FluentEditor2015.AppVersionCheck.CheckForNewAppVersionResponseBody Body;
         
         public CheckForNewAppVersionResponse() {
         }
         
-        public CheckForNewAppVersionResponse(FluentEditor2014.AppVersionCheck.CheckForNewAppVersionResponseBody Body) {
+        public CheckForNewAppVersionResponse(FluentEditor2015.AppVersionCheck.CheckForNewAppVersionResponseBody Body) {
             this.Body = Body;
         }
     }
@@ -82,7 +82,7 @@ namespace FluentEditor2014.AppVersionCheck
     
     [System.Diagnostics.DebuggerStepThroughAttribute()]
     [System.CodeDom.Compiler.GeneratedCodeAttribute("System.ServiceModel", "4.0.0.0")]
-    public partial class AppVersionCheckSoapClient : System.ServiceModel.ClientBase<FluentEditor2014.AppVersionCheck.AppVersionCheckSoap>, FluentEditor2014.AppVersionCheck.AppVersionCheckSoap {
+    public partial class AppVersionCheckSoapClient : System.ServiceModel.ClientBase<FluentEditor2015.AppVersionCheck.AppVersionCheckSoap>, FluentEditor2015.AppVersionCheck.AppVersionCheckSoap {
         
         private BeginOperationDelegate onBeginCheckForNewAppVersionDelegate;
         
@@ -112,43 +112,43 @@ namespace FluentEditor2014.AppVersionCheck
         public event System.EventHandler<CheckForNewAppVersionCompletedEventArgs> CheckForNewAppVersionCompleted;
         
         [System.ComponentModel.EditorBrowsableAttribute(System.ComponentModel.EditorBrowsableState.Advanced)]
-        FluentEditor2014.AppVersionCheck.CheckForNewAppVersionResponse FluentEditor2014.AppVersionCheck.AppVersionCheckSoap.CheckForNewAppVersion(FluentEditor2014.AppVersionCheck.CheckForNewAppVersionRequest request) {
+        FluentEditor2015.AppVersionCheck.CheckForNewAppVersionResponse FluentEditor2015.AppVersionCheck.AppVersionCheckSoap.CheckForNewAppVersion(FluentEditor2015.AppVersionCheck.CheckForNewAppVersionRequest request) {
             return base.Channel.CheckForNewAppVersion(request);
         }
         
         public string CheckForNewAppVersion(int applicationID, string yourVersion, bool auto) {
-            FluentEditor2014.AppVersionCheck.CheckForNewAppVersionRequest inValue = new FluentEditor2014.AppVersionCheck.CheckForNewAppVersionRequest();
-            inValue.Body = new FluentEditor2014.AppVersionCheck.CheckForNewAppVersionRequestBody();
+            FluentEditor2015.AppVersionCheck.CheckForNewAppVersionRequest inValue = new FluentEditor2015.AppVersionCheck.CheckForNewAppVersionRequest();
+            inValue.Body = new FluentEditor2015.AppVersionCheck.CheckForNewAppVersionRequestBody();
             inValue.Body.applicationID = applicationID;
             inValue.Body.yourVersion = yourVersion;
             inValue.Body.auto = auto;
-            FluentEditor2014.AppVersionCheck.CheckForNewAppVersionResponse retVal = ((FluentEditor2014.AppVersionCheck.AppVersionCheckSoap)(this)).CheckForNewAppVersion(inValue);
+            FluentEditor2015.AppVersionCheck.CheckForNewAppVersionResponse retVal = ((FluentEditor2015.AppVersionCheck.AppVersionCheckSoap)(this)).CheckForNewAppVersion(inValue);
             return retVal.Body.CheckForNewAppVersionResult;
         }
         
         [System.ComponentModel.EditorBrowsableAttribute(System.ComponentModel.EditorBrowsableState.Advanced)]
-        System.IAsyncResult FluentEditor2014.AppVersionCheck.AppVersionCheckSoap.BeginCheckForNewAppVersion(FluentEditor2014.AppVersionCheck.CheckForNewAppVersionRequest request, System.AsyncCallback callback, object asyncState) {
+        System.IAsyncResult FluentEditor2015.AppVersionCheck.AppVersionCheckSoap.BeginCheckForNewAppVersion(FluentEditor2015.AppVersionCheck.CheckForNewAppVersionRequest request, System.AsyncCallback callback, object asyncState) {
             return base.Channel.BeginCheckForNewAppVersion(request, callback, asyncState);
         }
         
         [System.ComponentModel.EditorBrowsableAttribute(System.ComponentModel.EditorBrowsableState.Advanced)]
         public System.IAsyncResult BeginCheckForNewAppVersion(int applicationID, string yourVersion, bool auto, System.AsyncCallback callback, object asyncState) {
-            FluentEditor2014.AppVersionCheck.CheckForNewAppVersionRequest inValue = new FluentEditor2014.AppVersionCheck.CheckForNewAppVersionRequest();
-            inValue.Body = new FluentEditor2014.AppVersionCheck.CheckForNewAppVersionRequestBody();
+            FluentEditor2015.AppVersionCheck.CheckForNewAppVersionRequest inValue = new FluentEditor2015.AppVersionCheck.CheckForNewAppVersionRequest();
+            inValue.Body = new FluentEditor2015.AppVersionCheck.CheckForNewAppVersionRequestBody();
             inValue.Body.applicationID = applicationID;
             inValue.Body.yourVersion = yourVersion;
             inValue.Body.auto = auto;
-            return ((FluentEditor2014.AppVersionCheck.AppVersionCheckSoap)(this)).BeginCheckForNewAppVersion(inValue, callback, asyncState);
+            return ((FluentEditor2015.AppVersionCheck.AppVersionCheckSoap)(this)).BeginCheckForNewAppVersion(inValue, callback, asyncState);
         }
         
         [System.ComponentModel.EditorBrowsableAttribute(System.ComponentModel.EditorBrowsableState.Advanced)]
-        FluentEditor2014.AppVersionCheck.CheckForNewAppVersionResponse FluentEditor2014.AppVersionCheck.AppVersionCheckSoap.EndCheckForNewAppVersion(System.IAsyncResult result) {
+        FluentEditor2015.AppVersionCheck.CheckForNewAppVersionResponse FluentEditor2015.AppVersionCheck.AppVersionCheckSoap.EndCheckForNewAppVersion(System.IAsyncResult result) {
             return base.Channel.EndCheckForNewAppVersion(result);
         }
         
         [System.ComponentModel.EditorBrowsableAttribute(System.ComponentModel.EditorBrowsableState.Advanced)]
         public string EndCheckForNewAppVersion(System.IAsyncResult result) {
-            FluentEditor2014.AppVersionCheck.CheckForNewAppVersionResponse retVal = ((FluentEditor2014.AppVersionCheck.AppVersionCheckSoap)(this)).EndCheckForNewAppVersion(result);
+            FluentEditor2015.AppVersionCheck.CheckForNewAppVersionResponse retVal = ((FluentEditor2015.AppVersionCheck.AppVersionCheckSoap)(this)).EndCheckForNewAppVersion(result);
             return retVal.Body.CheckForNewAppVersionResult;
         }
         

@@ -504,7 +504,7 @@ namespace Drasatro
                                     new Rectangle(0, 0, vectorBuffer.Width, vectorBuffer.Height),
                                     GraphicsUnit.Pixel);
                     }
-                    FluentEditor2014.ClipboardMetafileHelper.PutEnhMetafileOnClipboard(this.Handle, buf);
+                    FluentEditor2015.ClipboardMetafileHelper.PutEnhMetafileOnClipboard(this.Handle, buf);
                 }
             }
         }

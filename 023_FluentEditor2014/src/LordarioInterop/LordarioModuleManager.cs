@@ -12,15 +12,9 @@ using Lordario.Client;
 using Lordario.ARS;
 using Lordario.CNL;
 using Lordario.CNL.DL;
-using Lordario.CNL.SBVR;
-using Lordario.CNL.DO;
-using Lordario.ARS.Optimizer;
-using Lordario.AnnotationModel;
-using Lordario.CNL.Documents;
 using Lordario.CNL.EN;
-using Lordario.ARS.Ontology;
 
-namespace FluentEditor2014.LordarioInterop {
+namespace FluentEditor2015.LordarioInterop {
     public class LordarioModuleManager {
 
         private FluentEditor2Window wnd;

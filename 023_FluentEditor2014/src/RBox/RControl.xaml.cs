@@ -7,7 +7,7 @@ using System.Windows.Markup;
 using System.Windows.Controls.Primitives;
 using RDotNet;
 
-namespace FluentEditor2014.RBox
+namespace FluentEditor2015.RBox
 {
     /// <summary>
     /// Interaction logic for RControl.xaml

@@ -6,7 +6,7 @@ using System.Windows.Controls;
 using System.Windows.Documents;
 using System.Collections.Specialized;
 
-namespace FluentEditor2014.SparqlWindow
+namespace FluentEditor2015.SparqlWindow
 {
     /// <summary>
     /// Interaction logic for SparqlSaveWindow.xaml

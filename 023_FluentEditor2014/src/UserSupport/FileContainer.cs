@@ -1,11 +1,10 @@
 using System;
 using System.IO;
-using FluentLib;
 using System.Windows;
 using System.Windows.Controls;
 using System.Windows.Shapes;
 
-namespace FluentEditor2014.UserSupport
+namespace FluentEditor2015.UserSupport
 {
     /// <summary>
     /// Interaction logic for FileContainer.xaml

@@ -7,7 +7,6 @@ using System.Text.RegularExpressions;
 using System.Windows.Media.Imaging;
 using System.Windows.Controls;
 using System.Windows.Threading;
-using FluentEditor2015_Utils;
 using FluentEditor2015.UserSupport;
 
 namespace FluentEditor2015

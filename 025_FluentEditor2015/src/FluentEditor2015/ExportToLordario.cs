@@ -1,5 +1,5 @@
 using FluentEditor2015.LordarioInterop;
-using Lordario.CNL.CNLTools;
+using static Lordario.CNL.CNLTools;
 using System;
 using System.Collections.Generic;
 using System.Linq;

@@ -1,4 +1,3 @@
-using FluentEditor2015.ProtegePlugin;
 using System;
 using System.Collections.Generic;
 using System.Linq;

@@ -6,17 +6,13 @@ using System.Drawing;
 using System.Linq;
 using System.IO;
 using System.Reflection;
-using Drasatro.CnlEditorControl;
-using Drasatro.CnlEditorControl.CnlAnnotator;
+using static Drasatro.CnlEditorControl;
 using System.Windows.Controls;
 using Lordario.CNL;
 using Lordario.Client;
 using Lordario.ARS;
-using Lordario.ARS.Reasoning;
 using System.Diagnostics;
-using Drasatro.OntologyExplorer;
 using System.Windows.Media.Imaging;
-using Lordario.HighLevel;
 using FluentEditor2015.Properties;
 using Fluent;
 using FluentEditor2015.RBox;
@@ -26,14 +22,11 @@ using System.Windows.Forms.Integration;
 using Lordario.CNL.EN;
 using FluentEditor2015.LordarioInterop;
 using Lordario.UserManagement;
-using Lordario.OntologyHandling;
 using System.ServiceModel;
 using Lordario.CNL.DL;
 using Xceed.Wpf.AvalonDock.Layout;
-using Drasatro.OwlApiTransfer;
 using Lordario.Configuration;
 using Lordario.Collections;
-using FluentEditor2015.RBox.Tools;
 
 namespace FluentEditor2015
 {

@@ -9,7 +9,6 @@ using System.Windows.Controls.Primitives;
 using System.Windows.Markup;
 using FluentEditor2015.Startup;
 using RDotNet;
-using Lordario.CNL.Rules.Tools.CNLGrammarPartitioning;
 
 namespace FluentEditor2015
 {

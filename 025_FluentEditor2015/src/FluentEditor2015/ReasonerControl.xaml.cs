@@ -8,25 +8,21 @@ using System.Windows.Interop;
 using System.Windows.Input;
 using System.Windows.Media;
 using com.hp.hpl.jena.query;
-using Lordario.CNL.CNLTools;
+using static Lordario.CNL.CNLTools;
 using Lordario.CNL.DL;
 using Lordario.CNL.EN;
 using Lordario.Executing.HermiTClient;
 using System.Text.RegularExpressions;
 using System.ServiceModel;
-using Lordario.Client.GuiEventHandling;
 using System.Windows.Media.Animation;
 using Lordario.Client;
 using FastColoredTextBoxNS;
-using Lordario.UI.WPF.NET.Extensions;
 using System.Collections.ObjectModel;
 using Drasatro;
 using Lordario.Configuration;
 using System.Windows.Forms;
-using Lordario.Maintain;
 using Lordario.SPARQL;
 using OWLServices;
-using OwlApiNet.Reasoner;
 
 namespace FluentEditor2015
 {

@@ -1,9 +1,6 @@
 using System;
 using System.Linq;
 using System.Collections.ObjectModel;
-using Drasatro.Ontology.CNL.Model;
-using Drasatro.Ontology.CNL.Common;
-using Drasatro.CNL.Common;
 using Lordario.CNL.DL;
 using ARS = Lordario.ARS;
 

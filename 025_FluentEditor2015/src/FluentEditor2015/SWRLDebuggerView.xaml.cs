@@ -1,14 +1,12 @@
 using Lordario.CNL;
 using Lordario.CNL.EN;
-using Lordario.CNL.EN.endict;
-using Lordario.CNL.INT;
+using static Lordario.CNL.EN.endict;
 using Lordario.CNL.DL;
 using FluentEditor2015.LordarioInterop;
 using OWLServices;
 using System.Windows.Controls;
 using System.Windows;
 using CNL.NET;
-using Microsoft.FSharp.Core;
 using Lordario.ARS;
 
 namespace FluentEditor2015

@@ -6,17 +6,14 @@ using System.Linq;
 using System.ServiceModel;
 using System.Threading.Tasks;
 using Lordario.ARS;
-using Lordario.Definitions;
-using Lordario.ExceptionManagement;
 using Lordario.Client;
-using Lordario.RequestManagement;
 using System.Collections.ObjectModel;
 using CNL.NET;
 using System.ComponentModel;
 using Lordario.Collections;
 using Lordario.CNL;
 using Lordario.CNL.EN;
-using Lordario.CNL.EN.endict;
+using static Lordario.CNL.EN.endict;
 
 namespace FluentEditor2015
 {

@@ -1,7 +1,6 @@
 using Drasatro;
 using Lordario.CNL.DL;
-using Lordario.CNL.Rules.Tools.CNLGrammarPartitioning;
-using Lordario.CNLClientUtils;
+using static Lordario.CNLClientUtils;
 using System;
 using System.Linq;
 using System.Windows;

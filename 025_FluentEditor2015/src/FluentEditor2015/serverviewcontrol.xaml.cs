@@ -10,9 +10,9 @@ namespace FluentEditor2015
     using Drasatro;
     using System.Text.RegularExpressions;
     using Lordario.Client;
-    using Lordario.CNL.EN.endict;
+    using static Lordario.CNL.EN.endict;
     using FluentEditor2015.LordarioInterop;
-    using TaxonomyBrowser;
+    using static FluentEditor2015.TaxonomyBrowser;
     using Lordario.ARS;
     using System.Windows.Controls.Primitives;
 

@@ -1,4 +1,4 @@
-namespace FluentEditor2014.RBox.RPlugins
+namespace FluentEditor2015.RBox.RPlugins
 {
     /// <summary>
     /// A single engine state shared by all instances, because the lock is static. Callers test it

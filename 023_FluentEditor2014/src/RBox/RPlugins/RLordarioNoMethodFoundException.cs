@@ -1,6 +1,6 @@
 using System;
 
-namespace FluentEditor2014.RBox.RPlugins
+namespace FluentEditor2015.RBox.RPlugins
 {
     public class RLordarioRunException : Exception
     {

@@ -12,7 +12,7 @@ using RDotNet.Graphics;
 
 using RApplication = RDotNet.REngine;
 
-namespace FluentEditor2014.RBox.RPlugins
+namespace FluentEditor2015.RBox.RPlugins
 {
     /// <summary>
     /// Interaction logic for RPlot.xaml

@@ -7,7 +7,6 @@ using System.Windows.Threading;
 using System.Xml;
 using Ionic.Zip;
 using Fluent;
-using FluentEditor2014.DialogWindows.Settings;
 using RDotNet;
 using System.Globalization;
 using System.IO;
@@ -22,7 +21,7 @@ using Lordario.CNL;
 using Lordario.CNL.DL;
 using Drasatro.CNLEditor.UI;
 
-namespace FluentEditor2014.RBox.RPlugins
+namespace FluentEditor2015.RBox.RPlugins
 {
     /// <summary>
     /// Loads and runs one R plugin package, keeping its R environment and the plot function it last

@@ -1,6 +1,4 @@
 using Lordario.Client;
-using Lordario.CNL.DTO;
-using Lordario.UserManagement.DTO;
 using System;
 using System.Collections.Generic;
 using System.Linq;

@@ -1,4 +1,3 @@
-using FluentEditor2015.Commander;
 using Lordario.CNL;
 using System;
 using System.Collections.Generic;
