@@ -290,7 +290,7 @@ namespace FluentEditor2015
             }
         }
 
-        internal Views.ListView listView
+        internal ListView listView
         {
             get
             {

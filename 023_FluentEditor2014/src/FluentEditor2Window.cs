@@ -20,7 +20,9 @@ using System.Windows.Threading;
 using Microsoft.Win32;
 
 using System.ServiceModel;
+using Lordario.OWL;
 using Fluent;
+using Drasatro.OwlApi.Net;
 using FluentEditor2015;
 using FluentEditor2015.LordarioInterop;
 using Xceed.Wpf.AvalonDock.Layout;

@@ -6,32 +6,31 @@ using System.Collections.Generic;
 using System.IO;
 using System.Linq;
 using System.Text.RegularExpressions;
+using Lordario.ARS;
+using Lordario.CNL;
 using Lordario.CNL.DL;
 
-namespace Lordario.CNL.Tools
+namespace Lordario
 {
-    public enum NameingConventionKind { Parent, Smart, Clear }
-
-    public class ReferenceManager
+    public partial class ReferenceManager
     {
-        public enum WhatToLoad { File, Body }
-        public enum ReferenceTags { None, References }
-        public enum OWLMissingOntologyReferencesStrategy { Fail, Ignore, LoadFromGraph }
+        public enum WhatToLoad { File, Body, CNL, CompleteOntology, LocalTBox, ExplicitRulesOnly }
+        public enum OWLMissingOntologyReferencesStrategy { Fail, Ignore, LoadFromGraph, SkipReference, OntoLoad_IgnoreConvertOnto, AllReferencedOntologyLoadable }
 
-        Func<string, List<string>> wordForms;
+        Func<string, IEnumerable<string>> wordForms;
         Dictionary<string, List<Exception>> exceptions = new Dictionary<string, List<Exception>>();
 
         public string CurrentFilePath { get; set; }
         /// <summary>Prefix → namespace of every reference read.</summary>
-        public Dictionary<string, string> AllReferences { get; private set; }
+        public SortedDictionary<string, string> AllReferences { get; private set; }
         /// <summary>Namespace → location of the references that name a location.</summary>
         public Dictionary<string, string> DirectImports { get; private set; }
         public string DefaultNamespace { get; private set; }
 
-        public ReferenceManager(Func<string, List<string>> wordForms)
+        public ReferenceManager(Func<string, IEnumerable<string>> wordForms)
         {
             this.wordForms = wordForms;
-            AllReferences = new Dictionary<string, string>();
+            AllReferences = new SortedDictionary<string, string>();
             DirectImports = new Dictionary<string, string>();
         }
 
@@ -47,11 +46,12 @@ namespace Lordario.CNL.Tools
             bool ignoreImportsinOntology = false, bool ignoreOWLImproperKeyEntities = false, bool failOnMissingOntologies = false)
         {
             alreadyImported = new HashSet<string>();
-            refsTag = ReferenceTags.None;
+            refsTag = new ReferenceTags { ontologyLocation = source };
             statements = new Paragraph(null);
             DefaultNamespace = defaultNamespaceOverride;
             string text = source;
-            if (what == WhatToLoad.File)
+            bool fromFile = what != WhatToLoad.Body;
+            if (fromFile)
             {
                 if (!source.EndsWith(".encnl") && !source.EndsWith(".encdl"))
                 {
@@ -64,7 +64,6 @@ namespace Lordario.CNL.Tools
             {
                 if (line.isReference)
                 {
-                    refsTag = ReferenceTags.References;
                     foreach (Match m in CNLTools.ParseReferences(line.text.Substring(line.text.IndexOf(':') + 1)))
                     {
                         string pfx = null, ont = null, ns = null;
@@ -77,12 +76,14 @@ namespace Lordario.CNL.Tools
                 }
                 else if (line.text.TrimStart().StartsWith("Namespace:"))
                     DefaultNamespace = DefaultNamespace ?? tools.GetNamespaceFromNamespaceLine(line.text);
-                else if (what == WhatToLoad.File && !line.isAnnotation)
+                else if (fromFile && !line.isAnnotation)
                 {
                     var p = tools.GetEN2DLAst(line.text, true);
                     statements.Statements.AddRange(p.Statements);
                 }
             }
+            refsTag.baseNamespace = refsTag.FENamespace = DefaultNamespace;
+            Loaded(what, source, refsTag, statements);
             return true;
         }
 

@@ -2,6 +2,7 @@
 // taxonomy with its kind, children and flags, as the taxonomy browser, tree control and converters
 // use it.
 using System;
+using System.Collections.Generic;
 using System.ComponentModel;
 using Lordario.ARS;
 using Lordario.Collections;
@@ -34,6 +35,8 @@ namespace CNL.NET
         string name;
         /// <summary>The DL name of the entity.</summary>
         public string Name { get { return name; } }
+        /// <summary>The names of the entity (its equal names share the node).</summary>
+        public IEnumerable<string> names { get { return new[] { name }; } }
         /// <summary>The name as controlled English shows it.</summary>
         public virtual string ENText { get { return name; } }
 

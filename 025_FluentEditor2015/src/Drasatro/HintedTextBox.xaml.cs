@@ -16,7 +16,6 @@ namespace Drasatro
     public interface IHintsProvider
     {
         object[] GetHintsForText(string text);
-        bool IsValidText(string text);
     }
 
     public partial class HintedTextBox : UserControl

@@ -6,6 +6,7 @@ using System.Windows;
 using System.Windows.Controls;
 using System.Windows.Shapes;
 using org.semanticweb.owlapi.reasoner;
+using Drasatro.OwlApi.Net;
 using org.semanticweb.owlapi.util;
 using Fluent;
 using System.IO;
