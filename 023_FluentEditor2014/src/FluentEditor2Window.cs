@@ -248,7 +248,7 @@ namespace FluentEditor2015
         /// current document name is kept and only the title is refreshed. Example title: "a.encnl*
         /// - Fluent Editor" while the text is modified.
         /// </summary>
-        public void setFileName(string filePath, string documentName)
+        public void setFileName(string filePath, string documentName = null)
         {
             this.filePath = filePath;
             if (filePath != null || documentName != null)
@@ -577,8 +577,8 @@ namespace FluentEditor2015
 
         public Dictionary<string, FluentEditor2015.RBox.RPlugins.RPlugin> Rplugins;
 
-        private string old_footer = EditorApp.App.updater.FooterDefaultMessage;
-        private string old_header = EditorApp.App.updater.HeaderDefaultMessage;
+        private string old_footer = App.updater.FooterDefaultMessage;
+        private string old_header = App.updater.HeaderDefaultMessage;
         private Lordario.Client.CnlReferenceManager referencesMan;
 
         private System.Collections.ObjectModel.ObservableCollection<RefTotal> referenceElemsRoot;
@@ -619,163 +619,6 @@ namespace FluentEditor2015
 
         #region layout
         internal FluentEditor2Window window;
-        internal Fluent.Ribbon ribbon;
-        internal Fluent.RibbonContextualTabGroup LordarioGroup;
-        internal Fluent.RibbonContextualTabGroup DiagramGroup;
-        internal Fluent.Backstage ribbonBackstage;
-        internal Fluent.BackstageTabControl ribbonTabControl;
-        internal Fluent.BackstageTabItem backstageTabItemOpen;
-        internal Fluent.Button saveButton;
-        internal Fluent.Button optionsButton;
-        internal Fluent.RibbonTabItem homeTabItem;
-        internal Fluent.RibbonGroupBox Clipboard;
-        internal Fluent.Button pasteButton;
-        internal Fluent.Button cutButton;
-        internal Fluent.Button copyButton;
-        internal Fluent.RibbonGroupBox Font;
-        internal Fluent.ComboBox comboBoxFontName;
-        internal System.Windows.Controls.TextBlock segoeFont;
-        internal Fluent.ComboBox comboBoxFontSize;
-        internal Fluent.Button buttonGrowFont;
-        internal Fluent.Button buttonShrinkFont;
-        internal Fluent.Button buttonChangeCase;
-        internal Fluent.Button buttonClearFormatting;
-        internal Fluent.ToggleButton buttonBold;
-        internal Fluent.ToggleButton buttonItalic;
-        internal Fluent.Button buttonUnderline;
-        internal Fluent.Button buttonStrikethrough;
-        internal Fluent.Button buttonSubscript;
-        internal Fluent.Button buttonSuperscript;
-        internal Fluent.DropDownButton buttonTextEffects;
-        internal Fluent.ColorGallery standardColorGallery;
-        internal Fluent.DropDownButton buttonTextHighlightColor;
-        internal Fluent.ColorGallery highlightColorGallery;
-        internal Fluent.DropDownButton buttonFontColor;
-        internal Fluent.ColorGallery themeColorGallery;
-        internal Fluent.RibbonGroupBox ribbonEditing;
-        internal Fluent.ToggleButton showLineNumerButton;
-        internal Fluent.RibbonGroupBox Expressiveness;
-        internal Fluent.ToggleButton modalities;
-        internal Fluent.ToggleButton complexExpr;
-        internal Fluent.Button validateButton;
-        internal Fluent.Button rlPlusModeButton;
-        internal Fluent.Button rlModeButton;
-        internal Fluent.Button elModeButton;
-        internal Fluent.ToggleButton MaterializationModeDl;
-        internal Fluent.ToggleButton MaterializationModeRl;
-        internal Fluent.RibbonGroupBox Editing;
-        internal Fluent.Button findButton;
-        internal Fluent.Button replaceButton;
-        internal Fluent.Button selectAllButton;
-        internal Fluent.Button undoButton;
-        internal Fluent.Button redoButton;
-        internal Fluent.RibbonTabItem ExternalGroup;
-        internal Fluent.RibbonGroupBox OWLGroup;
-        internal Fluent.RibbonGroupBox Interop;
-        internal Fluent.Button btnExportToProtege;
-        internal Fluent.Button btnImportFromProtege;
-        internal Fluent.RibbonGroupBox OtherFormats;
-        internal Fluent.RibbonGroupBox ExportLordario_Ribbon;
-        internal Fluent.RibbonGroupBox gb_Connection;
-        internal Fluent.Button LordarioConnectBtn_Ribbon;
-        internal Fluent.Button LordarioCloseConnectBtn_Ribbon;
-        internal Fluent.RibbonGroupBox gb_Module;
-        internal Fluent.Button serverButton;
-        internal Fluent.Button LordarioRefreshBtn_Ribbon;
-        internal Fluent.Button LordarioSaveBtn_Ribbon;
-        internal Fluent.Button LordarioClearBtn_Ribbon;
-        internal Fluent.RibbonGroupBox gb_Help;
-        internal Fluent.RibbonGroupBox gb_File;
-        internal Fluent.Button btnDiagram_SaveAsImage;
-        internal Fluent.Button btnDiagram_SaveAsVector;
-        internal Fluent.RibbonGroupBox gb_View;
-        internal Fluent.Button btnDiagram_ZoomIn;
-        internal Fluent.Button btnDiagram_ZoomOut;
-        internal Fluent.Button btnDiagram_Print;
-        internal Fluent.ToggleButton btnDiagram_Custom;
-        internal Fluent.ToggleButton btnDiagram_Move;
-        internal Fluent.ToggleButton btnDiagram_Select;
-        internal Fluent.Button btnDiagram_DoLayout;
-        internal Fluent.Button btnDiagram_Materialize;
-        internal Fluent.RibbonGroupBox gb_Layouts;
-        internal Fluent.ToggleButton btnLayoutHierarchical;
-        internal Fluent.ToggleButton btnLayoutForce;
-        internal Fluent.RibbonGroupBox gb_Options;
-        internal Fluent.CheckBox ChkBox_ShowTopCncpt;
-        internal Fluent.CheckBox ChkBox_ShowCncpts;
-        internal Fluent.CheckBox ChkBox_ShowInst;
-        internal Fluent.Button btnDiagram_Refresh;
-        internal Fluent.RibbonGroupBox gb_External;
-        internal Fluent.DropDownButton buttonInsertRereference;
-        internal Fluent.MenuItem buttonEditExternalReferences;
-        internal Fluent.Button buttonUpdateReferences;
-        internal Fluent.Button buttonInsertFromDisk;
-        internal Fluent.ToggleButton smartReferenceMode;
-        internal Fluent.RibbonGroupBox gb_ribbonTools;
-        internal Fluent.Button taxonomyTreeButton;
-        internal Fluent.Button reasonerButton;
-        internal Fluent.Button materializedGraphButton;
-        internal Fluent.Button xmlPreviewButton;
-        internal Fluent.Button sparqlButton;
-        internal Fluent.Button annotationsButton;
-        internal Fluent.Button RefExplorerButton;
-        internal Fluent.RibbonGroupBox gb_Diagram;
-        internal Fluent.Button btnCNLDiagram;
-        internal Fluent.RibbonGroupBox gb_SWRLDebugger;
-        internal Fluent.Button btnOpenDebuggerWnd;
-        internal Fluent.Button btnDebugger;
-        internal Fluent.RibbonGroupBox gb_ActiveRules;
-        internal Fluent.Button btnOpenActiveRules;
-        internal Fluent.Button btnActiveRules;
-        internal Fluent.RibbonGroupBox RpluginsToolBox;
-        internal Xceed.Wpf.AvalonDock.DockingManager dockManager;
-        internal Xceed.Wpf.AvalonDock.Layout.LayoutPanel layoutPanel1;
-        internal Xceed.Wpf.AvalonDock.Layout.LayoutAnchorablePane documentPane;
-        internal Xceed.Wpf.AvalonDock.Layout.LayoutAnchorable anchorableEditor;
-        internal System.Windows.Forms.Integration.WindowsFormsHost CnlEditorControlHost;
-        internal Drasatro.CnlEditorControl CnlEditorControl;
-        internal Xceed.Wpf.AvalonDock.Layout.LayoutAnchorablePane bottomPane;
-        internal Xceed.Wpf.AvalonDock.Layout.LayoutAnchorable paneReasoner;
-        internal ReasonerControl reasonerControl;
-        internal Xceed.Wpf.AvalonDock.Layout.LayoutAnchorable paneXmlPreview;
-        internal XmlPreviewControl xmlPreviewControl;
-        internal Xceed.Wpf.AvalonDock.Layout.LayoutAnchorable paneRBox;
-        internal FluentEditor2015.RBox.RControl rBox;
-        internal Xceed.Wpf.AvalonDock.Layout.LayoutAnchorable paneMaterializedGraph;
-        internal MaterializedGraphControl materializedGraphControl;
-        internal Xceed.Wpf.AvalonDock.Layout.LayoutAnchorable paneSparqlQuery;
-        internal SparqlControl sparqlControl;
-        internal Xceed.Wpf.AvalonDock.Layout.LayoutAnchorable paneSWRLDebugger;
-        internal SWRLDebuggerControl swrlDebuggerlControl;
-        internal Xceed.Wpf.AvalonDock.Layout.LayoutAnchorable paneActiveRules;
-        internal ActiveRulesControl activeRuleslControl;
-        internal Xceed.Wpf.AvalonDock.Layout.LayoutAnchorable paneTaxonomy;
-        internal TaxonomyTreeControl taxonomyTree;
-        internal Xceed.Wpf.AvalonDock.Layout.LayoutAnchorable paneRefElemList;
-        internal ReferenceExplorerControl refElemList;
-        internal Xceed.Wpf.AvalonDock.Layout.LayoutAnchorable paneTaxonomyBrowser;
-        internal RemoteTaxonomyControl remoteTaxonomyTree;
-        internal Xceed.Wpf.AvalonDock.Layout.LayoutAnchorable paneAnnotations;
-        internal AnnotationViewControl annotationsView;
-        internal Xceed.Wpf.AvalonDock.Layout.LayoutAnchorable paneServer;
-        internal ServerViewControl serverView;
-        internal Fluent.StatusBarItem statusMain;
-        internal System.Windows.Controls.Image referenceStatusImage;
-        internal System.Windows.Controls.TextBlock referenceStatusText;
-        internal Fluent.StatusBarItem StatusBarItemLordario;
-        internal System.Windows.Controls.Image lordarioStatusImage;
-        internal System.Windows.Controls.TextBlock lordarioStatusText;
-        internal Fluent.StatusBarItem StatusBarItemLordarioSync;
-        internal System.Windows.Controls.Image lordarioSyncStatusImage;
-        internal System.Windows.Controls.TextBlock lordarioSyncStatusText;
-        internal Fluent.StatusBarItem StatusBarItemRLordario;
-        internal System.Windows.Controls.Image RLordarioStatusImage;
-        internal System.Windows.Controls.TextBlock RLordarioStatusText;
-        internal System.Windows.Controls.TextBlock statusDL;
-        internal System.Windows.Controls.Image RlValidationStatusImage;
-        internal System.Windows.Controls.TextBlock RlValidationStatusText;
-        internal Fluent.StatusBarItem exceptionStatusItem;
-        internal System.Windows.Controls.TextBlock exceptionStatusItem_Text;
         #endregion
 
     }

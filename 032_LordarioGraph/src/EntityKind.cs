@@ -18,6 +18,15 @@ namespace Lordario.ARS
         DataProperty,
         Ontology,
         DataType = Datatype,
-        CLASS = Concept
+        CLASS = Concept,
+        // names the ontology editor (023/025) uses
+        Individual = Instance,
+        NamedIndividual = Instance,
+        INDIVIDUAL = Instance,
+        ConceptName = Concept,
+        CONCEPT = Concept,
+        ROLE = Role,
+        Verb = Role,
+        Default = Concept
     }
 }

@@ -61,6 +61,7 @@ namespace Drasatro
         {
             public string sentence { get; set; }
             public string wordToAdd { get; set; }
+            public Lordario.ARS.EntityKind type { get; set; }
         }
 
         #endregion
@@ -195,8 +196,21 @@ namespace Drasatro
             if (QueryMode)
                 return;
             foreach (var s in Sentences())
-                if (!s.Value.isAnnotation && tools.GetEN2DLAst(s.Value.text) == null)
+                if (!s.Value.isAnnotation && (tools.GetEN2DLAst(s.Value.text) == null || validationMarks.Contains(s.Value.text.Trim())))
                     RangeOf(s.Key, s.Value.text.Length).SetStyle(errorStyle);
+        }
+
+        HashSet<string> validationMarks = new HashSet<string>();
+
+        /// <summary>
+        /// Marks the sentences a profile check found wrong (errors, warnings and the invalid ones) as
+        /// the unparsed ones are marked; all null clears the marks.
+        /// </summary>
+        public void SetValidMarkers(HashSet<string> ok, HashSet<string> hint, HashSet<string> warn, HashSet<string> err,
+            Dictionary<string, SortedSet<string>> msgs, HashSet<string> invalid = null, Dictionary<string, SortedSet<string>> validated = null, HashSet<string> other = null)
+        {
+            validationMarks = new HashSet<string>((err ?? Enumerable.Empty<string>()).Concat(warn ?? Enumerable.Empty<string>()).Concat(invalid ?? Enumerable.Empty<string>()).Select(t => t.Trim()));
+            HighlightAll();
         }
 
         static Regex WordsRegex(IEnumerable<string> words)

@@ -92,6 +92,13 @@ namespace Lordario.CNL
         public object Value;
 
         public W3CAnnotation(bool isDL) { }
+        public W3CAnnotation() { }
+
+        /// <summary>The value as the editor shows it: quoted, with its language.</summary>
+        public object FormattedValue
+        {
+            get { return "'" + Convert.ToString(Value).Replace("'", "''") + "'" + (string.IsNullOrEmpty(Language) ? "" : "@" + Language); }
+        }
     }
 
     /// <summary>
@@ -172,10 +179,18 @@ namespace Lordario.CNL
 
     public partial class CNLTools
     {
+        /// <summary>The parse of a text: a paragraph of its sentences (null when it does not parse).</summary>
         public EnAst GetENAst(string en, bool throwOnError = false)
         {
             var dl = GetEN2DLAst(en, throwOnError);
-            return dl == null ? null : new EnAst { Text = en, DL = dl };
+            if (dl == null) return null;
+            var p = new Lordario.CNL.EN.paragraph { Text = en, DL = dl };
+            foreach (var line in splitSentences(en).Where(l => !l.isAnnotation && !l.isReference))
+            {
+                var s = GetEN2DLAst(line.text, throwOnError);
+                if (s != null) p.sentences.Add(new Lordario.CNL.EN.sentence { Text = line.text, DL = s });
+            }
+            return p;
         }
 
         public Paragraph GetDLAstFromEnAst(EnAst ast, bool throwOnError = false, bool useFullUri = false, Func<string, string> pfx2Ns = null)

@@ -87,6 +87,22 @@ namespace Lordario
             }
         }
 
+        readonly Dictionary<string, List<Tuple<string, bool>>> referencesOf = new Dictionary<string, List<Tuple<string, bool>>>();
+
+        void Referenced(string source, string ontology)
+        {
+            List<Tuple<string, bool>> l;
+            if (!referencesOf.TryGetValue(source, out l)) referencesOf[source] = l = new List<Tuple<string, bool>>();
+            l.Add(Tuple.Create(ontology, ontology.EndsWith(".encnl")));
+        }
+
+        /// <summary>The ontologies a loaded ontology references (location, whether it is a CNL file).</summary>
+        public IEnumerable<Tuple<string, bool>> GetReferencedOntologies(string source, bool isCnl)
+        {
+            List<Tuple<string, bool>> l;
+            return referencesOf.TryGetValue(source, out l) ? l : new List<Tuple<string, bool>>();
+        }
+
         public void ForgetOntology(string source, bool withImports)
         {
             LoadedDlAsts.Remove(source);
@@ -103,10 +119,10 @@ namespace Lordario
         }
 
         /// <summary>The annotations the loaded ontologies give the entity.</summary>
-        public List<W3CAnnotation> getAnnotationForEntity(string dlName, EntityKind kind, Func<string, string> pfx2ns)
+        public List<W3CAnnotation> getAnnotationForEntity(Lordario.CNL.DL.DlName dlName, EntityKind kind, Func<string, string> pfx2ns)
         {
             List<W3CAnnotation> l;
-            return annotations.TryGetValue(dlName, out l) ? l : new List<W3CAnnotation>();
+            return annotations.TryGetValue(dlName.id, out l) ? l : new List<W3CAnnotation>();
         }
     }
 }

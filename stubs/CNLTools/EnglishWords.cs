@@ -24,6 +24,16 @@ namespace Lordario.CNL.EN
         NOUN,
         ANON,
         Constant,
+        // the word kinds the ontology editor (023/025) names
+        Unknown,
+        Noun,
+        NounSg,
+        VerbPart,
+        Adjective,
+        Adverb,
+        AdjAdv,
+        AdjSg,
+        WhoGen,
         verb = Normal,
         noun = NOUN
     }
@@ -61,6 +71,11 @@ namespace Lordario.CNL.EN
         public static EnName FromDL(DlName name, endict.WordKind kind, bool isInstance)
         {
             return new EnName { id = name.id };
+        }
+
+        public static EnName FromDL(DlName name, bool isInstance = false)
+        {
+            return FromDL(name, endict.WordKind.NormalForm, isInstance);
         }
     }
 }

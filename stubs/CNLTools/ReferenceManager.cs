@@ -72,6 +72,7 @@ namespace Lordario
                         ns = string.IsNullOrEmpty(ns) ? ont : Unquote(ns);
                         if (!AllReferences.ContainsKey(pfx)) AllReferences.Add(pfx, ns);
                         if (ont != ns && !DirectImports.ContainsKey(ns)) DirectImports.Add(ns, ont);
+                        Referenced(source, ont);
                     }
                 }
                 else if (line.text.TrimStart().StartsWith("Namespace:"))

@@ -264,3 +264,49 @@ namespace Lordario.Executing.HermiTClient
         }
     }
 }
+
+namespace Lordario.Executing.HermiTClient
+{
+    /// <summary>
+    /// The OWL 2 profile checks (the OWL API's, which can't be had here), over the DL statements of
+    /// an ontology: OWL RL takes no existential restriction or union on the superclass side and no
+    /// universal restriction on the subclass side; OWL EL takes no universal restriction, union or
+    /// negation. Item1 is the violation ("" when none), Item2 the profile checked.
+    /// </summary>
+    public static class ProfileChecker
+    {
+        static bool Has<T>(Node n) where T : Node
+        {
+            if (n == null) return false;
+            if (n is T) return true;
+            if (n is ConceptAnd) return ((ConceptAnd)n).Exprs.Any(Has<T>);
+            if (n is ConceptOr) return ((ConceptOr)n).Exprs.Any(Has<T>);
+            if (n is ConceptNot) return Has<T>(((ConceptNot)n).C);
+            if (n is SomeRestriction) return Has<T>(((SomeRestriction)n).C);
+            if (n is OnlyRestriction) return Has<T>(((OnlyRestriction)n).C);
+            return false;
+        }
+
+        public static Tuple<string, string> validateRl(Paragraph ontology)
+        {
+            foreach (var s in ontology.Statements.OfType<Subsumption>())
+            {
+                if (Has<SomeRestriction>(s.D)) return Tuple.Create("An existential restriction as a superclass is not in OWL RL.", "rl");
+                if (Has<ConceptOr>(s.D)) return Tuple.Create("A union as a superclass is not in OWL RL.", "rl");
+                if (Has<OnlyRestriction>(s.C)) return Tuple.Create("A universal restriction as a subclass is not in OWL RL.", "rl");
+            }
+            return Tuple.Create("", "rl");
+        }
+
+        public static Tuple<string, string> validateEl(Paragraph ontology)
+        {
+            foreach (var s in ontology.Statements.OfType<Subsumption>())
+            {
+                if (Has<OnlyRestriction>(s.C) || Has<OnlyRestriction>(s.D)) return Tuple.Create("A universal restriction is not in OWL EL.", "el");
+                if (Has<ConceptOr>(s.C) || Has<ConceptOr>(s.D)) return Tuple.Create("A union is not in OWL EL.", "el");
+                if (Has<ConceptNot>(s.C) || Has<ConceptNot>(s.D)) return Tuple.Create("A negation is not in OWL EL.", "el");
+            }
+            return Tuple.Create("", "el");
+        }
+    }
+}

@@ -7,6 +7,9 @@ namespace com.hp.hpl.jena.query
         public QueryException(string message) : base(message)
         {
         }
+
+        /// <summary>The message, as Java names it.</summary>
+        public string getMessage() { return Message; }
     }
 
     public class QueryParseException : QueryException

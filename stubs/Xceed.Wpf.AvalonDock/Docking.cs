@@ -55,14 +55,25 @@ namespace Xceed.Wpf.AvalonDock.Layout
     }
 
     /// <summary>A pane of tabbed contents; Children are its LayoutAnchorables.</summary>
-    public class LayoutAnchorablePane : TabControl
+    public class LayoutAnchorablePane : TabControl, ILayoutContainer
     {
         public ItemCollection Children => Items;
+
+        public void RemoveChild(object element) { Items.Remove(element); }
+    }
+
+    /// <summary>A layout element that holds others.</summary>
+    public interface ILayoutContainer
+    {
+        void RemoveChild(object element);
     }
 
     /// <summary>A titled content shown as a tab of its pane.</summary>
     public class LayoutContent : TabItem
     {
+        /// <summary>The pane that holds the content.</summary>
+        public new ILayoutContainer Parent => base.Parent as ILayoutContainer;
+
         bool _isActive;
 
         public event EventHandler IsActiveChanged;
@@ -116,7 +127,11 @@ namespace Xceed.Wpf.AvalonDock.Layout
         public bool IsHidden => _isHidden;
 
         /// <summary>Shown: in a pane and not hidden.</summary>
-        public new bool IsVisible => !_isHidden && Parent is LayoutAnchorablePane;
+        public new bool IsVisible
+        {
+            get { return !_isHidden && Parent is LayoutAnchorablePane; }
+            set { SetHidden(!value); }
+        }
 
         public void Hide()
         {

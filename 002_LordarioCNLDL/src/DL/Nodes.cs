@@ -32,7 +32,7 @@ namespace Lordario.CNL.DL
         /// IS states a plain fact; the others are the modal operators □ (NEC), ◊ (PROB), ◊◊ (POS)
         /// and their negations ~□, ~◊, ~◊◊.
         /// </summary>
-        public enum Modality { IS, NEC, PROB, POS, NOTNEC, NOTPROB, NOTPOS }
+        public enum Modality { IS, NEC, PROB, POS, NOTNEC, NOTPROB, NOTPOS, NONE = IS }
 
         public Modality modality = Modality.IS;
 
@@ -45,6 +45,7 @@ namespace Lordario.CNL.DL
         public Node C, D;
 
         public Subsumption(Parser yyp) : base(yyp) { }
+        public Subsumption(Parser yyp, Node c, Node d, Modality modality) : base(yyp) { C = c; D = d; this.modality = modality; }
 
         public override object accept(GenericVisitor v) { return v.Visit(this); }
     }
@@ -174,6 +175,7 @@ namespace Lordario.CNL.DL
 
         public Atomic(Parser yyp) : base(yyp) { }
         public Atomic(Parser yyp, string id) : base(yyp) { this.id = id; }
+        public Atomic(Parser yyp, TOKEN id) : base(yyp) { this.id = id.yytext; }
 
         public override object accept(GenericVisitor v) { return v.Visit(this); }
     }
@@ -265,6 +267,7 @@ namespace Lordario.CNL.DL
         public List<Instance> Instances = new List<Instance>();
 
         public InstanceSet(Parser yyp) : base(yyp) { }
+        public InstanceSet(Parser yyp, InstanceList list) : base(yyp) { Instances.AddRange(list.List); }
 
         public override object accept(GenericVisitor v) { return v.Visit(this); }
     }
@@ -284,6 +287,7 @@ namespace Lordario.CNL.DL
 
         public NamedInstance(Parser yyp) : base(yyp) { }
         public NamedInstance(Parser yyp, string name) : base(yyp) { this.name = name; }
+        public NamedInstance(Parser yyp, TOKEN id) : base(yyp) { this.name = id.yytext; }
 
         public override object accept(GenericVisitor v) { return v.Visit(this); }
     }
@@ -293,6 +297,7 @@ namespace Lordario.CNL.DL
         public List<Instance> List = new List<Instance>();
 
         public InstanceList(Parser yyp) : base(yyp) { }
+        public InstanceList(Parser yyp, Instance i) : base(yyp) { List.Add(i); }
 
         public override object accept(GenericVisitor v) { return v.Visit(this); }
     }

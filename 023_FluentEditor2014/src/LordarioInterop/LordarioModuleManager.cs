@@ -15,7 +15,7 @@ using Lordario.CNL.DL;
 using Lordario.CNL.EN;
 
 namespace FluentEditor2015.LordarioInterop {
-    public class LordarioModuleManager {
+    public partial class LordarioModuleManager {
 
         private FluentEditor2Window wnd;
         private CNLTools tools;

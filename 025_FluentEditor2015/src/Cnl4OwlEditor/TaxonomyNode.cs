@@ -30,17 +30,24 @@ namespace CNL.NET
         public NodeType MyType { get; set; }
         public EntityKind Kind { get; set; }
         public TaxonomyNode Parent { get; set; }
-        public SortedObservableCollection<TaxonomyNode> Children { get; private set; }
+        public SortedObservableCollection<TaxonomyNode> Children { get; set; }
 
         string name;
         /// <summary>The DL name of the entity.</summary>
         public string Name { get { return name; } }
         /// <summary>The names of the entity (its equal names share the node).</summary>
-        public IEnumerable<string> names { get { return new[] { name }; } }
+        public HashSet<string> names { get { return new HashSet<string> { name }; } }
+
+        /// <summary>True when the two nodes share a name.</summary>
+        public static bool haveCommonName(TaxonomyNode a, TaxonomyNode b)
+        {
+            return a.names.Overlaps(b.names);
+        }
         /// <summary>The name as controlled English shows it.</summary>
         public virtual string ENText { get { return name; } }
 
-        bool isImported, isInModule, hasAnnotation;
+        bool isImported, isInModule, hasAnnotation, isExpanded;
+        public bool IsExpanded { get { return isExpanded; } set { isExpanded = value; Changed("IsExpanded"); } }
         public bool IsImported { get { return isImported; } set { isImported = value; Changed("IsImported"); } }
         public bool IsInLordarioModule { get { return isInModule; } set { isInModule = value; Changed("IsInLordarioModule"); } }
         public bool HasAnnotation { get { return hasAnnotation; } set { hasAnnotation = value; Changed("HasAnnotation"); } }

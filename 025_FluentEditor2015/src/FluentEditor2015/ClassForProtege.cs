@@ -11,6 +11,7 @@ using Lordario;
 using Lordario.CNL;
 using Lordario.CNL.DL;
 using System.Net.NetworkInformation;
+using ARS = Lordario.ARS;
 
 namespace FluentEditor2015
 {

@@ -168,7 +168,7 @@ namespace FluentEditor2015
                 {
                     // A null parse result marks a line that belongs to no ontology, such as a
                     // comment, whitespace or a sentence that cannot be parsed.
-                    string parseResult = flntWnd.tools.GetEN2DLAst(item.line, false, false, null);
+                    var parseResult = flntWnd.tools.GetEN2DLAst(item.line, false, false, null);
                     if (parseResult == null)//This is an extraneous line with respect to any ontology. It can be: comment, whitespace, or impossible sentence.
                     {
                         //In the extraneous line, eliminate up until the first '\n' character if it is found.

@@ -24,6 +24,7 @@ using FluentEditor2015.LordarioInterop;
 using Lordario.UserManagement;
 using System.ServiceModel;
 using Lordario.CNL.DL;
+using Lordario.Executing.HermiTClient;
 using Xceed.Wpf.AvalonDock.Layout;
 using Lordario.Configuration;
 using Lordario.Collections;

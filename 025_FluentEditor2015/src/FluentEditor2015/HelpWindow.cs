@@ -1,5 +1,6 @@
 // The editor's help window (missing from the first commit): shows the help page of a topic, with
 // the members its callers use.
+using System;
 using System.Windows;
 using System.Windows.Controls;
 
@@ -32,15 +33,16 @@ namespace FluentEditor2015
         {
             if (current == null) current = new HelpWindow();
             current.Topic = topic;
-            current.text.Text = GetSuggestion(topic);
+            current.text.Text = "Help: " + topic;
             current.Show();
             current.Activate();
         }
 
-        /// <summary>The help page name of a topic.</summary>
-        public static string GetSuggestion(HelpTopic topic)
+        /// <summary>The topic that explains a rule violation of the editor (named as the topic); WordkindNotFound when there is none.</summary>
+        public static HelpTopic GetSuggestion(string violationType)
         {
-            return "Help: " + topic;
+            HelpTopic topic;
+            return Enum.TryParse(violationType, true, out topic) ? topic : HelpTopic.WordkindNotFound;
         }
     }
 }

@@ -8,6 +8,8 @@ using System.Windows.Input;
 using Lordario;
 using Lordario.ARS;
 
+using ARS = Lordario.ARS;
+
 namespace FluentEditor2015
 {
     /// <summary>

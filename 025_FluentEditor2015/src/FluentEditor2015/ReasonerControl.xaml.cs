@@ -272,7 +272,7 @@ namespace FluentEditor2015
                         // warning.
                         Dispatcher.Invoke((Action)delegate()
                         {
-                            Lordario.UI.WPF.NET.MessageBoxPro.Show(
+                            MessageBoxPro.Show(
                                 fluentWnd,
                                 "Some sentences are outside RL+ profile. " +
                                 "The materialization mode is set to OWL-RL+. " +
@@ -280,7 +280,7 @@ namespace FluentEditor2015
                                 "The warning can be turned off permamently in the Options window.",
                                 "OWL RL+ profile violation", MessageBoxButton.OK, MessageBoxImage.Warning,
                                 "Read more about various materialization modes in the help section.",
-                                Lordario.UI.WPF.NET.HelpWindow.HelpTopic.Materialization,
+                                HelpWindow.HelpTopic.Materialization,
                                 "Do not show the warning for this file.",
                                 new RoutedEventHandler(fluentWnd.DoNotShowMaterializationMessage_Checked));
 
@@ -425,9 +425,9 @@ namespace FluentEditor2015
                             }
 
                             // The returned text is not used. The checks below read
-                            // Lordario.OWLConverter.ontology, so this conversion must run first
+                            // Lordario.OwlIntegration.OWLConverter.ontology, so this conversion must run first
                             // for each sentence.
-                            Lordario.OWLConverter.GetOWLXML(simplified_par, null, true, ".rdf",
+                            Lordario.OwlIntegration.OWLConverter.GetOWLXML(simplified_par, null, true, ".rdf",
                                 fluentWnd.GetInvOwlMapping(), null, fluentWnd.getFEpfx2nsManager(false, null, true),
                                 null, null, "Examplesoft FluentEditor2015");
 
@@ -436,11 +436,11 @@ namespace FluentEditor2015
                             if ((validationMode == ProfileValidationOptions.OWL_RL_PLUS) ||
                                 (validationMode == ProfileValidationOptions.OWL_RL))
                             {
-                                res = ProfileChecker.validateRl(Lordario.OWLConverter.ontology);
+                                res = ProfileChecker.validateRl(Lordario.OwlIntegration.OWLConverter.ontology);
                             }
                             else if (validationMode == ProfileValidationOptions.OWL_EL)
                             {
-                                res = ProfileChecker.validateEl(Lordario.OWLConverter.ontology);
+                                res = ProfileChecker.validateEl(Lordario.OwlIntegration.OWLConverter.ontology);
                             }
                             else
                             {

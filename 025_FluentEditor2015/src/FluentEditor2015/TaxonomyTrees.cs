@@ -42,7 +42,7 @@ namespace FluentEditor2015
         }
 
         /// <summary>True once a taxonomy is shown.</summary>
-        public bool isReady { get { return ItemsSource != null; } }
+        public bool isReady { get; set; }
 
         public IEnumerable ItemsSource
         {
@@ -88,7 +88,7 @@ namespace FluentEditor2015
             add.Click += (s, e) =>
             {
                 var node = assertedTaxonomyTreeView.SelectedItem as TaxonomyNode;
-                if (node != null && AddToModuleClick != null) AddToModuleClick(this, new AddToModuleClickEventArgs { wordToAdd = node.ENText });
+                if (node != null && AddToModuleClick != null) AddToModuleClick(this, new AddToModuleClickEventArgs { wordToAdd = node.ENText, type = node.Kind });
             };
             var reset = new MenuItem { Header = "Reset taxonomy" };
             reset.Click += (s, e) => { if (resetTaxonomy != null) resetTaxonomy(this, EventArgs.Empty); };

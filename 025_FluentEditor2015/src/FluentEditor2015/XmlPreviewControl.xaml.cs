@@ -7,6 +7,7 @@ using System.Windows;
 using System.Windows.Controls;
 using System.Windows.Documents;
 using System.Xml;
+using Paragraph = Lordario.CNL.DL.Paragraph;
 
 namespace FluentEditor2015
 {
@@ -49,7 +50,7 @@ namespace FluentEditor2015
             Paragraph parag = SelectedDL.Length > 0 ? this.fluentWnd.tools.GetDLAst(SelectedDL) : null;
             if (parag != null)
             {
-                string xml = Lordario.OWLConverter.GetOWLXML(parag, null, forProtege, "", this.fluentWnd.GetInvOwlMapping(), this.fluentWnd.GetDefaultNamespace(), this.fluentWnd.getFEpfx2nsManager(false, null, true));
+                string xml = Lordario.OwlIntegration.OWLConverter.GetOWLXML(parag, null, forProtege, "", this.fluentWnd.GetInvOwlMapping(), this.fluentWnd.GetDefaultNamespace(), this.fluentWnd.getFEpfx2nsManager(false, null, true));
 
                 try
                 {

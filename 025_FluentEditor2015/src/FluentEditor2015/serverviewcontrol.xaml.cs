@@ -127,7 +127,7 @@ namespace FluentEditor2015
                     // nameKind is passed by ref and refilled here. hintedTexBox_SearchClick later
                     // reads it to choose the kind of the typed name. kindForm filters the results,
                     // and at most 10 are requested.
-                    List<string> completions = Lordario.CNLClientUtils.Instance.GetAutoComplete(DbName, text, 10, kindForm, ref nameKind);
+                    List<string> completions = Lordario.CNLClientUtils.Instance.GetAutoComplete(DbName, text, 10, kindForm, out nameKind);
                     if(completions != null && completions.Contains("<natural number>"))
                     {
                         // The "<natural number>" completion is a placeholder, not a term, so it is

@@ -119,8 +119,12 @@ namespace Lordario.OwlIntegration
         /// in the namespace given (or http://www.ontology.example/ontology.owl#), importing the
         /// referenced ontologies (prefix → namespace, location).
         /// </summary>
-        public static string GetOWLXML(Paragraph body, Paragraph bodyAnnotations, bool owlXml, string externalExtension, Dictionary<string, string> invTransform, string ns, Dictionary<string, Tuple<string, string>> importedOntologies, string generatorComment, Dictionary<string, List<string>> reconsiderations, string generator)
+        /// <summary>The statements of the last ontology written (the editor's profile checks read them).</summary>
+        public static Paragraph ontology;
+
+        public static string GetOWLXML(Paragraph body, Paragraph bodyAnnotations, bool owlXml, string externalExtension, Dictionary<string, string> invTransform, string ns, Dictionary<string, Tuple<string, string>> importedOntologies, string generatorComment = null, Dictionary<string, List<string>> reconsiderations = null, string generator = null)
         {
+            ontology = body;
             ns = Lordario.CNL.CNLTools.GetCanonicalNs(string.IsNullOrEmpty(ns) ? "http://www.ontology.example/ontology.owl#" : ns);
             var sb = new StringBuilder();
             using (var xw = XmlWriter.Create(new StringWriter(sb), new XmlWriterSettings { Indent = true }))

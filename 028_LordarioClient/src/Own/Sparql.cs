@@ -71,6 +71,9 @@ namespace Lordario.SPARQL
     /// <summary>The query for the instances of a concept.</summary>
     public class Transform : SparqlWriter
     {
+        /// <summary>The standard prefixes a query written for the editor's reasoner starts with.</summary>
+        public const string PREAMBLE = "PREFIX rdf: <http://www.w3.org/1999/02/22-rdf-syntax-ns#>\nPREFIX rdfs: <http://www.w3.org/2000/01/rdf-schema#>\nPREFIX owl: <http://www.w3.org/2002/07/owl#>\nPREFIX xsd: <http://www.w3.org/2001/XMLSchema#>\n";
+
         public string ConvertToGetInstancesOf(Node concept, List<string> generatedProperties, List<string> propertiesWithInverses, out Dictionary<string, string> prefixes, out Dictionary<string, string> invPrefixes, out string variable, int offset, int pageSize)
         {
             prefixes = invPrefixes = this.prefixes == null ? new Dictionary<string, string>() : this.prefixes();

@@ -59,13 +59,24 @@ namespace Lordario.Configuration
     public enum ReasoningConfiguration
     {
         NONE,
-        BOTH
+        BOTH,
+        // the reasoning profiles the ontology editor (023/025) chooses from
+        OWL_RL,
+        OWL_RL_PLUS,
+        OWLDL,
+        Materialization,
+        None = NONE
     }
 
     public enum ReasoningMode
     {
         NONE,
-        LIMITED
+        LIMITED,
+        // the modes of the editor's reasoning service
+        OWL_RL,
+        OWL_RL_PLUS,
+        Hermit,
+        OwlRlPlus = OWL_RL_PLUS
     }
 
     /// <summary>
