@@ -235,7 +235,7 @@ namespace FluentEditor2015
             // Maps "C:\docs\Report.encnl" to "C:\docs\~Report.tmp": the copy sits beside the
             // original, and the extension is dropped, so two files that differ only by extension
             // share one temporary copy.
-            return Path.GetDirectoryName(filePath) + "\\~" + fileNameWithoutExtension + ".tmp";
+            return Path.Combine(Path.GetDirectoryName(filePath), "~" + fileNameWithoutExtension + ".tmp");
         }
 
         /// <summary>
@@ -253,7 +253,7 @@ namespace FluentEditor2015
         {
             get
             {
-                return Path.GetTempPath() + "Fluent Editor\\";
+                return Path.Combine(Path.GetTempPath(), "Fluent Editor") + Path.DirectorySeparatorChar;
             }
         }
 

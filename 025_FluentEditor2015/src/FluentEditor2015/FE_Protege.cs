@@ -696,7 +696,7 @@ namespace FluentEditor2015
         {
             // The presence of this rdf jar marks a tool version at or before Beta 24; if it is
             // absent the later layout is assumed.
-            if (File.Exists(protege_Path + "\\plugins\\org.protege.editor.owl.rdf.jar"))
+            if (File.Exists(Path.Combine(protege_Path, "plugins", "org.protege.editor.owl.rdf.jar")))
             {
                 return false;
             }
@@ -716,7 +716,7 @@ namespace FluentEditor2015
             // The jar folder is resolved once and cached in a static field shared by all
             // instances.
             if (local_FE_jar_path == null)
-                local_FE_jar_path = ProtegeOptionManager.getFEInstalledPath() + "\\ProtegePluginJars\\";
+                local_FE_jar_path = Path.Combine(ProtegeOptionManager.getFEInstalledPath(), "ProtegePluginJars") + Path.DirectorySeparatorChar;
 
             string[] fileEntries = null;
             List<string> storeFileNamesInFolder = new List<string>();
@@ -755,7 +755,7 @@ namespace FluentEditor2015
             // store all the files that need to be compared with 
             List<string> CheckTargetFileNames = new List<string>();
 
-            string refPath = protege_Path + "\\plugins\\";
+            string refPath = Path.Combine(protege_Path, "plugins") + Path.DirectorySeparatorChar;
 
             // if FE integration version is afterBeta_24
             if (isProtegeAfterBeta24())

@@ -1,0 +1,109 @@
+using System;
+using System.Linq;
+using System.Net;
+using System.Net.Sockets;
+using FluentEditor2015;
+using FluentEditor2015.UserSupport;
+using Lordario.CNL;
+using Lordario.OWL;
+using Xunit;
+
+namespace Editor.Tests
+{
+    /// <summary>What the window's document jobs call below WPF.</summary>
+    public class DocumentTests
+    {
+        readonly CNLTools tools = new CNLTools("EN");
+
+        [Fact]
+        public void UnregisteredEditorKeepsOnlyTheTrialSentences()
+        {
+            var text = string.Concat(Enumerable.Range(1, LicenseManager.MAX_LINE_NUMBER + 5).Select(i => "Every cat" + i + " is a mammal.\r\n"));
+            var sentences = tools.splitSentences(text).ToList();
+
+            Assert.False(LicenseManager.Manager.IsRegistered);
+            Assert.False(LicenseManager.IsWithinTrialLimit(sentences));
+            var opened = tools.splitSentences(LicenseManager.GetUnregisteredText(sentences)).ToList();
+            Assert.Equal(LicenseManager.MAX_LINE_NUMBER, opened.Count);
+            Assert.Equal("Every cat1 is a mammal.", opened.First().text);
+            Assert.True(LicenseManager.IsWithinTrialLimit(opened));
+        }
+
+        [Fact]
+        public void ProductKeyIsRefused()
+        {
+            LicenseKeyMakerLibrary.UserData data;
+            Assert.False(LicenseManager.UpdateLicence("AAAA-BBBB-CCCC-DDDD", out data));
+            Assert.Null(data);
+            Assert.False(LicenseManager.Manager.IsRegistered);
+        }
+
+        [Fact]
+        public void TaxonomyShowsConceptsAndInstancesUnderThing()
+        {
+            var tax = new StructuralTaxonomy(null, null, "", null, null, null);
+            tax.Add(tools.GetEN2DLAst("Every cat is a mammal.\r\nEvery dog is a mammal.\r\nTom is a cat.", true));
+            tax.Attach(false);
+
+            var thing = tax.Children.Single();
+            var mammal = thing.Children.Single();
+            Assert.Equal("mammal", mammal.Name);
+            Assert.Equal(new[] { "cat", "dog" }, mammal.Children.Select(c => c.Name).OrderBy(n => n));
+            Assert.Equal("Tom", mammal.Children.Single(c => c.Name == "cat").Children.Single().Name);
+            Assert.Equal(2, tax.flatListOfNodes["mammal"].Count + tax.flatListOfNodes["Tom"].Count);
+        }
+
+        [Fact]
+        public void ProtegeBridgeMessageIsReadBack()
+        {
+            var listener = new TcpListener(IPAddress.Loopback, 0);
+            listener.Start();
+            try
+            {
+                using (var pluginSide = new TcpClient())
+                {
+                    pluginSide.Connect(IPAddress.Loopback, ((IPEndPoint)listener.LocalEndpoint).Port);
+                    using (var editorSide = listener.AcceptTcpClient())
+                    {
+                        var plugin = new Class_Protege_FE(pluginSide);
+                        var editor = new Class_Protege_FE(editorSide);
+                        plugin.sendData(pluginSide.GetStream(), plugin.composeCommand("ProtegeCommand", "SendFile", "Every cat is a mammal.", "NewWindow", "w1"));
+
+                        var message = editor.decomposeCommand(editor.receiveData(editorSide.GetStream()));
+
+                        Assert.Equal("SendFile", message["Name"]);
+                        Assert.Equal("w1", message["WindowID"]);
+                        Assert.Equal("NewWindow", message["FileOpeningOption"]);
+                        Assert.Equal("Every cat is a mammal.", message["Content"]);
+                    }
+                }
+            }
+            finally
+            {
+                listener.Stop();
+            }
+        }
+
+        [Fact]
+        public void OptionsAreSavedAndReadBack()
+        {
+            var settings = FluentEditor2015.Properties.Settings.Default;
+            int port = settings.ProtegePortNum;
+            try
+            {
+                settings.ProtegePortNum = 8085;
+                settings.ProtegeNamingConv = "CamelCase";
+                settings.Save();
+                settings.Reload();
+
+                Assert.Equal(8085, settings.ProtegePortNum);
+                Assert.Equal(Lordario.ARS.NameingConventionKind.FreeEnglish, ProtegeOptionManager.NamingConvention(settings.ProtegeNamingConv));
+            }
+            finally
+            {
+                settings.ProtegePortNum = port;
+                settings.Save();
+            }
+        }
+    }
+}
