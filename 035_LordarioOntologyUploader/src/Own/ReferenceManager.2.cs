@@ -1,7 +1,6 @@
-// Stand-in for the CNL engine's reference manager (part of the CNLTools stand-in, see CNLTools.cs
-// and ReferenceManager.cs): the members the ontology editor (023/025) calls besides loading: each
-// loaded ontology's DL, the names it defines (its tags) and the annotations of its entities; the
-// naming conventions of an import; the annotations by subject.
+// The members of ReferenceManager that the ontology editor (023/025) calls besides loading: each
+// loaded ontology's DL, the names it defines (its tags), its references and the annotations of its
+// entities; the naming conventions of an import.
 using System;
 using System.Collections.Generic;
 using System.IO;
@@ -123,28 +122,6 @@ namespace Lordario
         {
             List<W3CAnnotation> l;
             return annotations.TryGetValue(dlName.id, out l) ? l : new List<W3CAnnotation>();
-        }
-    }
-}
-
-namespace Lordario.CNL
-{
-    public partial class AnnotationManager
-    {
-        /// <summary>The annotations of each annotated subject.</summary>
-        public Dictionary<string, List<W3CAnnotation>> AnnotatedElements
-        {
-            get
-            {
-                var d = new Dictionary<string, List<W3CAnnotation>>();
-                foreach (var e in entries)
-                {
-                    List<W3CAnnotation> l;
-                    if (!d.TryGetValue(e.Item1, out l)) d[e.Item1] = l = new List<W3CAnnotation>();
-                    l.Add(e.Item3);
-                }
-                return d;
-            }
         }
     }
 }
