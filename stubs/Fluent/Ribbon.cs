@@ -180,12 +180,6 @@ namespace Fluent
 
     public class StatusBarItem : System.Windows.Controls.Primitives.StatusBarItem
     {
-        /// <summary>The text the item shows.</summary>
-        public string Value
-        {
-            get { return Content as string; }
-            set { Content = value; }
-        }
     }
 
     /// <summary>A palette of colours to pick from.</summary>

@@ -225,10 +225,12 @@ namespace FluentEditor2015
                 sb.Append("References:");
                 foreach (var r in allReferences)
                 {
+                    // "[pfx] 'location' ('namespace')", or "[pfx] 'namespace'" when it is its own location
                     string location;
-                    sb.Append(" [" + r.Key + "] '" + r.Value + "'");
                     if (directImports != null && directImports.TryGetValue(r.Value, out location) && location != r.Value)
-                        sb.Append(" ('" + location + "')");
+                        sb.Append(" [" + r.Key + "] '" + location + "' ('" + r.Value + "')");
+                    else
+                        sb.Append(" [" + r.Key + "] '" + r.Value + "'");
                 }
                 sb.AppendLine(".");
             }
