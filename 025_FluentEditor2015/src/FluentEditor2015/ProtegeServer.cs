@@ -124,12 +124,11 @@ namespace FluentEditor2015
             }
         }
 
-        /// <summary>The plug-in reads the port from a file beside its jars in the user's folder (no registry here).</summary>
+        /// <summary>Keeps the port in the user's registry, where the plug-in looks for the editor.</summary>
         public static void WritePortToRegistry(int port)
         {
-            var dir = Path.Combine(Environment.GetFolderPath(Environment.SpecialFolder.ApplicationData), "FluentEditor");
-            Directory.CreateDirectory(dir);
-            File.WriteAllText(Path.Combine(dir, "ProtegePort.txt"), port.ToString());
+            using (var key = Microsoft.Win32.Registry.CurrentUser.CreateSubKey(@"Software\FluentEditor"))
+                key.SetValue("ProtegePort", port);
         }
 
         /// <summary>The folder the editor runs from.</summary>
