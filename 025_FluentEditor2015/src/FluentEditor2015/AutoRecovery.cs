@@ -7,7 +7,6 @@ using System.Text.RegularExpressions;
 using System.Windows.Media.Imaging;
 using System.Windows.Controls;
 using System.Windows.Threading;
-using FluentEditor2015_Utils;
 using FluentEditor2015.UserSupport;
 
 namespace FluentEditor2015
@@ -236,7 +235,7 @@ namespace FluentEditor2015
             // Maps "C:\docs\Report.encnl" to "C:\docs\~Report.tmp": the copy sits beside the
             // original, and the extension is dropped, so two files that differ only by extension
             // share one temporary copy.
-            return Path.GetDirectoryName(filePath) + "\\~" + fileNameWithoutExtension + ".tmp";
+            return Path.Combine(Path.GetDirectoryName(filePath), "~" + fileNameWithoutExtension + ".tmp");
         }
 
         /// <summary>
@@ -254,7 +253,7 @@ namespace FluentEditor2015
         {
             get
             {
-                return Path.GetTempPath() + "Fluent Editor\\";
+                return Path.Combine(Path.GetTempPath(), "Fluent Editor") + Path.DirectorySeparatorChar;
             }
         }
 

@@ -3,37 +3,36 @@ using System.Collections.Generic;
 using System.IO;
 using System.Linq;
 using System.Text.RegularExpressions;
+using Lordario.ARS;
+using Lordario.CNL;
 using Lordario.CNL.DL;
 
-namespace Lordario.CNL.Tools
+namespace Lordario
 {
-    public enum NameingConventionKind { Parent, Smart, Clear }
-
     /// <summary>
     /// Loads the references of a CNL text ("[pfx] 'namespace' ('location')") and, from a CNL file,
     /// its sentences. OWL files are read through the OWL API, which can't be had here: loading one
     /// fails, with the reason kept for GetExceptionsOnImports.
     /// </summary>
-    public class ReferenceManager
+    public partial class ReferenceManager
     {
-        public enum WhatToLoad { File, Body }
-        public enum ReferenceTags { None, References }
-        public enum OWLMissingOntologyReferencesStrategy { Fail, Ignore, LoadFromGraph }
+        public enum WhatToLoad { File, Body, CNL, CompleteOntology, LocalTBox, ExplicitRulesOnly }
+        public enum OWLMissingOntologyReferencesStrategy { Fail, Ignore, LoadFromGraph, SkipReference, OntoLoad_IgnoreConvertOnto, AllReferencedOntologyLoadable }
 
-        Func<string, List<string>> wordForms;
+        Func<string, IEnumerable<string>> wordForms;
         Dictionary<string, List<Exception>> exceptions = new Dictionary<string, List<Exception>>();
 
         public string CurrentFilePath { get; set; }
         /// <summary>Prefix → namespace of every reference read.</summary>
-        public Dictionary<string, string> AllReferences { get; private set; }
+        public SortedDictionary<string, string> AllReferences { get; private set; }
         /// <summary>Namespace → location of the references that name a location.</summary>
         public Dictionary<string, string> DirectImports { get; private set; }
         public string DefaultNamespace { get; private set; }
 
-        public ReferenceManager(Func<string, List<string>> wordForms)
+        public ReferenceManager(Func<string, IEnumerable<string>> wordForms)
         {
             this.wordForms = wordForms;
-            AllReferences = new Dictionary<string, string>();
+            AllReferences = new SortedDictionary<string, string>();
             DirectImports = new Dictionary<string, string>();
         }
 
@@ -49,11 +48,12 @@ namespace Lordario.CNL.Tools
             bool ignoreImportsinOntology = false, bool ignoreOWLImproperKeyEntities = false, bool failOnMissingOntologies = false)
         {
             alreadyImported = new HashSet<string>();
-            refsTag = ReferenceTags.None;
+            refsTag = new ReferenceTags { ontologyLocation = source };
             statements = new Paragraph(null);
             DefaultNamespace = defaultNamespaceOverride;
             string text = source;
-            if (what == WhatToLoad.File)
+            bool fromFile = what != WhatToLoad.Body;
+            if (fromFile)
             {
                 if (!source.EndsWith(".encnl") && !source.EndsWith(".encdl"))
                 {
@@ -66,7 +66,6 @@ namespace Lordario.CNL.Tools
             {
                 if (line.isReference)
                 {
-                    refsTag = ReferenceTags.References;
                     foreach (Match m in CNLTools.ParseReferences(line.text.Substring(line.text.IndexOf(':') + 1)))
                     {
                         string pfx = null, ont = null, ns = null;
@@ -75,16 +74,19 @@ namespace Lordario.CNL.Tools
                         ns = string.IsNullOrEmpty(ns) ? ont : Unquote(ns);
                         if (!AllReferences.ContainsKey(pfx)) AllReferences.Add(pfx, ns);
                         if (ont != ns && !DirectImports.ContainsKey(ns)) DirectImports.Add(ns, ont);
+                        Referenced(source, ont);
                     }
                 }
                 else if (line.text.TrimStart().StartsWith("Namespace:"))
                     DefaultNamespace = DefaultNamespace ?? tools.GetNamespaceFromNamespaceLine(line.text);
-                else if (what == WhatToLoad.File && !line.isAnnotation)
+                else if (fromFile && !line.isAnnotation)
                 {
                     var p = tools.GetEN2DLAst(line.text, true);
                     statements.Statements.AddRange(p.Statements);
                 }
             }
+            refsTag.baseNamespace = refsTag.FENamespace = DefaultNamespace;
+            Loaded(what, source, refsTag, statements);
             return true;
         }
 
