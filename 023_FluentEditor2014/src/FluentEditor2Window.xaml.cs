@@ -588,9 +588,9 @@ namespace FluentEditor2015
             if (Properties.Settings.Default.RecentFolders != null) {
                 foreach (string s in Properties.Settings.Default.RecentFolders)
                 {
-                    // Splits at the last backslash. "C:\a\b" gives path "C:\a" and name "b". With
-                    // no backslash, the path is empty and the whole string is the name.
-                    int n = s.LastIndexOf('\\');
+                    // Splits at the last path separator. "C:\a\b" gives path "C:\a" and name "b". With
+                    // no separator, the path is empty and the whole string is the name.
+                    int n = s.LastIndexOf(Path.DirectorySeparatorChar);
                     string path = n >= 0 ? s.Substring(0, n) : "";
                     _recentFolderList.Add(new RecentFolderItem() {FolderPath = path, FolderName = n >= 0 ? s.Substring(n + 1) : s});
                     ++i;
@@ -602,10 +602,10 @@ namespace FluentEditor2015
                 foreach (string s in Properties.Settings.Default.RecentWebLocations)
                 {
                     // The web location's parent is used as the path. Substring(n) keeps the
-                    // leading backslash, so for "C:\x\y" the name is "\y". A root path makes
+                    // leading separator, so for "C:\x\y" the name is "\y". A root path makes
                     // GetDirectoryName return null, and LastIndexOf then throws.
                     string path = Path.GetDirectoryName(s);
-                    int n = path.LastIndexOf('\\');
+                    int n = path.LastIndexOf(Path.DirectorySeparatorChar);
                     _recentWebFolderList.Add(new RecentFolderItem() {FolderPath = path, FolderName = n >= 0 ? path.Substring(n) : path});
                     ++i;
                     if (i > 15) break;
