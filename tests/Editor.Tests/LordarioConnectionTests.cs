@@ -1,48 +1,15 @@
 using System;
 using System.Collections.Generic;
 using System.Linq;
-using System.Net;
-using System.Net.Sockets;
 using Lordario.Client;
 using Lordario.Client.WCF;
-using Lordario.Server;
+using LordarioServer.Tests;
 using FluentEditor2015;
 using FluentEditor2015.LordarioInterop;
 using Xunit;
 
 namespace Editor.Tests
 {
-    /// <summary>The Lordario server started in process on a free 127.0.0.1 port.</summary>
-    public class ServerFixture : IDisposable
-    {
-        public readonly string Address;
-        readonly LordarioServerHost server;
-
-        public ServerFixture()
-        {
-            var l = new TcpListener(IPAddress.Loopback, 0);
-            l.Start();
-            int port = ((IPEndPoint)l.LocalEndpoint).Port;
-            l.Stop();
-            Address = "http://127.0.0.1:" + port + "/LordarioService";
-            server = LordarioServerHost.Start(Address);
-        }
-
-        /// <summary>The editor's connection data, connected as the connect dialog leaves it.</summary>
-        public LordarioInteropConnectionData Connect(string db)
-        {
-            var helper = new WCFHelper();
-            var conn = new LordarioInteropConnectionData(null) { lordarioEndpoint = Address, dbName = db, username = "admin", password = "admin" };
-            conn.SetLordarioConnection(helper.CreateWCFService(Address, conn.username, conn.password), helper.LordarioChannelFactory);
-            return conn;
-        }
-
-        public void Dispose()
-        {
-            server.Dispose();
-        }
-    }
-
     /// <summary>The editor's Lordario connection (export of a module, its jobs and results) below the windows.</summary>
     public class LordarioConnectionTests : IClassFixture<ServerFixture>
     {
@@ -54,10 +21,19 @@ namespace Editor.Tests
             this.server = server;
         }
 
+        /// <summary>The editor's connection data, connected as the connect dialog leaves it.</summary>
+        LordarioInteropConnectionData Connect(string db)
+        {
+            var helper = new WCFHelper();
+            var conn = new LordarioInteropConnectionData(null) { lordarioEndpoint = server.Address, dbName = db, username = "admin", password = "admin" };
+            conn.SetLordarioConnection(helper.CreateWCFService(server.Address, conn.username, conn.password), helper.LordarioChannelFactory);
+            return conn;
+        }
+
         [Fact]
         public void ExportedModuleIsWaitedForAndReadBack()
         {
-            var conn = server.Connect(db);
+            var conn = Connect(db);
             Assert.True(conn.IsConnected);
             conn.Lordario.CreateDatabase(db, "http://zoo.example/animals#");
             var jobs = new List<Guid> { conn.Lordario.SaveChangesEN(db, new[] { "Every cat is a mammal.", "Tom is a cat." }, null, false) };
@@ -72,7 +48,7 @@ namespace Editor.Tests
         [Fact]
         public void SparqlResultIsDownloadedOnceTheJobIsDone()
         {
-            var conn = server.Connect(db);
+            var conn = Connect(db);
             conn.Lordario.CreateDatabase(db, "http://zoo.example/animals#");
             conn.DownloadFromLordarioSync(new List<Guid> { conn.Lordario.SaveChangesEN(db, new[] { "Every cat is a mammal.", "Tom is a cat." }, null, false) }, conn, id => null);
             var ask = conn.Lordario.SparqlQueryGraphAsk(db, conn.Lordario.FormatSparqlQuery(db, "ASK { :Tom a :mammal }"));
@@ -85,7 +61,7 @@ namespace Editor.Tests
         [Fact]
         public void ClosedConnectionStopsTheWait()
         {
-            var conn = server.Connect(db);
+            var conn = Connect(db);
             conn.CloseLordarioConnection();
 
             Assert.False(conn.IsConnected);
