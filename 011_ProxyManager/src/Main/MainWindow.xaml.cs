@@ -50,7 +50,18 @@ namespace ProxyManager.Main
             _activeDirectoryIntegrationUserControl = new ActiveDirectoryIntegrationUserControl();
             
             _activeDirectoryIntegrationUserControl.Init(siteHealthyMessage);
-            // The rules page binds none of its commands: the ribbon's rule buttons run them.
+            // The ribbon's buttons run the commands of the pages (the rules page binds none of its
+            // own; the services and logins grids also have theirs in their context menus).
+            AddService.Command = _servicesViewUserControl.ViewModel.AddService;
+            EditService.Command = _servicesViewUserControl.ViewModel.EditService;
+            RemoveService.Command = _servicesViewUserControl.ViewModel.DeleteService;
+            StartServices.Command = _servicesViewUserControl.ViewModel.StartServices;
+            StopServices.Command = _servicesViewUserControl.ViewModel.StopServices;
+            RestartServices.Command = _servicesViewUserControl.ViewModel.RestartServices;
+            RefreshServices.Command = _servicesViewUserControl.ViewModel.Refresh;
+            AddLogin.Command = _loginManagerUserControl.ViewModel.AddLogin;
+            EditLogin.Command = _loginManagerUserControl.ViewModel.EditLogin;
+            DeleteLogin.Command = _loginManagerUserControl.ViewModel.DeleteLogin;
             AddADRule.Command = _activeDirectoryIntegrationUserControl.ViewModel.AddRuleCommand;
             EditADRule.Command = _activeDirectoryIntegrationUserControl.ViewModel.EditRuleCommand;
             DeleteADRule.Command = _activeDirectoryIntegrationUserControl.ViewModel.DeleteRuleCommand;
