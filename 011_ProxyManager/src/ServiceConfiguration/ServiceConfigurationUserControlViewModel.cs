@@ -158,6 +158,17 @@ namespace ProxyManager.ServiceConfiguration
                 }
                 return currentPageViewItem;
             }
+            set
+            {
+                // The page the user picks sets DBType, the getter's choice the other way round.
+                // Null (no page picked) leaves it.
+                if (value != null)
+                {
+                    this.DBType = value == this.MySQLPageViewItem ? CAKEDBConnectionType.MySQL
+                        : value == this.SQLServerNativePageViewItem ? CAKEDBConnectionType.SqlServerNative
+                        : CAKEDBConnectionType.OleDbAccess95;
+                }
+            }
         }
 
         /// <summary>
