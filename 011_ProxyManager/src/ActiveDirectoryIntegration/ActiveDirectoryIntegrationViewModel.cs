@@ -73,15 +73,14 @@ namespace  ProxyManager.ActiveDirectoryIntegration
         }
 
         /// <summary>
-        /// The reloaded collection is discarded, so _rules still refers to the collection from
-        /// Init, and Save writes that one.
+        /// Keeps the reloaded collection (the one the grid now shows), so Save writes it.
         /// </summary>
         private bool DoRefresh()
         {
             bool retval = false;
             if (_refresh != null)
             {
-                _refresh();
+                _rules = _refresh();
                 retval = true;
             }
             else
