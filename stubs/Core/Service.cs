@@ -1,8 +1,9 @@
 // Stand-in for the maker's Core.Windows.Service.Service, the handle of an installed Windows
 // service. Windows services don't exist under Mono, so here a service is a record (name, display
 // name, program, arguments) in a registry folder, and starting it runs its program as a process
-// (through mono when running on Mono) whose id is kept beside the record; stopping ends that
-// process. Only the members ProxyManager (011) and its Bll use.
+// (on Mono in mono-service, Mono's service host, which runs a ServiceBase program's OnStart) whose
+// id is kept beside the record; stopping ends that process. Only the members ProxyManager (011) and
+// its Bll use.
 using System;
 using System.Collections.Generic;
 using System.Diagnostics;
@@ -17,6 +18,7 @@ namespace Core.Windows.Service
     {
         private const string RECORD_EXTENSION = Constants.ServiceConstants.ServiceRecordExtension;
         private const string PID_EXTENSION = Constants.ServiceConstants.ServiceProcessIdExtension;
+        private const string LOCK_EXTENSION = ".lock";
 
         private static readonly Dictionary<string, Process> RUNNING = new Dictionary<string, Process>(StringComparer.OrdinalIgnoreCase);
 
@@ -88,10 +90,14 @@ namespace Core.Windows.Service
             try
             {
                 bool mono = Type.GetType("Mono.Runtime") != null;
+                // mono-service (beside Mono's mscorlib) refuses to start while its lock file is
+                // there, and a host that was killed leaves it behind.
+                File.Delete(LockPath(ServiceName));
                 var startInfo = new ProcessStartInfo
                 {
                     FileName = mono ? "mono" : BinaryPath,
-                    Arguments = mono ? string.Format("\"{0}\" {1}", BinaryPath, Arguments) : Arguments,
+                    Arguments = mono ? string.Format("\"{0}\" -l:\"{1}\" \"{2}\" {3}", Path.Combine(Path.GetDirectoryName(typeof(object).Assembly.Location), "mono-service.exe"),
+                        LockPath(ServiceName), BinaryPath, Arguments) : Arguments,
                     WorkingDirectory = Path.GetDirectoryName(BinaryPath),
                     UseShellExecute = false,
                     // A service has no console: its input stays open and unused while it runs.
@@ -130,6 +136,7 @@ namespace Core.Windows.Service
                     RUNNING.Remove(ServiceName);
                 }
                 File.Delete(PidPath(ServiceName));
+                File.Delete(LockPath(ServiceName));
                 return true;
             }
             catch (Exception ex)
@@ -190,6 +197,11 @@ namespace Core.Windows.Service
         private static string PidPath(string serviceName)
         {
             return Path.Combine(RegistryDirectory, serviceName + PID_EXTENSION);
+        }
+
+        private static string LockPath(string serviceName)
+        {
+            return Path.Combine(RegistryDirectory, serviceName + LOCK_EXTENSION);
         }
     }
 }

@@ -17,6 +17,9 @@ namespace ProxyManager.Bll
 	{
 		public const string PROXY_PROGRAM = "Cake.ConnectionFactory.Proxy.Service.exe";
 
+		/// <summary>The argument with which the proxy program runs as a Windows service.</summary>
+		public const string PROXY_SERVICE_ARGUMENT = "//service";
+
 		/// <summary>The trace log the proxy library writes beside the program.</summary>
 		public const string PROXY_LOG = "CakeProxy.log";
 
@@ -51,7 +54,7 @@ namespace ProxyManager.Bll
 					}
 				}
 				BllSettings.WriteFile( Path.Combine( folder, ProxySettings.FILE_NAME ), settings );
-				Service service = Service.Install( serviceName, serviceDescription, Path.Combine( folder, PROXY_PROGRAM ), string.Empty, ref errorMessage );
+				Service service = Service.Install( serviceName, serviceDescription, Path.Combine( folder, PROXY_PROGRAM ), PROXY_SERVICE_ARGUMENT, ref errorMessage );
 				if (service == null)
 				{
 					Directory.Delete( folder, true );
