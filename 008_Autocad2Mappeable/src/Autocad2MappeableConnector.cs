@@ -338,6 +338,10 @@ namespace Autocad2Mappeable
                         ConfiguredProject = project;
                     }
                     _DefaultContentManagerConfiguration = DefaultContentManagerConfiguration;
+                    if (error == null && !(project?.Modules.Count > 0))
+                    {
+                        error = new Error(Autocad2Mappeable.Properties.Resources.Error_ModelNotFound, DataModel.MappeableMetamodel);
+                    }
                     result = error == null;
                 }
             }

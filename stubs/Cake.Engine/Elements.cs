@@ -489,7 +489,7 @@ namespace Cake.Engine
         public KE B { get; set; }
 
         [JsonIgnore]
-        public List<KE> KEs => new List<KE> { A, B };
+        public List<KE> KEs => AllKEs.ToList();
 
         public string Role { get; set; }
     }

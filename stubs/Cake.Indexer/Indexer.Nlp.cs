@@ -2,7 +2,8 @@
 // text into sentences and tokens, matches the tokens to the engine's terms (the indexable
 // patterns) and, by simple rules, reads each clause as subject / verb / object, adding to the
 // artifact one relationship per clause: an LTL condition after a term of the condition cluster
-// ("if", "when"), else an LTL action; negation and unary-operator terms of the clause join it.
+// ("if", "when"), else an LTL action (action clauses joined by "and" / "or" make one "and" / "or"
+// action); negation and unary-operator terms of the clause join it.
 // Written from the callers (020, 021).
 using System;
 using System.Collections.Generic;
@@ -75,11 +76,15 @@ namespace Cake.Indexer
         /// <summary>
         /// Cuts the sentence into clauses at commas and at link terms (or / and); a clause after a
         /// condition term is a condition until a comma or an action term ("then") ends the
-        /// condition part. Each clause with subject, verb and object gives a relationship.
+        /// condition part. Each clause with subject, verb and object gives a relationship; an
+        /// action clause after a link term joins the action before it, which becomes an "or" /
+        /// "and" action.
         /// </summary>
         private void ReadClauses(List<InputInfo> tokens, Artifact artifact)
         {
             bool inCondition = false;
+            SemanticItem link = null;
+            RSHP last = null;
             var clause = new List<InputInfo>();
             foreach (InputInfo token in tokens.Concat(new InputInfo[] { null }))
             {
@@ -89,7 +94,12 @@ namespace Cake.Indexer
                 bool isLink = token != null && (InCluster(token, Repository.Semantics_LTL_Links_Or) || InCluster(token, Repository.Semantics_LTL_Links_And));
                 if (token == null || isComma || startsCondition || startsAction || isLink)
                 {
-                    AddClause(clause, inCondition, artifact);
+                    RSHP joined = !inCondition && link != null && last?.PatternThatProducesThisRSHP == actionPattern ? last : null;
+                    RSHP added = AddClause(clause, inCondition, artifact, joined);
+                    if (added != null && added == joined)
+                        joined.Kind = link;
+                    last = added ?? last;
+                    link = isLink ? (InCluster(token, Repository.Semantics_LTL_Links_Or) ? Repository.Semantics_LTL_State_or_Action : Repository.Semantics_LTL_State_and_Action) : null;
                     clause.Clear();
                     if (startsCondition)
                         inCondition = true;
@@ -101,22 +111,24 @@ namespace Cake.Indexer
             }
         }
 
-        private void AddClause(List<InputInfo> clause, bool isCondition, Artifact artifact)
+        /// <summary>The relationship of the clause (new, or the given one it joins), or null when the clause has none.</summary>
+        private RSHP AddClause(List<InputInfo> clause, bool isCondition, Artifact artifact, RSHP joined = null)
         {
             InputInfo verb = clause.FirstOrDefault(IsVerb);
             if (verb == null)
-                return;
+                return null;
             Func<InputInfo, bool> isContent = t => t.InputTerm != null && !IsVerb(t) && t.InputTerm.Term.Kind != Repository.StopWordType && !InCluster(t, Repository.Semantics_LTL_Generation) && !InCluster(t, Repository.Semantics_LTL_Unary_Operators);
             InputInfo subject = clause.Where(t => t.AbsolutePosition < verb.AbsolutePosition).LastOrDefault(isContent);
             InputInfo obj = clause.Where(t => t.AbsolutePosition > verb.AbsolutePosition).FirstOrDefault(isContent);
             if (subject == null || obj == null)
-                return;
-            var rshp = new RSHP(artifact, isCondition ? Repository.Semantics_LTL_State_Condition : Repository.Semantics_LTL_State_Action) { PatternThatProducesThisRSHP = isCondition ? conditionPattern : actionPattern };
+                return null;
+            var rshp = joined ?? new RSHP(artifact, isCondition ? Repository.Semantics_LTL_State_Condition : Repository.Semantics_LTL_State_Action) { PatternThatProducesThisRSHP = isCondition ? conditionPattern : actionPattern };
             var parts = new List<Tuple<InputInfo, int>> { Tuple.Create(subject, 1), Tuple.Create(verb, 0), Tuple.Create(obj, 2) };
             foreach (InputInfo token in clause.Where(t => InCluster(t, Repository.Semantics_LTL_Unary_Operators)))
                 parts.Add(Tuple.Create(token, InCluster(token, Repository.Semantics_LTL_Unary_Operators_Negation) ? 3 : 4));
             foreach (var part in parts.OrderBy(p => p.Item1.AbsolutePosition))
                 new KE(rshp, part.Item1.InputTerm.Term, part.Item2, part.Item1.AbsolutePosition);
+            return rshp;
         }
     }
 }

@@ -40,6 +40,11 @@ namespace CakeLibs.Tests
                 PhysicalModel drawing = (PhysicalModel)module.OwnedMEs(false).Values.Single();
                 Assert.Equal(new[] { "Pump", "Valve" }, drawing.OwnedMEs(false).Values.Select(c => c.ME_Name));
                 Assert.Equal("Valves", drawing.OwnedMEs(false)["V-201"].GetStringValueFromProperty("Layer"));
+
+                // A path that no instance holds builds no module.
+                connector = new Autocad2MappeableConnector { Engine = new CAKEEngine() };
+                Assert.False(connector.ConfigureConnection(Autocad2MappeableConfigurationArtifactFactory.CreateConfigurationArtifact("/drawings/none.dwg"), null, false, false, out error, out isCancel));
+                Assert.NotNull(error);
             }
             finally
             {

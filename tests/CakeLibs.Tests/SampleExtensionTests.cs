@@ -1,3 +1,4 @@
+using System;
 using System.Collections.Generic;
 using System.Linq;
 using Cake.Engine;
@@ -33,6 +34,35 @@ namespace CakeLibs.Tests
             log = string.Empty;
             CCCFormalization.Formalize(infos[0], artifact, ref log);
             Assert.Equal("\nNot fullfilled Requirements\n", log);
+        }
+
+        /// <summary>
+        /// A topology and a kinematics relation (the semantic codes CCCFormalization reads), the
+        /// kinematics one with the quantifiers "decelerate" (order 2) and "immediately" (order 3).
+        /// </summary>
+        [Fact]
+        public void FormalizeReadsEachQuantifierOfTheKinematics()
+        {
+            var engine = new CAKEEngine();
+            Func<int, SemanticItem> semantic = code => engine.Semantics[code] = new SemanticItem { Name = "semantic " + code, Engine = engine, InternalCode = code };
+            var artifact = new Artifact(engine, "requirement", engine.ObjectArtifactType, "R1", null, engine.PivotLanguage);
+            var topology = new RSHP(artifact, semantic(5554));
+            new KE(topology, engine.CreateTerm("obstacle sensor", null, null), 1, 1);
+            new KE(topology, engine.CreateTerm("obstacle", null, null), 2, 3);
+            var kinematics = new RSHP(artifact, semantic(1000231));
+            new KE(kinematics, engine.CreateTerm("train", null, null), 1, 5);
+            new KE(kinematics, engine.CreateTerm("decelerate", null, null), 2, 7);
+            new KE(kinematics, engine.CreateTerm("immediately", null, null), 3, 8);
+            foreach (int code in new[] { 505, 1000264, 501 })
+                semantic(code);
+            foreach (string unit in new[] { "a", "m/s2", "t", "s" })
+                engine.CreateTerm(unit, null, engine.MeasurementUnitType);
+            engine.CreateTerm("0", null, engine.NumberType);
+            string log = string.Empty;
+
+            CCCFormalization.Formalize(new AuthoringInfo(), artifact, ref log);
+
+            Assert.Equal(new[] { 5554, engine.Semantics_Composition.JC, 505, 1000264, 501 }, artifact.RSHPs.Select(r => r.Kind.JC));
         }
     }
 }

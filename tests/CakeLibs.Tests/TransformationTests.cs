@@ -15,7 +15,7 @@ namespace CakeLibs.Tests
         internal static CAKEEngine RequirementsEngine()
         {
             var engine = new CAKEEngine();
-            foreach (string noun in new[] { "door", "window", "alarm", "light", "open", "on" })
+            foreach (string noun in new[] { "door", "window", "alarm", "light", "open", "on", "tank", "empty", "pump", "heater", "off" })
                 engine.CreateTerm(noun, null, null);
             engine.CreateTerm("is", null, engine.VerbToBEType);
             engine.CreateTerm("the", null, engine.StopWordType);
@@ -23,6 +23,7 @@ namespace CakeLibs.Tests
             engine.CreateTerm("then", null, null).Clusters.Add(engine.Semantics_LTL_State_Action);
             engine.CreateTerm("not", null, null).Clusters.Add(engine.Semantics_LTL_Unary_Operators_Negation);
             engine.CreateTerm("or", null, null).Clusters.Add(engine.Semantics_LTL_Links_Or);
+            engine.CreateTerm("and", null, null).Clusters.Add(engine.Semantics_LTL_Links_And);
             return engine;
         }
 
@@ -32,12 +33,12 @@ namespace CakeLibs.Tests
             CAKEEngine engine = RequirementsEngine();
             var configuration = new LTLTransformationConfiguration(engine, "LTL", "requirements");
             configuration.SetMode(Modes.Strix);
-            configuration.SetInputAsStrings(new[] { "If the door is open then the alarm is on.", "If the door is not open or the window is open then the light is on." });
+            configuration.SetInputAsStrings(new[] { "If the door is open then the alarm is on.", "If the door is not open or the window is open then the light is on.", "If the tank is empty then the pump is off and the heater is off." });
             TransformationBase transformation = Factory.CreateTransformation(configuration, new Indexer(engine));
 
             List<string> formulas = transformation.RunForStrings(out string log, out IEnumerable<string> all).ToList();
 
-            Assert.Equal(new[] { "door_open -> alarm_on", "!door_open || window_open -> light_on" }, formulas);
+            Assert.Equal(new[] { "door_open -> alarm_on", "!door_open || window_open -> light_on", "tank_empty -> pump_off && heater_off" }, formulas);
             Assert.True(configuration.GetInputAndOutputVariablesAsString(formulas[1], out string inputs, out string outputs));
             Assert.Equal("door_open, window_open", inputs);
             Assert.Equal("alarm_on, light_on", outputs);
@@ -57,6 +58,24 @@ namespace CakeLibs.Tests
 
             Assert.Contains("The requirement  G(door -> !alarm) UNREALIZABLE", result);
             Assert.Equal(string.Empty, log);
+        }
+
+        /// <summary>A requirement is a top-level part of the conjunction; an antecedent holds when one of its disjuncts does.</summary>
+        [Theory]
+        [InlineData("G(!a || b -> x) && G(a -> !x)", false)]
+        [InlineData("G(a && b -> x) && G(!a -> !x)", true)]
+        public void StrixWeighsEachRequirementWhole(string specification, bool realizable)
+        {
+            var configuration = Factory.GetAllTransformations(null).OfType<StrixTransformationConfiguration>().Single();
+            configuration.SetIPMachine("127.0.0.1");
+            configuration.SetPublicKeyRSA("strix.pub");
+            configuration.SetInputAsString(specification);
+            configuration.InputLTLFormulaInputVariables = "a, b";
+            configuration.InputLTLFormulaOutputVariables = "x";
+
+            string result = Factory.CreateTransformation(configuration, null).RunForString(out string log, out IEnumerable<string> all);
+
+            Assert.Equal(realizable, !result.Contains("UNREALIZABLE"));
         }
 
         [Fact]

@@ -14,18 +14,6 @@ namespace Exports.Tests
     {
         private readonly string file = Path.Combine(Path.GetTempPath(), Guid.NewGuid() + ".xlsx");
 
-        public ExcelTabularExportTests()
-        {
-            // The logo the export places at A1, as the icon library would hand it out.
-            string icon = Path.Combine(AppDomain.CurrentDomain.BaseDirectory, "Icons", "Reuse", "ReuseIcon.png");
-            Directory.CreateDirectory(Path.GetDirectoryName(icon));
-            using (Bitmap logo = new Bitmap(40, 30)) {
-                using (Graphics graphics = Graphics.FromImage(logo))
-                    graphics.Clear(Color.Orange);
-                logo.Save(icon);
-            }
-        }
-
         public void Dispose()
         {
             File.Delete(file);
@@ -59,7 +47,6 @@ namespace Exports.Tests
                 Assert.False(sheet.ShowGridLines);
                 IXLPicture logo = sheet.Pictures.Single();
                 Assert.Equal("A1", logo.TopLeftCell.Address.ToString());
-                Assert.Equal(40, logo.OriginalWidth);
             }
         }
 

@@ -52,6 +52,12 @@ namespace Autocad2Mappeable.Properties {
             }
         }
 
+        internal static string Error_ModelNotFound {
+            get {
+                return ResourceManager.GetString("Error_ModelNotFound", resourceCulture);
+            }
+        }
+
         internal static string Error_NoAvailableInstance {
             get {
                 return ResourceManager.GetString("Error_NoAvailableInstance", resourceCulture);
