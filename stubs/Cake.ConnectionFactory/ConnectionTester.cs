@@ -1,10 +1,12 @@
 // Stand-in for the maker's Cake.ConnectionFactory: the database connection types (with the older
 // names the callers still use for the same types) and the connection test, which opens a real
 // connection of the type: MySQL through MySqlConnector, SQL Server through System.Data.SqlClient,
-// Access and SQL Server OLE DB through System.Data.OleDb (Windows only). No WPF type is used here.
+// Access and SQL Server OLE DB through System.Data.OleDb (Windows only), Oracle through
+// System.Data.OracleClient (it needs the Oracle client library). No WPF type is used here.
 using System;
 using System.Data.Common;
 using System.Data.OleDb;
+using System.Data.OracleClient;
 using System.Data.SqlClient;
 using MySqlConnector;
 
@@ -18,7 +20,9 @@ namespace Cake.ConnectionFactory.Enums
         OleDbSqlServer = SQLServerOleDB,
         SQLServerNative = 2,
         SqlServerNative = SQLServerNative,
-        MySQL = 3
+        SqlServer = SQLServerNative,
+        MySQL = 3,
+        Oracle = 4
     }
 }
 
@@ -80,6 +84,8 @@ namespace Cake.ConnectionFactory
                         oleDbSql["Password"] = plainPassword;
                     }
                     return new OleDbConnection(oleDbSql.ConnectionString);
+                case CAKEDBConnectionType.Oracle:
+                    return new OracleConnection(new OracleConnectionStringBuilder { DataSource = server, IntegratedSecurity = useWindowsAuthentication, UserID = userName ?? string.Empty, Password = plainPassword ?? string.Empty }.ConnectionString);
                 default:
                     var access = new OleDbConnectionStringBuilder { Provider = "Microsoft.Jet.OLEDB.4.0", DataSource = dbName };
                     if (!string.IsNullOrEmpty(securityInformation))

@@ -3,6 +3,7 @@
 // Only the members the web service calls; written from the callers.
 using System;
 using System.Collections.Generic;
+using System.Globalization;
 using System.IO;
 using System.Linq;
 using System.Threading;
@@ -96,9 +97,9 @@ namespace Cake.Engine
             Semantics_AssociationType = AddSemantic("association", "associated to", "associated to");
             Semantics_Acc_MetadataCatalog = AddSemantic("metadata", "contains", "is contained by");
             Semantics_Dependency = AddSemantic("dependency", "depends on", "is required by");
-            Semantics_GeneralizationSpecialization = AddSemantic("organizational", "is parent of", "is child of");
+            Semantics_GeneralizationSpecialization = AddSemantic("Organizational", "is parent of", "is child of");
             Semantics_Acc_MetadataInstances = AddSemantic("instances", "has instance", "is instance of");
-            Semantics_EquivalenceType = AddSemantic("synonymy", "synonym of", "synonym of");
+            Semantics_EquivalenceType = AddSemantic("Synonymy", "synonym of", "synonym of");
             Semantics_Thesaurus = AddSemantic("thesaurus", "broader", "narrower");
             Semantics_Composition = AddSemantic("pbs", "is composed of", "is part of");
             Semantics_Translation = AddSemantic("translation", "translated as", "translation of");
@@ -133,9 +134,11 @@ namespace Cake.Engine
             return tag;
         }
 
+        /// <summary>A new language; its two-letter code is the ISO code of the language of that name (the region's, lowered, when none has it).</summary>
         public Language AddLanguage(string wordLanguage, string twoLetterRegion)
         {
-            var language = new Language { WordLanguage = wordLanguage, TwoLetterISORegion = twoLetterRegion, TwoLetterLanguage = twoLetterRegion?.ToLowerInvariant(), Engine = this, InternalCode = NextCode(), State = CAKEElementState.New };
+            string twoLetterLanguage = CultureInfo.GetCultures(CultureTypes.NeutralCultures).FirstOrDefault(c => string.Compare(c.EnglishName, wordLanguage, true) == 0)?.TwoLetterISOLanguageName;
+            var language = new Language { WordLanguage = wordLanguage, TwoLetterISORegion = twoLetterRegion, TwoLetterLanguage = twoLetterLanguage ?? twoLetterRegion?.ToLowerInvariant(), Engine = this, InternalCode = NextCode(), State = CAKEElementState.New };
             Languages[language.JC] = language;
             return language;
         }

@@ -51,7 +51,7 @@ namespace Cake.Engine
         inReview = InReview,
         Accepted,
         Approved,
-        Verified,
+        Verified = Approved,
         Rejected,
         Reported,
         Translated,

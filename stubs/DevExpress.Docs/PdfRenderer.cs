@@ -218,11 +218,18 @@ namespace DevExpress.XtraRichEdit.API.Native
                     continue;
                 }
                 if (!piece.IsSpace && line.Pieces.Any(p => !p.IsSpace) && line.Width + piece.Width > line.Limit) {
+                    // The runs of the word the piece ends (no space between them) go to the next line with it.
+                    int start = line.Pieces.FindLastIndex(p => p.IsSpace) + 1;
+                    List<Piece> word = line.Pieces.Take(start).Any(p => !p.IsSpace) ? line.Pieces.Skip(start).ToList() : new List<Piece>();
+                    line.Pieces.RemoveRange(start, word.Count);
+                    line.Width -= word.Sum(p => p.Width);
                     while (line.Pieces.Count > 0 && line.Pieces.Last().IsSpace) {
                         line.Width -= line.Pieces.Last().Width;
                         line.Pieces.RemoveAt(line.Pieces.Count - 1);
                     }
                     line = newLine();
+                    line.Pieces.AddRange(word);
+                    line.Width += word.Sum(p => p.Width);
                 }
                 if (piece.IsSpace && line.Pieces.Count == 0 && lines.Count > 1 && !lines[lines.Count - 2].EndsParagraph)
                     continue;

@@ -1,4 +1,5 @@
 using System;
+using System.Collections.Generic;
 using System.IO;
 using System.Linq;
 using System.Text;
@@ -10,6 +11,8 @@ using ClosedXML.Excel;
 using knowledgeMANAGER.Services.Core.DataModel;
 using Newtonsoft.Json;
 using PdfSharp.Pdf;
+using PdfSharp.Pdf.Content;
+using PdfSharp.Pdf.Content.Objects;
 using PdfSharp.Pdf.IO;
 using Xunit;
 
@@ -58,6 +61,19 @@ namespace Cake.Tests
             return PdfReader.Open(new MemoryStream(bytes), PdfDocumentOpenMode.Import);
         }
 
+        /// <summary>The words drawn on each line of the PDF (a move to another line starts a new one).</summary>
+        private static List<List<string>> Lines(PdfDocument pdf)
+        {
+            var lines = new List<List<string>> { new List<string>() };
+            foreach (PdfPage page in pdf.Pages)
+                foreach (COperator op in ContentReader.ReadContent(page).OfType<COperator>())
+                    if (op.OpCode.Name == "Td" && !(op.Operands[1] is CInteger y && y.Value == 0))
+                        lines.Add(new List<string>());
+                    else if (op.OpCode.Name == "Tj")
+                        lines.Last().Add(((CString)op.Operands[0]).Value);
+            return lines;
+        }
+
         [Fact]
         public void XsdAndXmlReportsFollowTheHierarchy()
         {
@@ -80,9 +96,6 @@ namespace Cake.Tests
         public void OrganizationalPivotReportWritesSkosConcepts()
         {
             var (session, vehicle, car, coche) = Open("exports-rdf");
-            // The hierarchy and synonymy under the names the report looks for.
-            session.Engine.Semantics_GeneralizationSpecialization.Name = "Organizational";
-            session.Engine.Semantics_EquivalenceType.Name = "Synonymy";
 
             var rdf = XDocument.Parse(Encoding.UTF8.GetString(service.GetBytes("/generateOrganizationalPivotReport?sessionId=" + session.SessionId)).TrimStart('\uFEFF'));
             XElement Concept(Term term) => rdf.Descendants(Skos + "Concept").Single(c => ((string)c.Attribute(Rdf + "about")).EndsWith("/" + term.InternalCode));
@@ -107,23 +120,32 @@ namespace Cake.Tests
             var skos = XDocument.Parse(service.Get(q + "2").text);
             var concept = skos.Root.Elements(Skos + "Concept").Single(c => (string)c.Element(Skos + "prefLabel") == "Car");
             Assert.Equal("urn:cake:term:" + vehicle.InternalCode, (string)concept.Element(Skos + "broader").Attribute(Rdf + "resource"));
+            Assert.Equal("en", (string)concept.Element(Skos + "prefLabel").Attribute(XNamespace.Xml + "lang"));
 
             Assert.Equal("1 Vehicle\n\t1.1 Car\n\t1.2 Truck\n", service.Get(q + "6").text.Replace("\r", ""));
         }
 
         [Fact]
-        public void NationalPdfReportDrawsTheTermsAndTheFlag()
+        public void NationalPdfReportDrawsTheTermsTheirQuestionsAndTheFlag()
         {
-            var (session, _, _, coche) = Open("exports-national-pdf");
-            coche.CreateSimpleMetaInThisTerm("Statement", Legacy(1));
+            var (session, _, car, coche) = Open("exports-national-pdf");
+            string sid = "?sessionId=" + session.SessionId;
+            foreach (var term in new[] { car, coche })
+            {
+                service.PostJson("/term/setStatement" + sid + "&termId=" + term.InternalCode, new { id = "q1", question = "Is it registered?", response = 1, meaningYes = "registered", isVisible = true });
+                service.PostJson("/term/setAttributeForTerm" + sid + "&termId=" + term.InternalCode, new { id = "a1", name = "colour", value = 1, meaningYes = "red", isVisible = true });
+            }
             string flags = Path.Combine(Environment.CurrentDirectory, "wwwroot", "assets", "flags", "4x3");
             Directory.CreateDirectory(flags);
             File.WriteAllText(Path.Combine(flags, "ES.svg"), "<svg xmlns=\"http://www.w3.org/2000/svg\" width=\"640\" height=\"480\"><rect width=\"640\" height=\"480\" fill=\"#c60b1e\"/><rect y=\"120\" width=\"640\" height=\"240\" fill=\"#ffc400\"/></svg>");
 
-            var pdf = Pdf(service.GetBytes("/generateNationalPdfReport?sessionId=" + session.SessionId + "&languageId=" + coche.Language.JC));
+            var pdf = Pdf(service.GetBytes("/generateNationalPdfReport" + sid + "&languageId=" + coche.Language.JC));
             Assert.True(pdf.PageCount >= 1);
             Assert.NotNull(pdf.Pages[0].Resources.Elements.GetDictionary("/XObject"));
             Assert.Equal("Spanish to pivot Report", pdf.Info.Title);
+            Assert.Contains("-Question: \"Is it registered?\" -Description: -Answer: \"registered\"", string.Join(" ", Lines(pdf).SelectMany(l => l)));
+            var pivot = Pdf(service.GetBytes("/generateNationalPdfReport" + sid + "&languageId=99"));
+            Assert.Contains("-Question: \"Is it registered?\" -Description: No explanation available", string.Join(" ", Lines(pivot).SelectMany(l => l)));
         }
 
         [Fact]
@@ -132,9 +154,14 @@ namespace Cake.Tests
             var (session, _, _, coche) = Open("exports-mapping");
             coche.CreateSimpleMetaInThisTerm("Statement", Legacy(2));
             string sid = "?sessionId=" + session.SessionId;
+            // Pivot names of growing width bring the translation's name to every place of its line.
+            for (int k = 0; k < 80; k++)
+                session.Engine.SetTranslation(session.Engine.CreateTerm("Dog" + new string('i', k), null, null), session.Engine.CreateTerm("Perro", coche.Language, null));
 
             var mapping = Pdf(service.GetBytes("/generateMappingReport" + sid + "&languageId=" + coche.Language.JC));
             Assert.Equal("Pivot to Spanish Report", mapping.Info.Title);
+            // "\"Perro" and the run "\" and is defined as ..." make one word: no line ends inside it.
+            Assert.DoesNotContain(Lines(mapping), line => line.LastOrDefault() == "\"Perro");
             // The title page ends with a page break, the matrix follows on the next page.
             Assert.Equal(2, Pdf(service.GetBytes("/getMetaAsReportMatrix" + sid)).PageCount);
             Assert.Equal(2, Pdf(service.GetBytes("/getMetaAsPercentageReportMatrix" + sid)).PageCount);

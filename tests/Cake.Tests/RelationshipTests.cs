@@ -30,7 +30,7 @@ namespace Cake.Tests
             var auto = engine.CreateTerm("Auto", null, null);
             string q = "?sessionId=" + sid;
 
-            Assert.Contains(service.GetJson("/relationship/getRelationships" + q), r => (string)r["typeName"] == "is parent of" && (string)r["kind"] == "organizational");
+            Assert.Contains(service.GetJson("/relationship/getRelationships" + q), r => (string)r["typeName"] == "is parent of" && (string)r["kind"] == "Organizational");
 
             var owns = service.PostJson("/relationship/addNewRelationship" + q + "&name=ownership&roleA=owns&roleB=is owned by", new { });
             int ownsId = (int)owns["internalCode"];

@@ -34,8 +34,9 @@ namespace Cake.Tests
             var translated = service.PostJson(path, new { text = "Car", isTermEnabled = true, isTranslationEnabled = true, language = new { jc = spanish.JC } });
             Assert.Equal("Carro", (string)translated["term"]["listNodes"].Single()["name"]);
 
-            var relationships = service.PostJson(path, new { text = "organ", isRelationshipEnabled = true });
-            Assert.Equal("organizational", (string)relationships["relationship"]["listNodes"].Single()["name"]);
+            var relationship = service.PostJson(path, new { text = "organ", isRelationshipEnabled = true })["relationship"]["listNodes"].Single();
+            Assert.Equal("Organizational", (string)relationship["name"]);
+            Assert.Equal(Cake.Engine.TermStatus.Accepted, (Cake.Engine.TermStatus)(int)relationship["status"]);
         }
     }
 }

@@ -25,6 +25,9 @@ namespace Cake.Tests
             Assert.True((bool)service.PostJson("/reloadOntology", new { body = new { sessionId = session.SessionId } }));
             Assert.Equal(400, (int)service.Post("/reloadOntology", new { body = new { sessionId = "unknown" } }).status);
 
+            // The shipped settings' dbType names a connection type; no Windows user signed in.
+            Assert.False((bool)service.GetJson("/windowsAuthentication"));
+
             var endpoints = service.GetJson("/endpoints").ToString();
             Assert.Contains("\"term/getTerms\"", endpoints);
             Assert.Contains("\"connect\"", endpoints);

@@ -51,11 +51,13 @@ namespace Cake.Tests
             Assert.True((bool)service.GetJson("/stats/calculate/stats" + sid + "&calculationStrategyTypes=3&calculationStrategyTypes=1"));
             Assert.Equal(0, LastValue(service.GetJson("/stats/get" + sid + "&calculationStrategyType=3").Single()));
 
+            service.PostJson("/setQualityCheck", new { body = new { sessionId = session.SessionId, termId = car.GetTranslationTerm(spanish).InternalCode.ToString(), status = "2" } });
             var legacy = service.GetJson("/stats/getStatistics" + sid + "&languageId=" + spanish.JC);
             Assert.Equal(4, (int)legacy["generalStats"]["numberOfTerms"]);
             Assert.Equal(2, (int)legacy["generalStats"]["numberOfOrganizationalTerms"]);
             Assert.Equal(1, (int)legacy["languageStats"]["numberOfTerms"]);
             Assert.Equal(1, (int)legacy["languageStats"]["numberOfOrganizationalTermsTranslations"]);
+            Assert.Equal(new[] { 1, 1 }, new[] { "generalStats", "languageStats" }.Select(s => (int)legacy[s]["numberOfVerifiedTerms"]));
 
             var languages = service.GetJson("/stats/getAllLanguageStatistics" + sid)["languageStats"];
             Assert.Equal(new[] { 3, 1 }, languages.Select(s => (int)s["numberOfTerms"]).OrderByDescending(n => n));

@@ -1,4 +1,5 @@
 using Cake.Engine;
+using Cake.Engine.Enums;
 using Newtonsoft.Json;
 using Newtonsoft.Json.Linq;
 using Newtonsoft.Json.Schema;
@@ -96,22 +97,32 @@ namespace knowledgeMANAGER.Services.Core.Utils
                 expandoDict.Add(propertyName, propertyValue);
         }
         /// <summary>
+        /// The status that follows from the node's state, its property of the enum T
+        /// (CAKEElementState): a new or modified node is a draft, a saved one accepted, a deleted
+        /// or removed one rejected; None when the node has no such property.
+        /// </summary>
+        public static TermStatus GetPropAsEnum<T>(object obj, string propertyName) where T : struct
+        {
+            object value = obj?.GetType().GetProperty(propertyName)?.GetValue(obj);
+            if (!(value is T) || !(value is CAKEElementState state))
+                return TermStatus.None;
+            switch (state)
+            {
+                case CAKEElementState.New:
+                case CAKEElementState.Modified:
+                    return TermStatus.Draft;
+                case CAKEElementState.Saved:
+                    return TermStatus.Accepted;
+                default:
+                    return TermStatus.Rejected;
+            }
+        }
+        /// <summary>
         /// Checks is property exists for dinamic object
         /// </summary>
         /// <param name="settings"></param>
         /// <param name="name"></param>
         /// <returns></returns>
-        /// <summary>
-        /// Reads the property as the enum T and gives the TermStatus of the same name (None when
-        /// the property is missing or no status has that name).
-        /// </summary>
-        public static TermStatus GetPropAsEnum<T>(object obj, string propertyName) where T : struct
-        {
-            object value = obj?.GetType().GetProperty(propertyName)?.GetValue(obj);
-            if (value != null && Enum.TryParse(value.ToString(), true, out T asEnum) && Enum.TryParse(asEnum.ToString(), true, out TermStatus status))
-                return status;
-            return TermStatus.None;
-        }
         public static bool IsPropertyExist(dynamic settings, string name)
         {
             bool? result;

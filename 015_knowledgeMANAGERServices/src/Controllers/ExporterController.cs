@@ -661,19 +661,18 @@ namespace knowledgeMANAGER.Services.Controllers
                         }
                         terms.Add(relationships);
 
-                        // Duplicates are removed before conversion to strings. Values that are not
-                        // JSON are skipped entirely and produce no ";" entry.
-                        var term_metas = term.GetMetasOfThisTerm(true)?.Distinct()?.Select(meta => meta.ValueAsString);
+                        // The questions of the term's Statement meta, as the term routes write them;
+                        // each gives one block that ends in ";".
+                        var term_metas = new AttributesService(new AttributesManager()).GetStatements(dataStore.Engine, term.InternalCode);
                         List<string> term_metas_list = new List<string>();
                         if (term_metas != null && term_metas.Count() > 0) {
-                            foreach(var meta in term_metas) {
-                                if (IsValidJSON(meta)) {
-                                    MetaAsQuestion question = JsonConvert.DeserializeObject<MetaAsQuestion>(meta);
+                            foreach(var question in term_metas) {
+                                if (question != null) {
                                     // Pivot terms get exactly three entries per question:
                                     // question, description and ";". The pivot branch of
                                     // GetNationalPDF relies on that fixed step.
                                     term_metas_list.Add("-Question: \"" + question.question + "\"");
-                                    term_metas_list.Add("-Description: " + question.information.Replace("\"", "'"));
+                                    term_metas_list.Add("-Description: " + question.information?.Replace("\"", "'"));
                                     if (!term.Language.IsPivot) {
                                         // Response codes: 1 yes, 2 no, 3 not applicable. Any other
                                         // value, including 0, means no answer.
@@ -696,31 +695,31 @@ namespace knowledgeMANAGER.Services.Controllers
                                             // indented line within one entry. Line breaks inside
                                             // the rationale text are removed so they cannot split
                                             // the entry.
-                                            term_metas_list.Add("-Legislative rationale: YES" + "\n\t-Justification: " + question.legislativeRationale.Replace("\n", string.Empty));
+                                            term_metas_list.Add("-Legislative rationale: YES" + "\n\t-Justification: " + question.legislativeRationale?.Replace("\n", string.Empty));
                                         }
                                         else {
-                                            term_metas_list.Add("-Legislative rationale: NO" + "\n\t-Justification: " + question.legislativeRationale.Replace("\n", string.Empty));
+                                            term_metas_list.Add("-Legislative rationale: NO" + "\n\t-Justification: " + question.legislativeRationale?.Replace("\n", string.Empty));
                                         }
 
                                         if (question.caseLawResponse) {
-                                            term_metas_list.Add("-Case law (judicial) rationale: YES" + "\n\t-Justification: " + question.caseLawRationale.Replace("\n", string.Empty));
+                                            term_metas_list.Add("-Case law (judicial) rationale: YES" + "\n\t-Justification: " + question.caseLawRationale?.Replace("\n", string.Empty));
                                         }
                                         else {
-                                            term_metas_list.Add("-Case law (judicial) rationale: NO" + "\n\t-Justification: " + question.caseLawRationale.Replace("\n", string.Empty));
+                                            term_metas_list.Add("-Case law (judicial) rationale: NO" + "\n\t-Justification: " + question.caseLawRationale?.Replace("\n", string.Empty));
                                         }
 
                                         if (question.doctrinalResponse) {
-                                            term_metas_list.Add("-Doctrinal rationale: YES" + "\n\t-Justification: " + question.doctrinalRationale.Replace("\n", string.Empty));
+                                            term_metas_list.Add("-Doctrinal rationale: YES" + "\n\t-Justification: " + question.doctrinalRationale?.Replace("\n", string.Empty));
                                         }
                                         else {
-                                            term_metas_list.Add("-Doctrinal rationale: NO" + "\n\t-Justification: " + question.doctrinalRationale.Replace("\n", string.Empty));
+                                            term_metas_list.Add("-Doctrinal rationale: NO" + "\n\t-Justification: " + question.doctrinalRationale?.Replace("\n", string.Empty));
                                         }
 
                                         if (question.lrRangeResponse) {
-                                            term_metas_list.Add("-LR range rationale: YES" + "\n\t-Justification: " + question.lrRangeRationale.Replace("\n", string.Empty));
+                                            term_metas_list.Add("-LR range rationale: YES" + "\n\t-Justification: " + question.lrRangeRationale?.Replace("\n", string.Empty));
                                         }
                                         else {
-                                            term_metas_list.Add("-LR range rationale: NO" + "\n\t-Justification: " + question.lrRangeRationale.Replace("\n", string.Empty));
+                                            term_metas_list.Add("-LR range rationale: NO" + "\n\t-Justification: " + question.lrRangeRationale?.Replace("\n", string.Empty));
                                         }
                                     }
                                     // Marks the end of one question's block for the PDF loop.
@@ -904,10 +903,10 @@ namespace knowledgeMANAGER.Services.Controllers
                                             if (languageId == 99) { //if pivot is active
                                                 // Pivot blocks are question, description and ";". i
                                                 // + 1 reads the description.
-                                                if (term[2][i + 1] == string.Empty) {
-                                                    term[2][i + 1] = "No explanation available";
+                                                if (term[2][i + 1] == "-Description: ") {
+                                                    term[2][i + 1] += "No explanation available";
                                                 }
-                                                end2 = wordProcessor.Document.InsertText(end.End, "\n-Question: \"" + term[2][i] + "\"\n" + "-Description: " + term[2][i + 1] + "\n\n");
+                                                end2 = wordProcessor.Document.InsertText(end.End, "\n" + term[2][i] + "\n" + term[2][i + 1] + "\n\n");
                                                 FormatToText(end2, "IndiceTermino", wordProcessor);
                                                 // Together with the for increment this moves three
                                                 // entries, to the next question. For example, with i
