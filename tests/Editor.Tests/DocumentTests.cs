@@ -1,11 +1,14 @@
 using System;
+using System.Collections.Generic;
 using System.Linq;
 using System.Net;
 using System.Net.Sockets;
+using System.Xml.Linq;
 using FluentEditor2015;
 using FluentEditor2015.UserSupport;
 using Lordario.CNL;
 using Lordario.OWL;
+using Lordario.OwlIntegration;
 using Xunit;
 
 namespace Editor.Tests
@@ -51,6 +54,28 @@ namespace Editor.Tests
             Assert.Equal(new[] { "cat", "dog" }, mammal.Children.Select(c => c.Name).OrderBy(n => n));
             Assert.Equal("Tom", mammal.Children.Single(c => c.Name == "cat").Children.Single().Name);
             Assert.Equal(2, tax.flatListOfNodes["mammal"].Count + tax.flatListOfNodes["Tom"].Count);
+        }
+
+        [Fact]
+        public void DocumentIsExportedAsRdfXml()
+        {
+            var dl = tools.GetEN2DLAst("Every cat is a mammal.\r\nEvery cat likes a mouse.\r\nTom is a cat.\r\nTom likes Jerry.\r\nTom is the same as Thomas.", true);
+            var rdf = XDocument.Parse(OWLConverter.GetOWLXML(dl, null, false, "", new Dictionary<string, string>(), "http://zoo.example/animals#", new Dictionary<string, Tuple<string, string>>()));
+
+            const string zoo = "http://zoo.example/animals#";
+            XNamespace r = "http://www.w3.org/1999/02/22-rdf-syntax-ns#", rdfs = "http://www.w3.org/2000/01/rdf-schema#", owl = "http://www.w3.org/2002/07/owl#", zooNs = zoo;
+            Func<XElement, string> about = e => (string)e.Attribute(r + "about"), resource = e => (string)e.Attribute(r + "resource");
+            var cat = rdf.Root.Elements(owl + "Class").Where(e => about(e) == zoo + "cat").Select(e => e.Element(rdfs + "subClassOf")).ToList();
+            var tom = rdf.Root.Elements(owl + "NamedIndividual").Where(e => about(e) == zoo + "Tom").SelectMany(e => e.Elements()).ToList();
+
+            Assert.Equal(r + "RDF", rdf.Root.Name);
+            Assert.Equal(zoo + "mammal", resource(cat[0]));
+            var likesMouse = cat[1].Element(owl + "Restriction");
+            Assert.Equal(zoo + "likes", resource(likesMouse.Element(owl + "onProperty")));
+            Assert.Equal(zoo + "mouse", resource(likesMouse.Element(owl + "someValuesFrom")));
+            Assert.Equal(zoo + "cat", resource(tom.Single(e => e.Name == r + "type")));
+            Assert.Equal(zoo + "Jerry", resource(tom.Single(e => e.Name == zooNs + "likes")));
+            Assert.Equal(zoo + "Thomas", resource(tom.Single(e => e.Name == owl + "sameAs")));
         }
 
         [Fact]
