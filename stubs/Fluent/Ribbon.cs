@@ -157,6 +157,45 @@ namespace Fluent
     {
     }
 
+    /// <summary>
+    /// A button with a drop-down: a click on it raises Click, its arrow opens the menu of its
+    /// items (Header is its caption).
+    /// </summary>
+    [ContentProperty("Items")]
+    public class SplitButton : Button
+    {
+        readonly System.Windows.Controls.ContextMenu menu = new System.Windows.Controls.ContextMenu();
+        readonly TextBlock caption = new TextBlock();
+        readonly StackPanel panel = new StackPanel { Orientation = Orientation.Horizontal };
+
+        public SplitButton()
+        {
+            var arrow = new System.Windows.Controls.Button { Content = "\u25BE", Margin = new Thickness(4, 0, 0, 0) };
+            arrow.Click += (s, e) =>
+            {
+                menu.PlacementTarget = this;
+                menu.Placement = System.Windows.Controls.Primitives.PlacementMode.Bottom;
+                menu.IsOpen = true;
+                e.Handled = true;
+            };
+            panel.Children.Add(caption);
+            panel.Children.Add(arrow);
+            Content = panel;
+        }
+
+        public ItemCollection Items => menu.Items;
+
+        protected override void OnPropertyChanged(DependencyPropertyChangedEventArgs e)
+        {
+            base.OnPropertyChanged(e);
+            if (e.Property == HeaderProperty)
+            {
+                caption.Text = e.NewValue as string;
+                Content = panel;
+            }
+        }
+    }
+
     public class ContextMenu : System.Windows.Controls.ContextMenu
     {
     }
@@ -185,6 +224,49 @@ namespace Fluent
     /// <summary>A palette of colours to pick from.</summary>
     public class ColorGallery : ListBox
     {
+    }
+
+    /// <summary>
+    /// A control's tool tip with a title and a help topic: F1 while it shows raises HelpPressed
+    /// with the topic (when it has one).
+    /// </summary>
+    public class ScreenTip : ToolTip
+    {
+        public static event System.EventHandler<ScreenTipHelpEventArgs> HelpPressed;
+
+        Window owner;
+
+        public ScreenTip()
+        {
+            Opened += (s, e) =>
+            {
+                var panel = new StackPanel { MaxWidth = 300 };
+                panel.Children.Add(new TextBlock { Text = Title, FontWeight = FontWeights.Bold });
+                panel.Children.Add(new TextBlock { Text = Text, TextWrapping = TextWrapping.Wrap });
+                if (HelpTopic != null) panel.Children.Add(new TextBlock { Text = "Press F1 for help.", FontStyle = FontStyles.Italic });
+                Content = panel;
+                owner = PlacementTarget == null ? null : Window.GetWindow(PlacementTarget);
+                if (owner != null) owner.PreviewKeyDown += OnOwnerKeyDown;
+            };
+            Closed += (s, e) =>
+            {
+                if (owner != null) owner.PreviewKeyDown -= OnOwnerKeyDown;
+                owner = null;
+            };
+        }
+
+        public string Title { get; set; }
+
+        public string Text { get; set; }
+
+        public object HelpTopic { get; set; }
+
+        void OnOwnerKeyDown(object sender, System.Windows.Input.KeyEventArgs e)
+        {
+            if (e.Key != System.Windows.Input.Key.F1 || HelpTopic == null) return;
+            e.Handled = true;
+            HelpPressed?.Invoke(this, new ScreenTipHelpEventArgs(HelpTopic));
+        }
     }
 
     /// <summary>Sent when F1 is pressed over a screen tip; HelpTopic is what the tip names.</summary>
