@@ -80,6 +80,7 @@ namespace FluentEditor2015
             LoadRecentLordarioConnections();
 
             mainForm_Load(this, new EventArgs());
+            InitializeTools();
 
             // The list is cleared here and then refilled later in a queued dispatcher callback.
             // For a short time after load it stays empty.
@@ -235,6 +236,16 @@ namespace FluentEditor2015
             _sparkle.ShowDiagnosticWindow = false;
             _sparkle.StartLoop(doInitialCheck: true, forceInitialCheck: true, interval: TimeSpan.FromHours(24));
             Sparkle.CheckForUpdate_extCall();
+            // The update-check service (its endpoint in the program's configuration; none: no such check).
+            try
+            {
+                var appCheckClient = new AppVersionCheck.AppVersionCheckSoapClient();
+                appCheckClient.CheckForNewAppVersionCompleted += appCheckClient_CheckForNewAppVersionCompleted;
+                appCheckClient.CheckForNewAppVersionAsync(App.ApplicationGlobalID, App.ApplicationVersion, true);
+            }
+            catch (InvalidOperationException)
+            {
+            }
             return;
         }
         /// <summary>

@@ -581,7 +581,7 @@ namespace FluentEditor2015
         private string old_header = App.updater.HeaderDefaultMessage;
         private Lordario.Client.CnlReferenceManager referencesMan;
 
-        private System.Collections.ObjectModel.ObservableCollection<RefTotal> referenceElemsRoot;
+        private System.Collections.ObjectModel.ObservableCollection<RefTotal> referenceElemsRoot = new System.Collections.ObjectModel.ObservableCollection<RefTotal> { new RefTotal() };
 
         static FluentEditor2Window _currentFluentEditor2Window;
 

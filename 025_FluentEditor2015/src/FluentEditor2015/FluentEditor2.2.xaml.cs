@@ -746,6 +746,11 @@ namespace FluentEditor2015
                                 {
                                     RPluginRun(drawrPledName, refENWords);
                                 }
+                                else
+                                {
+                                    RPluginFactory.EngineBlock.SetState(EngineBlock.States.IsFinished);
+                                    SetRLordarioStatus(RLordarioStatus.Error, "No R plug-in draws references.");
+                                }
                             }
                             
                         })));

@@ -279,15 +279,19 @@ namespace FluentEditor2015
             referenceStatusText.Text = status == ReferenceStatus.OK ? "References: OK" : "References: " + status;
         }
 
-        /// <summary>Keeps the tags of a loaded reference and shows it in the reference list.</summary>
+        /// <summary>
+        /// Keeps the tags of a loaded reference (under "prefix\nnamespace\nlocation", the key its
+        /// removal looks for) and shows it in the reference tree.
+        /// </summary>
         private void UpdateTags(string prefix, string ns, string ontology, Lordario.ReferenceManager.ReferenceTags tags, bool direct)
         {
-            string key = prefix ?? ns;
+            string key = prefix + "\n" + ns + "\n" + ontology;
             lock (concurrentActiveTagsLock)
             {
                 concurrentActiveTags[key] = tags;
                 if (direct) ActiveReferences.Add(prefix);
             }
+            Dispatcher.BeginInvoke(new Action(() => ShowRefElement(key, tags)));
         }
 
         private void deleteRefElement(string key)
@@ -295,8 +299,9 @@ namespace FluentEditor2015
             lock (concurrentActiveTagsLock)
             {
                 concurrentActiveTags.Remove(key);
-                ActiveReferences.Remove(key);
+                ActiveReferences.Remove(key.Split('\n')[0]);
             }
+            HideRefElement(key);
         }
 
         /// <summary>Loads the clicked reference (again).</summary>
@@ -327,6 +332,7 @@ namespace FluentEditor2015
 
         public void SetRLordarioStatus(RLordarioStatus status, string message, int progress = 0)
         {
+            StatusBarItemRLordario.Visibility = Visibility.Visible;
             RLordarioStatusText.Text = "R: " + status;
             RLordarioStatusText.ToolTip = message;
         }

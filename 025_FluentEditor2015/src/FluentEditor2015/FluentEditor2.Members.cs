@@ -35,6 +35,9 @@ namespace FluentEditor2015
         {
             InitializeComponent();
             _currentFluentEditor2Window = this;
+            // F1 over a ribbon screen tip opens its help topic in the active window only.
+            Activated += (s, e) => Fluent.ScreenTip.HelpPressed += OnScreenTipHelpPressed;
+            Deactivated += (s, e) => Fluent.ScreenTip.HelpPressed -= OnScreenTipHelpPressed;
         }
 
         #region state shared with the worker threads
@@ -241,9 +244,30 @@ namespace FluentEditor2015
             return ProtegeOptionManager.NamingConvention(Settings.Default.ProtegeNamingConv);
         }
 
+        /// <summary>
+        /// Runs the Protégé server while the plug-in is enabled; else stops it. A port it can't
+        /// listen on (none set, or taken) is marked invalid, so the options check it again.
+        /// </summary>
         public void startProtegePlugin()
         {
-            ProtegeServerMgr.Start(ProtegePortNum);
+            if (ProtegePluginEnabled != "Yes")
+            {
+                ProtegeServerMgr.Stop();
+                return;
+            }
+            try
+            {
+                ProtegeServerMgr.Start(ProtegePortNum);
+                CurrentPortIsValid = true;
+            }
+            catch (ArgumentOutOfRangeException)
+            {
+                CurrentPortIsValid = false;
+            }
+            catch (System.Net.Sockets.SocketException)
+            {
+                CurrentPortIsValid = false;
+            }
         }
 
         public void stopProtegePlugin()
