@@ -1,6 +1,6 @@
 // Syntax node bases of the current English grammar, as the generated classes in oobject.cs
-// and SYMBOLS.cs derive from them: one constructor per form the derived classes call. The grammar
-// source these came from is lost, so they hold no rule logic of their own.
+// and SYMBOLS.cs derive from them: one constructor per form the derived classes call, and no rule
+// logic of their own.
 using Tools;
 
 namespace Lordario.CNL.EN

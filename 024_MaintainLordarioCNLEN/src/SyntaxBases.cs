@@ -1,6 +1,6 @@
 // Syntax node bases, tokens and condition kinds of the legacy English grammar, as the generated
 // classes in this folder derive from them and yyendl's factories build them: one constructor per
-// form those call. The grammar source and the legacy lexer are lost, so they hold no rule logic.
+// form those call, and no rule logic of their own.
 using Tools;
 
 namespace Maintain.Lordario.CNL.EN

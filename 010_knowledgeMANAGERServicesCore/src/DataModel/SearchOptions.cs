@@ -18,7 +18,7 @@ namespace knowledgeMANAGER.Services.Core.DataModel
 
         public bool isLanguageEnabled;
         /// <summary>
-        /// Typed as object, so any value is accepted here.
+        /// Dynamic, so any value is accepted here; the search reads its jc member.
         /// </summary>
         public dynamic language;
 

@@ -1,6 +1,5 @@
-// The members of LordarioModuleManager that its callers use and the first commit lacks: the module
-// of the current signature read from the Lordario server (with the changes since the last sync),
-// and the annotations the server holds for a signature.
+// LordarioModuleManager's reading from the Lordario server: the module of the current signature
+// (with the changes since the last sync), and the annotations the server holds for a signature.
 using System;
 using System.Collections.Generic;
 using System.Linq;

@@ -1,4 +1,4 @@
-// The taxonomy tree node (namespace CNL.NET, missing from the first commit): a named entity of the
+// The taxonomy tree node (namespace CNL.NET): a named entity of the
 // taxonomy with its kind, children and flags, as the taxonomy browser, tree control and converters
 // use it.
 using System;

@@ -1,4 +1,4 @@
-// The default page setup texts of printing (App.updater, missing from the first commit): the print
+// The default page setup texts of printing (App.updater): the print
 // header and footer the window puts back after it printed with its own footer.
 namespace FluentEditor2015
 {

@@ -1,4 +1,4 @@
-// The editor's materialized-graph and SWRL debugger panes (missing from the first commit): the
+// The editor's materialized-graph and SWRL debugger panes: the
 // materialized graph is the reasoner pane run for materialization only; the SWRL debugger pane
 // hosts the SWRLDebuggerView.
 using System.Windows.Controls;

@@ -1,6 +1,6 @@
-// The editor's own small types that the first commit uses and defines nowhere: the kinds of
+// The editor's own small types: the kinds of
 // module change, reference status, Lordario work and status, and the event and worker contracts
-// the window, panes and wait boxes share. Members are those the callers use.
+// the window, panes and wait boxes share.
 using System;
 using Lordario.ARS;
 

@@ -1,5 +1,4 @@
-// The editor's help window (missing from the first commit): shows the help page of a topic, with
-// the members its callers use.
+// The editor's help window: shows the help page of a topic.
 using System;
 using System.Windows;
 using System.Windows.Controls;

@@ -1,4 +1,4 @@
-// The dialog of a failed or cancelled import (missing from the first commit): lists the errors and
+// The dialog of a failed or cancelled import: lists the errors and
 // exceptions of the ontology import and says whether it failed or was cancelled.
 using System;
 using System.Collections.Generic;

@@ -1,4 +1,4 @@
-// The editor's side of the Protégé bridge (missing from the first commit): the TCP server the
+// The editor's side of the Protégé bridge: the TCP server the
 // Protégé plug-in connects to (ProtegeServer_Manager, started on the port the options name, on
 // 127.0.0.1), each connection's window, and the Protégé options (ProtegeOptionManager).
 using System;

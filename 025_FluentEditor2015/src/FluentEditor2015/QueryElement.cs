@@ -1,4 +1,4 @@
-// An element of the reasoner pane's query lists (missing from the first commit): a query text.
+// An element of the reasoner pane's query lists: a query text.
 namespace FluentEditor2015
 {
     public class Element

@@ -1,4 +1,4 @@
-// The taxonomy node of the editor's browser (missing from the first commit): a CNL.NET.TaxonomyNode
+// The taxonomy node of the editor's browser: a CNL.NET.TaxonomyNode
 // whose text is the controlled-English form of its DL name, for the browser that made it.
 using CNL.NET;
 using Lordario.ARS;

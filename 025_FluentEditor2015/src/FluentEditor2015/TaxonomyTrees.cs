@@ -1,4 +1,4 @@
-// The taxonomy trees of the editor (missing from the first commit): ListView, the local taxonomy
+// The taxonomy trees of the editor: ListView, the local taxonomy
 // tree inside TaxonomyTreeControl (local:ListView), and RemoteTaxonomyControl, the taxonomy of the
 // Lordario module, each a WPF tree of CNL.NET.TaxonomyNode that raises the selection, annotation,
 // expansion and add-to-module events the main window listens to.

@@ -1,4 +1,4 @@
-// The welcome pane shown at start (missing from the first commit): a docked pane with a short help
+// The welcome pane shown at start: a docked pane with a short help
 // text; whether it shows at start is kept in the settings.
 using System.Windows;
 using System.Windows.Controls;

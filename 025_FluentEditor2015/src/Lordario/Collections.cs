@@ -1,4 +1,4 @@
-// The editor's own collection helpers (namespace Lordario.Collections, missing from the first commit):
+// The editor's own collection helpers (namespace Lordario.Collections):
 // what the window and the taxonomy browser call.
 using System;
 using System.Collections.Generic;

@@ -1,4 +1,4 @@
-// The taxonomy the editor shows (Lordario.OWL.StructuralTaxonomy, missing from the first commit):
+// The taxonomy the editor shows (Lordario.OWL.StructuralTaxonomy):
 // built from the document's DL statements through the Lordario reasoner: the concepts under
 // "thing" by direct subsumption, each instance under its most specific concepts.
 using System;

@@ -1,4 +1,4 @@
-// The R plug-in factory (FluentEditor2015.RBox.RPlugins, missing from the first commit): the one R
+// The R plug-in factory (FluentEditor2015.RBox.RPlugins): the one R
 // engine the plug-ins share, its console device, its state and the plot window.
 using RDotNet;
 
@@ -13,16 +13,11 @@ namespace FluentEditor2015.RBox.RPlugins
         public static bool PlotWndShown;
     }
 
-    /// <summary>Collects what R writes on its console.</summary>
+    /// <summary>R's console text, as the R plug-ins read, flush and reset it.</summary>
     public class RConsoleDevice
     {
         readonly System.Text.StringBuilder console = new System.Text.StringBuilder();
         string flushed = "";
-
-        public void WriteConsole(string output)
-        {
-            lock (console) console.Append(output);
-        }
 
         /// <summary>The console text written since the last reset.</summary>
         public string GetString()

@@ -1,4 +1,4 @@
-// The jobs a Lordario wait box runs on its own thread (missing from the first commit): connecting
+// The jobs a Lordario wait box runs on its own thread: connecting
 // to the server, reading a module with its changes since the last sync, and exporting sentences.
 // Each reports to its wait box when it ends.
 using System;

@@ -1,5 +1,5 @@
 // The client of the online ontology template library (FluentEditor2015.RemoteTemplateService,
-// its generated WCF client missing from the first commit): searching templates and search hints.
+// its WCF client): searching templates and search hints.
 // The endpoint comes from the program's configuration (none ships, so the library is off-line).
 using System;
 using System.Runtime.Serialization;

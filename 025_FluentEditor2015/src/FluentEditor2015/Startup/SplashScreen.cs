@@ -1,4 +1,4 @@
-// The start-up splash screen helper (FluentEditor2015.Startup, missing from the first commit): the
+// The start-up splash screen helper (FluentEditor2015.Startup): the
 // splash is the separate SplashScreenApp process that App starts; this closes it.
 using System.Diagnostics;
 

@@ -1,5 +1,5 @@
-// The editor's licence state (FluentEditor2015.UserSupport.LicenseManager, missing from the first
-// commit): the product key the settings keep is read through the key library stand-in
+// The editor's licence state (FluentEditor2015.UserSupport.LicenseManager): the product key the
+// settings keep is read through the key library stand-in
 // (FluentEditorKeyMakerLibrary), which refuses every key, so the editor is unregistered and its
 // trial limit on sentences stays in force.
 using System;

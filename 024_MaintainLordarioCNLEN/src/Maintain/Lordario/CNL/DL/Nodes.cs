@@ -1,5 +1,5 @@
-// Syntax nodes of the legacy DL grammar, as yydl's factories build them. The grammar source and
-// the node classes are lost; each node here carries only the constructor its factory calls.
+// Syntax nodes of the legacy DL grammar, as yydl's factories build them: each node carries the
+// constructor its factory calls.
 using Tools;
 
 namespace Maintain.Lordario.CNL.DL
