@@ -7,23 +7,28 @@ using Xunit;
 
 namespace Basics.Tests
 {
-    public class CopyPluginToProtegeTests
+    public class CopyPluginToProtegeTests : IDisposable
     {
+        readonly string root = Directory.CreateDirectory(Path.Combine(Path.GetTempPath(), Guid.NewGuid().ToString())).FullName;
+
+        public void Dispose()
+        {
+            Directory.Delete(root, true);
+        }
+
         [Fact]
         public void FolderWithoutRunBatIsRefused()
         {
-            var dir = Directory.CreateDirectory(Path.Combine(Path.GetTempPath(), Guid.NewGuid().ToString())).FullName;
             var output = new StringWriter();
             Console.SetOut(output);
             Console.SetIn(new StringReader(""));
-            CopyPluginToProtege.Program.Main(new[] { "NO", "true", dir });
+            CopyPluginToProtege.Program.Main(new[] { "NO", "true", root });
             Assert.Contains("Cannot find the file 'run.bat'", output.ToString());
         }
 
         // Makes a Protege folder with run.bat and an older plug-in build, and the jars to copy in the current folder.
-        static string Install(string overwrite)
+        string Install(string overwrite)
         {
-            var root = Directory.CreateDirectory(Path.Combine(Path.GetTempPath(), Guid.NewGuid().ToString())).FullName;
             var plugins = Directory.CreateDirectory(Path.Combine(root, "Protege", "plugins")).FullName;
             File.WriteAllText(Path.Combine(root, "Protege", "run.bat"), "");
             File.WriteAllText(Path.Combine(plugins, "org.protege.fluenteditor2014-ProtegeBeta24Up-V1.0.jar"), "old");

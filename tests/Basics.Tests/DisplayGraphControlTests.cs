@@ -73,12 +73,20 @@ namespace Basics.Tests
         {
             var control = Show();
             var file = Path.Combine(Path.GetTempPath(), Guid.NewGuid().ToString());
-            control.gViewer.SaveFileName = file + ".png";
-            control.SaveAsImage();
-            Assert.Equal(new byte[] { 0x89, (byte)'P', (byte)'N', (byte)'G' }, File.ReadAllBytes(file + ".png").Take(4));
-            control.gViewer.SaveFileName = file + ".svg";
-            control.SaveAsVector();
-            Assert.Contains(">dog</text>", File.ReadAllText(file + ".svg"));
+            try
+            {
+                control.gViewer.SaveFileName = file + ".png";
+                control.SaveAsImage();
+                Assert.Equal(new byte[] { 0x89, (byte)'P', (byte)'N', (byte)'G' }, File.ReadAllBytes(file + ".png").Take(4));
+                control.gViewer.SaveFileName = file + ".svg";
+                control.SaveAsVector();
+                Assert.Contains(">dog</text>", File.ReadAllText(file + ".svg"));
+            }
+            finally
+            {
+                File.Delete(file + ".png");
+                File.Delete(file + ".svg");
+            }
         }
     }
 }

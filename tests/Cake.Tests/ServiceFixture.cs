@@ -1,11 +1,14 @@
 using System;
+using System.IO;
 using System.Net;
 using System.Net.Http;
 using System.Net.Sockets;
 using System.Text;
 using Cake.Services.Core.DataModel;
 using Cake.Services.Core.Managers;
+using Microsoft.AspNetCore.DataProtection;
 using Microsoft.AspNetCore.Hosting;
+using Microsoft.Extensions.DependencyInjection;
 using Newtonsoft.Json;
 using Newtonsoft.Json.Linq;
 using Privara.Licensing;
@@ -18,12 +21,15 @@ namespace Cake.Tests
     {
         private readonly IWebHost host;
         private readonly HttpClient client;
+        // the data protection keys the service makes, kept here rather than in the user's profile
+        private readonly string keys = Path.Combine(Path.GetTempPath(), "km-keys-" + Guid.NewGuid().ToString("N"));
 
         public ServiceFixture()
         {
             string url = "http://127.0.0.1:" + FreePort();
             host = new WebHostBuilder().UseKestrel().UseUrls(url)
                 .UseContentRoot(AppDomain.CurrentDomain.BaseDirectory)
+                .ConfigureServices(services => services.AddDataProtection().PersistKeysToFileSystem(new DirectoryInfo(keys)))
                 .UseStartup<knowledgeMANAGER.Services.Startup>().Build();
             host.Start();
             client = new HttpClient { BaseAddress = new Uri(url) };
@@ -97,6 +103,8 @@ namespace Cake.Tests
         {
             client.Dispose();
             host.Dispose();
+            if (Directory.Exists(keys))
+                Directory.Delete(keys, true);
         }
     }
 

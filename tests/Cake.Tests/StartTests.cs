@@ -8,11 +8,17 @@ using Xunit;
 namespace Cake.Tests
 {
     /// <summary>Program.Main under Mono, with the settings file in its working folder.</summary>
-    public class StartTests
+    public class StartTests : IDisposable
     {
-        private static Process Start(string settings, out string folder)
+        private readonly string folder = Path.Combine(Path.GetTempPath(), "km-start-" + Guid.NewGuid().ToString("N"));
+
+        public void Dispose()
         {
-            folder = Path.Combine(Path.GetTempPath(), "km-start-" + Guid.NewGuid().ToString("N"));
+            Directory.Delete(folder, true);
+        }
+
+        private Process Start(string settings)
+        {
             Directory.CreateDirectory(folder);
             File.WriteAllText(Path.Combine(folder, "servicesettings.json"), settings);
             var info = new ProcessStartInfo("mono", "\"" + Path.Combine(AppDomain.CurrentDomain.BaseDirectory, "knowledgeMANAGER.Services.exe") + "\"")
@@ -22,13 +28,15 @@ namespace Cake.Tests
                 RedirectStandardInput = true,
                 RedirectStandardOutput = true
             };
+            // the program's home is its folder: what it keeps in the user's profile (the data protection keys) goes with it
+            info.EnvironmentVariables["HOME"] = folder;
             return Process.Start(info);
         }
 
         [Fact]
         public void WithoutLicenceServerItReportsSoAndServesNothing()
         {
-            using (var process = Start("{ \"server_uri\": \"http://127.0.0.1:" + ServiceFixture.FreePort() + "\" }", out _))
+            using (var process = Start("{ \"server_uri\": \"http://127.0.0.1:" + ServiceFixture.FreePort() + "\" }"))
             {
                 process.StandardInput.Close();
                 string output = process.StandardOutput.ReadToEnd();
@@ -41,7 +49,7 @@ namespace Cake.Tests
         public void WithLicenceServerItListensAndConnectAnswersTheRefusal()
         {
             string url = "http://127.0.0.1:" + ServiceFixture.FreePort();
-            using (var process = Start("{ \"server_uri\": \"" + url + "\", \"license_server\": { \"host\": \"127.0.0.1\", \"port\": " + ServiceFixture.FreePort() + " } }", out _))
+            using (var process = Start("{ \"server_uri\": \"" + url + "\", \"license_server\": { \"host\": \"127.0.0.1\", \"port\": " + ServiceFixture.FreePort() + " } }"))
             using (var client = new HttpClient())
             {
                 try
@@ -59,6 +67,7 @@ namespace Cake.Tests
                 finally
                 {
                     process.Kill();
+                    process.WaitForExit();
                 }
             }
         }

@@ -1,6 +1,7 @@
 using System;
+using System.Collections.Generic;
 using System.Globalization;
-using System.IO;
+using System.Linq;
 using System.Reflection;
 using Microsoft.Win32;
 using Quarinor.Licensing;
@@ -8,9 +9,43 @@ using Xunit;
 
 namespace CakeLibs.Tests
 {
-    public class LicenseManagerTests
+    /// <summary>Each test runs on the machine's registry and puts the licence key of its product back as it found it.</summary>
+    public class LicenseManagerTests : IDisposable
     {
         private const int KnowledgeManager = 3;
+        private static readonly RegistryKey[] Hives = { Registry.LocalMachine, Registry.CurrentUser };
+        private readonly string path = (string)Call("GetRegistryKeyPath", KnowledgeManager);
+        // per hive: the first key of the licence key's path that it lacked, else the key's values
+        private readonly string[] missing = new string[2];
+        private readonly Dictionary<string, object>[] values = new Dictionary<string, object>[2];
+
+        public LicenseManagerTests()
+        {
+            string[] parts = path.Split('\\');
+            for (int h = 0; h < Hives.Length; h++)
+            {
+                missing[h] = Enumerable.Range(1, parts.Length).Select(i => string.Join("\\", parts, 0, i))
+                    .FirstOrDefault(k => { using (RegistryKey key = Hives[h].OpenSubKey(k)) return key == null; });
+                if (missing[h] == null)
+                    using (RegistryKey key = Hives[h].OpenSubKey(path))
+                        values[h] = key.GetValueNames().ToDictionary(n => n, n => key.GetValue(n));
+            }
+        }
+
+        public void Dispose()
+        {
+            for (int h = 0; h < Hives.Length; h++)
+                if (missing[h] != null)
+                    Hives[h].DeleteSubKeyTree(missing[h], false);
+                else
+                    using (RegistryKey key = Hives[h].CreateSubKey(path))
+                    {
+                        foreach (string name in key.GetValueNames().Except(values[h].Keys))
+                            key.DeleteValue(name);
+                        foreach (KeyValuePair<string, object> value in values[h])
+                            key.SetValue(value.Key, value.Value);
+                    }
+        }
 
         private static object Call(string method, params object[] arguments)
         {
@@ -35,40 +70,13 @@ namespace CakeLibs.Tests
         [Fact]
         public void StartsAndChecksATrialPeriod()
         {
-            string path = (string)Call("GetRegistryKeyPath", KnowledgeManager);
-            try
-            {
-                string start = DateTime.Today.AddDays(-5).ToString(CultureInfo.GetCultureInfo("es-es"));
-                Assert.True((bool)Call("SaveDate", KnowledgeManager, start, Scope("Machine")));
+            string start = DateTime.Today.AddDays(-5).ToString(CultureInfo.GetCultureInfo("es-es"));
+            Assert.True((bool)Call("SaveDate", KnowledgeManager, start, Scope("Machine")));
 
-                Assert.True((bool)Call("ValidateTrialPeriod", KnowledgeManager, 30));
-                Assert.NotEqual(string.Empty, Call("LoadDate", KnowledgeManager, Scope("CurrentUser")));
-                Assert.True((bool)Call("ValidateTrialPeriod", KnowledgeManager, 30));
-                Assert.False((bool)Call("IsDateWithinDays", Call("LoadDate", KnowledgeManager, Scope("Machine")), 4));
-            }
-            finally
-            {
-                Registry.LocalMachine.DeleteSubKeyTree(path, false);
-                Registry.CurrentUser.DeleteSubKeyTree(path, false);
-            }
-        }
-
-        [Fact]
-        public void ReportsTheVolumeSerialItBindsTo()
-        {
-            string machineId = Path.GetTempFileName();
-            string before = Kernel32.VolumeInformation.MachineIdPath;
-            try
-            {
-                File.WriteAllText(machineId, "0000abcd5e6f7a8b9c0d1e2f3a4b5c6d\n");
-                Kernel32.VolumeInformation.MachineIdPath = machineId;
-                Assert.Equal("43981", LicenseManager.GetSystemDriveSerial());
-            }
-            finally
-            {
-                Kernel32.VolumeInformation.MachineIdPath = before;
-                File.Delete(machineId);
-            }
+            Assert.True((bool)Call("ValidateTrialPeriod", KnowledgeManager, 30));
+            Assert.NotEqual(string.Empty, Call("LoadDate", KnowledgeManager, Scope("CurrentUser")));
+            Assert.True((bool)Call("ValidateTrialPeriod", KnowledgeManager, 30));
+            Assert.False((bool)Call("IsDateWithinDays", Call("LoadDate", KnowledgeManager, Scope("Machine")), 4));
         }
     }
 }

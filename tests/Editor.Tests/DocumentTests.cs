@@ -1,4 +1,5 @@
 using System;
+using System.IO;
 using System.Linq;
 using System.Net;
 using System.Net.Sockets;
@@ -84,25 +85,32 @@ namespace Editor.Tests
             }
         }
 
+        /// <summary>The settings file goes to a folder of the test's own: Mono's user folders follow XDG_DATA_HOME and XDG_CONFIG_HOME.</summary>
         [Fact]
         public void OptionsAreSavedAndReadBack()
         {
-            var settings = FluentEditor2015.Properties.Settings.Default;
-            int port = settings.ProtegePortNum;
+            string folder = Path.Combine(Path.GetTempPath(), "opt" + Guid.NewGuid().ToString("N"));
+            string data = Environment.GetEnvironmentVariable("XDG_DATA_HOME"), config = Environment.GetEnvironmentVariable("XDG_CONFIG_HOME");
+            Environment.SetEnvironmentVariable("XDG_DATA_HOME", folder);
+            Environment.SetEnvironmentVariable("XDG_CONFIG_HOME", folder);
             try
             {
+                var settings = new FluentEditor2015.Properties.Settings();
                 settings.ProtegePortNum = 8085;
                 settings.ProtegeNamingConv = "CamelCase";
                 settings.Save();
                 settings.Reload();
 
+                Assert.Single(Directory.GetFiles(folder, "user.config", SearchOption.AllDirectories));
                 Assert.Equal(8085, settings.ProtegePortNum);
                 Assert.Equal(Lordario.ARS.NameingConventionKind.FreeEnglish, ProtegeOptionManager.NamingConvention(settings.ProtegeNamingConv));
             }
             finally
             {
-                settings.ProtegePortNum = port;
-                settings.Save();
+                Environment.SetEnvironmentVariable("XDG_DATA_HOME", data);
+                Environment.SetEnvironmentVariable("XDG_CONFIG_HOME", config);
+                if (Directory.Exists(folder))
+                    Directory.Delete(folder, true);
             }
         }
     }

@@ -1,11 +1,13 @@
 using System;
 using System.Data;
 using System.IdentityModel.Selectors;
+using System.IdentityModel.Tokens;
 using System.IO;
 using System.Linq;
 using System.Net;
 using System.Net.Sockets;
 using System.Reflection;
+using System.Security.Cryptography;
 using System.ServiceModel;
 using System.ServiceModel.Channels;
 using Cake.ConnectionFactory.Proxy.Library;
@@ -116,15 +118,16 @@ namespace Proxy.Tests
         [Fact]
         public void CallerWithAnyUserNameIsRefused()
         {
-            // Program's own user name check, wrapped the way Program hands it to WCF. It decrypts
-            // the stored user with HybridService, whose stand-in decodes nothing.
+            // Program's own user name check, as Program gives it to WCF (a UserNamePasswordDelegateValidator
+            // over the check). It decrypts the stored user with HybridService, whose stand-in decodes nothing.
             MethodInfo check = typeof(Program).GetNestedTypes(BindingFlags.NonPublic)
                 .SelectMany(o => o.GetMethods(BindingFlags.Instance | BindingFlags.NonPublic))
                 .Single(o => o.ReturnType == typeof(bool) && o.GetParameters().Select(p => p.ParameterType).SequenceEqual(new[] { typeof(string), typeof(string) }));
-            object closure = check.DeclaringType.GetField("<>9", BindingFlags.Static | BindingFlags.Public).GetValue(null);
-            UserNamePasswordValidator validator = new UserNamePasswordDelegateValidator((u, p) => (bool)check.Invoke(closure, new object[] { u, p }));
+            var validation = (Func<string, string, bool>)Delegate.CreateDelegate(typeof(Func<string, string, bool>), Activator.CreateInstance(check.DeclaringType), check);
+            UserNamePasswordValidator validator = new UserNamePasswordDelegateValidator(validation);
 
-            Assert.ThrowsAny<Exception>(() => validator.Validate("anyone", "secret"));
+            Assert.Throws<CryptographicException>(() => validator.Validate("anyone", "secret"));
+            Assert.Throws<SecurityTokenException>(() => validator.Validate("anyone", " "));
         }
 
         [Fact]

@@ -21,7 +21,7 @@ namespace ProxyManager.Tests
     // after another, each in fresh folders.
     public class ProxyManagerTests : IDisposable
     {
-        private readonly string _root = Path.Combine(Path.GetTempPath(), "ProxyManagerTests", Guid.NewGuid().ToString("N"));
+        private readonly string _root = Path.Combine(Path.GetTempPath(), "ProxyManagerTests-" + Guid.NewGuid().ToString("N"));
 
         public ProxyManagerTests()
         {
