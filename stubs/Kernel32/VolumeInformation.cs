@@ -12,7 +12,7 @@ namespace Kernel32
 {
     public static class VolumeInformation
     {
-        public static string MachineIdPath { get; set; } = "/etc/machine-id";
+        const string MachineIdPath = "/etc/machine-id";
 
         public static bool GetVolumeInformation(string rootPathName, StringBuilder volumeNameBuffer, int volumeNameSize, ref int volumeSerialNumber, ref int maximumComponentLength, ref int fileSystemFlags, StringBuilder fileSystemNameBuffer, int fileSystemNameSize)
         {
