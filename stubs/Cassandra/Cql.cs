@@ -195,10 +195,10 @@ namespace Cassandra
             } while (Kw(","));
             var conds = Where(tbl);
             bool ifExists = Kw("IF") && Kw("EXISTS");
-            var row = tbl.Live().FirstOrDefault(r => Match(r, conds));
-            if (ifExists && row == null) return Applied(false);
             // the WHERE of an UPDATE names the whole primary key; a missing row is made under it
             var vals = conds.ToDictionary(c => c.Item1.Name, c => c.Item3);
+            var row = tbl.Find(vals);
+            if (ifExists && row == null) return Applied(false);
             foreach (var s in sets)
             {
                 var c = tbl.Schema.Col(s.Item1);

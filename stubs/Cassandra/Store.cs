@@ -150,8 +150,10 @@ namespace Cassandra
         public StoredRow Find(IDictionary<string, object> keyValues)
         {
             StoredRow row;
-            Live();
-            return Rows.TryGetValue(Key(Conv(keyValues)), out row) ? row : null;
+            var key = Key(Conv(keyValues));
+            if (!Rows.TryGetValue(key, out row)) return null;
+            if (row.Expires.HasValue && row.Expires <= DateTime.UtcNow) { Rows.Remove(key); return null; }
+            return row;
         }
 
         /// <summary>Writes the given columns; an existing row with the same key is replaced column by column.</summary>

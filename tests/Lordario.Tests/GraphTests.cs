@@ -1,4 +1,6 @@
+using System;
 using System.Collections.Generic;
+using System.Diagnostics;
 using System.Linq;
 using Cassandra.Data.Linq;
 using Lordario.ARS;
@@ -63,6 +65,23 @@ namespace Lordario.Tests
             Assert.Equal(1, CatCount(session));
             Assert.Empty(graph.DescribeInstances(new List<string> { "Tom" }, InstancePropertyKind.ObjectProperties));
             Assert.Empty(annotations.Execute());
+        }
+
+        [Fact]
+        public void SavedChainOfSubsumptionsIsWrittenInSeconds()
+        {
+            var session = Backend.NewSession();
+            var graph = new CassandraLinkedDataProvider(session, session.Keyspace);
+            var watch = Stopwatch.StartNew();
+            // what a save of 300 subsumptions c0 ⊑ c1 ⊑ ... ⊑ c300 writes: every concept under each of the next ones
+            graph.Begin();
+            for (int i = 0; i < 300; i++)
+                for (int j = i + 1; j <= 300; j++)
+                    graph.AddSubsumption("c" + i, "c" + j);
+            graph.Commit();
+
+            Assert.Equal(300, graph.Superconcepts.Where(x => x.sub == "c0").Count().Execute());
+            Assert.True(watch.Elapsed < TimeSpan.FromSeconds(10), watch.Elapsed.ToString());
         }
 
         [Fact]
