@@ -339,7 +339,7 @@ namespace Cassandra
 
         public void CreateKeyspaceIfNotExists(string keyspace_name, Dictionary<string, string> replication = null, bool durable_writes = true)
         {
-            lock (Store.Lock) Store.Keyspace(keyspace_name);
+            lock (Store.Lock) Store.Keyspace(keyspace_name, true);
         }
 
         public void DeleteKeyspaceIfExists(string keyspace_name) { Store.Drop(keyspace_name); }

@@ -205,12 +205,14 @@ namespace Cassandra
         public static readonly object Lock = new object();
         static readonly Dictionary<string, Dictionary<string, TableData>> keyspaces = new Dictionary<string, Dictionary<string, TableData>>();
 
-        public static Dictionary<string, TableData> Keyspace(string ks)
+        /// <summary>The keyspace's tables; a missing keyspace is refused unless it is to be made.</summary>
+        public static Dictionary<string, TableData> Keyspace(string ks, bool create = false)
         {
             if (string.IsNullOrEmpty(ks)) throw new InvalidQueryException("No keyspace has been specified.");
             Dictionary<string, TableData> k;
-            if (!keyspaces.TryGetValue(ks, out k)) keyspaces[ks] = k = new Dictionary<string, TableData>();
-            return k;
+            if (keyspaces.TryGetValue(ks, out k)) return k;
+            if (!create) throw new InvalidQueryException("Keyspace '" + ks + "' does not exist");
+            return keyspaces[ks] = new Dictionary<string, TableData>();
         }
 
         public static bool Exists(string ks) { lock (Lock) return ks != null && keyspaces.ContainsKey(ks); }

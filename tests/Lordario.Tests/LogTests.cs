@@ -33,7 +33,8 @@ namespace Lordario.Tests
         [Fact]
         public void NoLastLogInAKeyspaceWithoutLogs()
         {
-            Assert.Null(new LogManager(Backend.NewSession()).GetLastLog("nologs"));
+            var session = Backend.NewSession();
+            Assert.Null(new LogManager(session).GetLastLog(session.Keyspace));
         }
     }
 }
