@@ -49,11 +49,11 @@ namespace Lordario.CacheManager.Cassandra
 
         public override void Invalidate(string dbName, long knowledgeVersion)
         {
-            // The rows of every database live in the cache keyspace's one cache_table, so this
-            // empties it. Doubling an embedded double quote keeps the name one quoted identifier.
-            string quotedName = cacheManagerDatabaseName.Replace("\"", "\"\"");
-            SimpleStatement s = new SimpleStatement("TRUNCATE TABLE \"" + quotedName + "\".cache_table");
-            sess.Execute(s);
+            // The rows of every database live in the cache keyspace's one cache_table, so only
+            // those of dbName are deleted, each by its key.
+            Table<cache_table> table = sess.GetTable<cache_table>();
+            foreach (string command in table.Where(x => x.keyspace == dbName).AllowFiltering().Select(x => x.command).Execute().ToList())
+                table.Where(x => x.command == command && x.keyspace == dbName).Delete().Execute();
         }
     }
 }

@@ -32,6 +32,7 @@ namespace Lordario.Tests
 
             cache.Invalidate("db1", 0);
             Assert.Empty(cache.Get("db1", "<query/>"));
+            Assert.Equal(new List<string> { "other" }, cache.Get("db2", "<query/>"));
         }
     }
 }
