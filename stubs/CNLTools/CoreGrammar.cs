@@ -26,9 +26,22 @@ namespace Lordario.CNL
         static Atomic At(string id) { return new Atomic(null, id); }
         static SomeRestriction Some(string r, string c) { return new SomeRestriction(null) { R = At(r), C = At(c) }; }
         static ConceptNot Not(Node c) { return new ConceptNot(null) { C = c }; }
+        static Statement Modal(Statement.Modality m, Statement s) { s.modality = m; return s; }
+
+        // The modal words, written after the subject ("Every driver must hold a licence."), and the
+        // modalities they give.
+        static readonly Dictionary<string, Statement.Modality> modalWords = new Dictionary<string, Statement.Modality>
+        {
+            { "must", Statement.Modality.NEC }, { "should", Statement.Modality.PROB }, { "can", Statement.Modality.POS },
+            { "must-not", Statement.Modality.NOTNEC }, { "should-not", Statement.Modality.NOTPROB }, { "can-not", Statement.Modality.NOTPOS },
+        };
+
+        // A verb after a modal word is in its bare form; the role is named by its form after a
+        // singular subject: hold: holds, carry: carries, have: has.
+        static string Singular(string verb) { return verb == "have" ? "has" : CNLTools.Inflect(verb, "PluralFormNoun"); }
 
         // Each Build gets the words that filled the C, V and P slots, in order.
-        static readonly Form[] Forms =
+        static readonly Form[] Forms = new[]
         {
             new Form { Slots = new[] { "every", C, "is", A, C }, Build = w => Sub(At(w[0]), At(w[1])) },
             new Form { Slots = new[] { "every", C, V, A, C }, Build = w => Sub(At(w[0]), Some(w[1], w[2])) },
@@ -38,10 +51,18 @@ namespace Lordario.CNL
             new Form { Slots = new[] { P, "is", "the", "same", "as", P }, Build = w => new SameInstances(null, new InstanceList(null) { List = { new NamedInstance(null, w[0]), new NamedInstance(null, w[1]) } }, Statement.Modality.IS) },
             new Form { Slots = new[] { P, "is", A, C }, Build = w => new InstanceOf(null) { C = At(w[1]), I = new NamedInstance(null, w[0]) } },
             new Form { Slots = new[] { P, V, P }, Build = w => new RelatedInstances(null) { R = At(w[1]), I = new NamedInstance(null, w[0]), J = new NamedInstance(null, w[2]) } },
-        };
+        }.Concat(modalWords.SelectMany(m => new[]
+        {
+            new Form { Slots = new[] { "every", C, m.Key, "be", A, C }, Build = w => Modal(m.Value, Sub(At(w[0]), At(w[1]))) },
+            new Form { Slots = new[] { "every", C, m.Key, V, A, C }, Build = w => Modal(m.Value, Sub(At(w[0]), Some(Singular(w[1]), w[2]))) },
+            new Form { Slots = new[] { "no", C, m.Key, "be", A, C }, Build = w => Modal(m.Value, Sub(At(w[0]), Not(At(w[1])))) },
+            new Form { Slots = new[] { "no", C, m.Key, V, A, C }, Build = w => Modal(m.Value, Sub(At(w[0]), Not(Some(Singular(w[1]), w[2])))) },
+        })).ToArray();
 
+        // The keywords, and those that open a sentence as written there ("Every", "No", "Nothing").
         public static readonly HashSet<string> Keywords = new HashSet<string>(
-            Forms.SelectMany(f => f.Slots).Where(s => !s.StartsWith("<")).Concat(new[] { "a", "an" }));
+            Forms.SelectMany(f => f.Slots).Where(s => !s.StartsWith("<")).Concat(new[] { "a", "an" })
+                .Concat(Forms.Select(f => f.Slots[0]).Where(s => !s.StartsWith("<")).Select(s => char.ToUpper(s[0]) + s.Substring(1))));
 
         static readonly Regex nameRg = new Regex(@"^[A-Za-z][A-Za-z0-9_-]*(\[[^\]\s]+\])?$");
 
@@ -87,25 +108,28 @@ namespace Lordario.CNL
         /// <summary>The sentence of a statement in one of the core forms, or null.</summary>
         public static string ToEnglish(Statement s)
         {
-            if (s.modality != Statement.Modality.IS) return null;
-            string x, y;
+            string x, y, r;
             if (s is Subsumption)
             {
                 var sub = s as Subsumption;
                 bool no = sub.D is ConceptNot;
                 var d = no ? (sub.D as ConceptNot).C : sub.D;
                 var and = sub.C as ConceptAnd;
-                if (and != null && sub.D is Bottom && and.Exprs.Count == 2 && (x = Id(and.Exprs[0])) != null && (y = Id(and.Exprs[1])) != null)
+                if (s.modality == Statement.Modality.IS && and != null && sub.D is Bottom && and.Exprs.Count == 2 && (x = Id(and.Exprs[0])) != null && (y = Id(and.Exprs[1])) != null)
                     return "Nothing is " + Article(x) + " " + x + " and is " + Article(y) + " " + y + ".";
                 if ((x = Id(sub.C)) == null) return null;
                 var q = no ? "No " : "Every ";
+                var modal = modalWords.FirstOrDefault(m => m.Value == s.modality).Key;
                 if ((y = Id(d)) != null)
-                    return q + x + " is " + Article(y) + " " + y + ".";
+                    return q + x + (modal == null ? " is " : " " + modal + " be ") + Article(y) + " " + y + ".";
                 var some = d as SomeRestriction;
-                if (some != null && Id(some.R) != null && (y = Id(some.C)) != null)
-                    return q + x + " " + Id(some.R) + " " + Article(y) + " " + y + ".";
-                return null;
+                if (some == null || (r = Id(some.R)) == null || (y = Id(some.C)) == null) return null;
+                if (modal == null)
+                    return q + x + " " + r + " " + Article(y) + " " + y + ".";
+                var verb = CNLTools.Inflect(r, "PluralFormVerb");
+                return Singular(verb) != r ? null : q + x + " " + modal + " " + verb + " " + Article(y) + " " + y + ".";
             }
+            if (s.modality != Statement.Modality.IS) return null;
             if (s is InstanceOf && (y = Id((s as InstanceOf).C)) != null && (s as InstanceOf).I is NamedInstance)
                 return ((s as InstanceOf).I as NamedInstance).name + " is " + Article(y) + " " + y + ".";
             var ri = s as RelatedInstances;

@@ -31,7 +31,7 @@ namespace Lordario.CNL
 
         static bool IsVowel(char c) { return "aeiou".IndexOf(char.ToLower(c)) >= 0; }
 
-        static string Inflect(string name, string form)
+        internal static string Inflect(string name, string form)
         {
             if (string.IsNullOrEmpty(name))
                 return name;

@@ -12,12 +12,12 @@ namespace Lordario.Tests
         [Fact]
         public void CnlTextBecomesDlAndBack()
         {
-            var en = "Every cat is an animal.\r\nEvery cat likes a mouse.\r\nNo dog is a cat.\r\nTom is a cat.\r\nTom likes Jerry.";
+            var en = "Every cat is an animal.\r\nEvery cat likes a mouse.\r\nNo dog is a cat.\r\nTom is a cat.\r\nTom likes Jerry.\r\nEvery driver must hold a licence.\r\nNo cat should be a dog.";
 
             var para = tools.GetEN2DLAst(en, true);
             var dl = tools.SerializeDLAst(para, false);
 
-            Assert.Equal("cat ⊑ animal\r\ncat ⊑ ∃likes.mouse\r\ndog ⊑ ¬cat\r\ncat(Tom)\r\nlikes(Tom, Jerry)", dl);
+            Assert.Equal("cat ⊑ animal\r\ncat ⊑ ∃likes.mouse\r\ndog ⊑ ¬cat\r\ncat(Tom)\r\nlikes(Tom, Jerry)\r\n□ driver ⊑ ∃holds.licence\r\n◊ cat ⊑ ¬dog", dl);
             Assert.Equal(en, tools.GetENDLFromAst(tools.GetDLAst(dl, true)));
         }
 
