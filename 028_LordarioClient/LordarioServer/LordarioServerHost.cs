@@ -2,6 +2,7 @@ using System;
 using System.IdentityModel.Selectors;
 using System.IO;
 using System.ServiceModel;
+using System.Threading;
 using Cassandra;
 using Lordario.Client;
 using Lordario.Client.WCF;
@@ -22,6 +23,13 @@ namespace Lordario.Server
 
         public static LordarioServerHost Start(string address)
         {
+            // Mono's WCF keeps pool threads waiting for channels and requests. Its HttpListener answers
+            // a call's first request 401 (callers send their credentials when asked) and then waits on a
+            // pool thread, a second at most, for that request's body; with no pool thread free to read
+            // it, it drops the connection and the signed-in repeat of the call fails.
+            int workers, io;
+            ThreadPool.GetMinThreads(out workers, out io);
+            ThreadPool.SetMinThreads(workers + 16, io);
             var helper = new WCFHelper();
             var config = helper.GetConfigFile(Path.Combine(Path.GetDirectoryName(typeof(LordarioServerHost).Assembly.Location), "LordarioServer.exe.config"));
             var cluster = Cluster.Builder().AddContactPoints(helper.GetEndpointsFromConfiguration()).Build();
