@@ -46,6 +46,8 @@ namespace Lordario.Client
 
 
         private Version _lordarioServerVersion = null;
+        // the server version of each back end (by its seeds), asked once in a process
+        private static readonly ConcurrentDictionary<string, Version> _lordarioServerVersions = new ConcurrentDictionary<string, Version>();
 
         private JobRequesterInterface jobRequester;
 
@@ -223,7 +225,7 @@ namespace Lordario.Client
 
         private Version GetLordarioServerVersion()
         {
-            if (_lordarioServerVersion != null)
+            if (_lordarioServerVersion != null || _lordarioServerVersions.TryGetValue(string.Join(",", Endpoints), out _lordarioServerVersion))
                 return _lordarioServerVersion;
 
             try {
@@ -235,6 +237,7 @@ namespace Lordario.Client
                     Lordario.Dispaching.JobInfo jobInfoResult;
                     if (jobRequester.TryGetJobResult(pid, out jobInfoResult)) {
                         _lordarioServerVersion = (LordarioCommands.ParseXml(jobInfoResult.Result) as ServerVersion).LordarioServerVersion;
+                        _lordarioServerVersions[string.Join(",", Endpoints)] = _lordarioServerVersion;
                         return _lordarioServerVersion;
                     } else {
                         _lordarioServerVersion = null;
@@ -262,7 +265,8 @@ namespace Lordario.Client
             //Wait for the server to do call back
             while (waitingTime < TIME_WAITING_FOR_SERVER_SECONDS && !isJobCompleted) {
                 isJobCompleted = jobRequester.IsProcessCompleted(pid);
-                Thread.Sleep(500);
+                if (!isJobCompleted)
+                    Thread.Sleep(500);
                 waitingTime += TIME_WAITING_FOR_SERVER_SLICE_SECONDS;
             }
 

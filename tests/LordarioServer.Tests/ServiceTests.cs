@@ -1,5 +1,6 @@
 using System;
 using System.Collections.Generic;
+using System.Diagnostics;
 using System.Linq;
 using System.ServiceModel;
 using Lordario.Client;
@@ -35,6 +36,16 @@ namespace LordarioServer.Tests
             var result = client.GetSparqlQueryGraphSelectResult(select);
             Assert.Equal(new[] { "x", "y" }, result.ColumnNames);
             Assert.Equal("http://zoo.example/animals#Jerry", result.Rows.Single().Columns["y"]);
+        }
+
+        [Fact]
+        public void CallsWaitForNoServerVersionJob()
+        {
+            client.GetDatabases();
+            var watch = Stopwatch.StartNew();
+            for (int i = 0; i < 3; i++)
+                client.GetDatabases();
+            Assert.InRange(watch.ElapsedMilliseconds, 0, 1500);
         }
 
         [Fact]
