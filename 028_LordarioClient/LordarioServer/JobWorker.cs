@@ -51,10 +51,11 @@ namespace Lordario.Server
             thread.Start();
         }
 
+        /// <summary>Stops taking jobs and gives a running job a few seconds; the worker thread is a background thread, so a longer job does not hold the process.</summary>
         public void Stop()
         {
             stopped = true;
-            if (thread != null) thread.Join();
+            if (thread != null) thread.Join(TimeSpan.FromSeconds(3));
         }
 
         void Run()
@@ -125,16 +126,14 @@ namespace Lordario.Server
             if (cmd is GetSuperconcepts)
             {
                 var q = cmd as GetSuperconcepts;
-                var c = Concept(q.Query) as Atomic;
-                var res = c == null ? new List<string>() : reasoner.SuperConcepts(c.id, q.Direct).ToList();
+                var res = reasoner.SuperConcepts(Concept(q.Query), q.Direct).ToList();
                 if (q.IncludeTopBot) res.Add("⊤");
                 return new StringsVal { Result = Order(res, q.Ordering).ToArray() };
             }
             if (cmd is GetSubconcepts)
             {
                 var q = cmd as GetSubconcepts;
-                var c = Concept(q.Query);
-                var res = reasoner.SubConcepts(c is Top ? "⊤" : (c as Atomic).id, q.Direct).ToList();
+                var res = reasoner.SubConcepts(Concept(q.Query), q.Direct).ToList();
                 if (q.IncludeTopBot) res.Add("⊥");
                 return new StringsVal { Result = Order(res, q.Ordering).ToArray() };
             }

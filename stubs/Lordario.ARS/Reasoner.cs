@@ -2,7 +2,8 @@
 // reasoner over the stored DL statements of a database. It computes the subsumption closure of
 // the named concepts (told subsumptions and equivalences), the types of each instance along that
 // closure (instances merged by sameness share them), the related instances, the instances of a
-// concept expression (names, ⊤, ⊓, ∃R.C, {a}), and answers basic SPARQL graph patterns (ASK and
+// concept expression (names, ⊤, ⊓, ∃R.C, {a}) and its named super- and subconcepts (by the told
+// subsumptions and ∃R.C restrictions of the names), and answers basic SPARQL graph patterns (ASK and
 // SELECT) over the triples that follow. Modal statements are constraints, not knowledge: they are
 // kept apart. It builds on the library's own DL classes, so Lordario.csproj compiles these files
 // by path (see README, stand-ins).
@@ -16,6 +17,7 @@ namespace Lordario.ARS
     public class Reasoner
     {
         readonly Dictionary<string, HashSet<string>> toldSupers = new Dictionary<string, HashSet<string>>();
+        readonly Dictionary<string, HashSet<Node>> toldSomes = new Dictionary<string, HashSet<Node>>();
         readonly Dictionary<string, HashSet<string>> toldTypes = new Dictionary<string, HashSet<string>>();
         readonly HashSet<Tuple<string, string, string>> related = new HashSet<Tuple<string, string, string>>();
         readonly Dictionary<string, string> sameRoot = new Dictionary<string, string>();
@@ -43,9 +45,10 @@ namespace Lordario.ARS
                 if (s is Subsumption)
                 {
                     var sub = s as Subsumption;
-                    if (sub.C is Atomic && sub.D is Atomic) Add(toldSupers, Id(sub.C), Id(sub.D));
-                    else if (sub.C is Atomic && sub.D is ConceptAnd)
-                        foreach (var e in (sub.D as ConceptAnd).Exprs.OfType<Atomic>()) Add(toldSupers, Id(sub.C), e.id);
+                    if (sub.C is Atomic)
+                        foreach (var e in sub.D is ConceptAnd ? (sub.D as ConceptAnd).Exprs : new List<Node> { sub.D })
+                            if (e is Atomic) Add(toldSupers, Id(sub.C), Id(e));
+                            else if (e is SomeRestriction) Add(toldSomes, Id(sub.C), e);
                 }
                 else if (s is Equivalence)
                 {
@@ -123,22 +126,51 @@ namespace Lordario.ARS
             return names.Where(d => !names.Any(e => e != d && Supers(d).Contains(e) && !Supers(e).Contains(d)));
         }
 
-        /// <summary>The superconcepts of c; direct: the most specific of those not equivalent to c.</summary>
-        public IEnumerable<string> SuperConcepts(string c, bool direct)
+        static Node Named(string c) { return new Atomic(null, c); }
+
+        static string RoleId(Node r) { return r is RoleInversion ? "-" + Id((r as RoleInversion).R) : Id(r); }
+
+        /// <summary>Whether the concept expression c lies under d: by the told subsumptions and ∃R.C
+        /// restrictions of the names, ⊓ and ⊔ by their parts, {a} by its instances.</summary>
+        public bool Under(Node c, Node d)
         {
-            var all = Supers(c).ToList();
+            if (d is Top || c is Bottom) return true;
+            if (d is ConceptAnd) return (d as ConceptAnd).Exprs.All(e => Under(c, e));
+            if (c is ConceptOr) return (c as ConceptOr).Exprs.All(e => Under(e, d));
+            if (c is ConceptAnd && (c as ConceptAnd).Exprs.Any(e => Under(e, d))) return true;
+            if (d is ConceptOr && (d as ConceptOr).Exprs.Any(e => Under(c, e))) return true;
+            if (c is InstanceSet) return (c as InstanceSet).Instances.OfType<NamedInstance>().All(i => InstancesOf(d).Contains(i.name));
+            if (c is Atomic)
+            {
+                var names = new[] { Id(c) }.Concat(Supers(Id(c)));
+                HashSet<Node> somes;
+                return d is Atomic ? names.Contains(Id(d)) : names.Any(n => toldSomes.TryGetValue(n, out somes) && somes.Any(s => Under(s, d)));
+            }
+            var cs = c as SomeRestriction;
+            var ds = d as SomeRestriction;
+            return cs != null && ds != null && RoleId(cs.R) == RoleId(ds.R) && Under(cs.C, ds.C);
+        }
+
+        /// <summary>The superconcepts of c; direct: the most specific of those not equivalent to c.</summary>
+        public IEnumerable<string> SuperConcepts(Node c, bool direct)
+        {
+            var all = Concepts.Where(d => !(c is Atomic && Id(c) == d) && Under(c, Named(d))).ToList();
             if (direct)
-                all = MostSpecific(all.Where(d => !Supers(d).Contains(c)).ToList()).ToList();
+                all = MostSpecific(all.Where(d => !Under(Named(d), c)).ToList()).ToList();
             return all.OrderBy(x => x).ToList();
         }
 
-        public IEnumerable<string> SubConcepts(string c, bool direct)
+        public IEnumerable<string> SuperConcepts(string c, bool direct) { return SuperConcepts(Named(c), direct); }
+
+        public IEnumerable<string> SubConcepts(Node c, bool direct)
         {
-            var all = (c == "⊤" ? Concepts : Concepts.Where(x => x != c && Supers(x).Contains(c))).ToList();
+            var all = Concepts.Where(x => !(c is Atomic && Id(c) == x) && Under(Named(x), c)).ToList();
             if (direct)
-                all = MostGeneral(all.Where(x => c == "⊤" || !Supers(c).Contains(x)).ToList()).ToList();
+                all = MostGeneral(all.Where(x => !Under(c, Named(x))).ToList()).ToList();
             return all.OrderBy(x => x).ToList();
         }
+
+        public IEnumerable<string> SubConcepts(string c, bool direct) { return SubConcepts(Named(c), direct); }
 
         /// <summary>The named types of an instance: its told types, those of the same instances, and their superconcepts.</summary>
         public HashSet<string> Types(string i)

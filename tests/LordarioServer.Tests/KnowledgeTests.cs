@@ -59,6 +59,8 @@ namespace LordarioServer.Tests
             Assert.Equal(new[] { "mammal" }, Result(client.GetSuperConcepts(db, "a cat", true), client.GetSuperConceptsResult));
             Assert.Equal(new[] { "cat", "mammal", "mouse" }, Result(client.GetSubconcepts(db, "an animal"), client.GetSubconceptsResult));
             Assert.Equal(new[] { "mammal" }, Result(client.GetSubconcepts(db, "an animal", true), client.GetSubconceptsResult));
+            Assert.Equal(new[] { "cat" }, Result(client.GetSubconcepts(db, "a mammal that likes a mouse"), client.GetSubconceptsResult));
+            Assert.Equal(new[] { "animal", "mammal" }, Result(client.GetSuperConcepts(db, "a mammal that likes a mouse"), client.GetSuperConceptsResult));
         }
 
         [Fact]
