@@ -28,6 +28,7 @@ namespace LordarioServer.Tests
             client.DropDatabase("lifecycle");
             Assert.DoesNotContain("lifecycle", client.GetDatabases());
             Assert.False(client.IsDatabaseExist("lifecycle"));
+            Assert.Throws<FaultException<LordarioExceptionFault>>(() => client.GetStatements("lifecycle"));
         }
 
         [Fact]

@@ -100,6 +100,7 @@ namespace LordarioServer.Tests
             var module = Result(client.ReadModule(db, new[] { "Tom" }), client.GetReadModuleResult);
             Assert.Contains("Tom is a cat.", module);
             Assert.Contains("Every cat is a mammal.", module);
+            Assert.Contains("Every cat must eat a mouse.", module);
             Assert.DoesNotContain("Rex is an animal.", module);
         }
     }
