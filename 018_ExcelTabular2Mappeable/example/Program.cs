@@ -9,7 +9,7 @@ static class Program
 {
     static int Main(string[] args)
     {
-        string file = Path.GetFullPath(args.Length > 0 ? args[0] : "parts.xlsx");
+        string file = args.Length > 0 ? args[0] : "parts.xlsx";
         DataTable table = new DataTable("Parts");
         table.Columns.Add("Name", typeof(string));
         table.Columns.Add("Count", typeof(int));

@@ -1,6 +1,6 @@
 // Example: the transformations of Cake.Transformations (021) in the caller's part: an engine with a
 // small vocabulary, the transformations from Factory.GetAllTransformations, the LTL formula (Strix
-// mode) of each requirement sentence given as argument, then the Strix check of the set, each
+// mode) of the requirement sentences given as arguments, then the Strix check of the set, each
 // formula as one requirement G(...). Strix is not contacted: its stand-in answers.
 using System;
 using System.Collections.Generic;
@@ -30,13 +30,15 @@ static class Program
         var ltl = configurations.OfType<LTLTransformationConfiguration>().Single();
         ltl.SetMode(Modes.Strix);
         ltl.SetInputAsStrings(sentences);
-        List<string> formulas = Factory.CreateTransformation(ltl, new Indexer(engine)).RunForStrings(out string log, out IEnumerable<string> all).ToList();
+        // Only the formulas the transformation made come back; its log says why a sentence gave none.
+        List<string> formulas = (Factory.CreateTransformation(ltl, new Indexer(engine)).RunForStrings(out string log, out IEnumerable<string> all) ?? Enumerable.Empty<string>()).ToList();
         var inputs = new SortedSet<string>();
         var outputs = new SortedSet<string>();
-        for (int i = 0; i < sentences.Length; i++)
+        Console.WriteLine(string.Join("\n", sentences));
+        foreach (string formula in formulas)
         {
-            Console.WriteLine("{0}\n  LTL: {1}", sentences[i], formulas[i]);
-            ltl.GetInputAndOutputVariablesAsString(formulas[i], out string formulaInputs, out string formulaOutputs);
+            Console.WriteLine("  LTL: " + formula);
+            ltl.GetInputAndOutputVariablesAsString(formula, out string formulaInputs, out string formulaOutputs);
             inputs.UnionWith(formulaInputs.Split(',').Select(v => v.Trim()).Where(v => v.Length > 0));
             outputs.UnionWith(formulaOutputs.Split(',').Select(v => v.Trim()).Where(v => v.Length > 0));
         }
