@@ -9,10 +9,10 @@ namespace Privara.Windows.MVVM.Commands
     {
     }
 
+    /// <summary>Hands on to the Trc.Windows command of the same name.</summary>
     public class DelegateCommand<T> : CommandBase
     {
-        private readonly Func<T, bool> _canExecute;
-        private readonly Action<T> _executeMethod;
+        private readonly Trc.Windows.MVVM.Commands.DelegateCommand<T> _command;
 
         public DelegateCommand(Action<T> executeMethod)
             : this(null, executeMethod)
@@ -21,18 +21,17 @@ namespace Privara.Windows.MVVM.Commands
 
         public DelegateCommand(Func<T, bool> canExecute, Action<T> executeMethod)
         {
-            _canExecute = canExecute;
-            _executeMethod = executeMethod ?? throw new ArgumentNullException(nameof(executeMethod));
+            _command = new Trc.Windows.MVVM.Commands.DelegateCommand<T>(canExecute, executeMethod);
         }
 
         public override bool CanExecute(object parameter)
         {
-            return _canExecute == null || _canExecute(parameter is T t ? t : default(T));
+            return _command.CanExecute(parameter);
         }
 
         public override void Execute(object parameter)
         {
-            _executeMethod(parameter is T t ? t : default(T));
+            _command.Execute(parameter);
         }
     }
 }
