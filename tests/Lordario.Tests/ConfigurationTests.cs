@@ -63,6 +63,18 @@ namespace Lordario.Tests
         }
 
         [Fact]
+        public void CacheBackendPercentageAloneAndFewerContactPointsAreSaved()
+        {
+            var cm = new CacheConfigurationManager(Backend.NewSession(), new[] { "10.0.0.1" });
+            cm.checkAndSaveConfiguration(CacheBackend.inmemory, new Dictionary<string, object> { { "maximumMemoryPercentage", 20 } });
+            Assert.Equal(20, cm.GetDatabaseConfigurationOrDefault(CacheBackend.inmemory)["maximumMemoryPercentage"]);
+
+            cm.checkAndSaveConfiguration(CacheBackend.cassandra, new Dictionary<string, object> { { "contactPoints", new List<string> { "10.0.0.3", "10.0.0.4" } } });
+            cm.checkAndSaveConfiguration(CacheBackend.cassandra, new Dictionary<string, object> { { "contactPoints", new List<string> { "10.0.0.3" } } });
+            Assert.Equal(new List<string> { "10.0.0.3" }, cm.GetDatabaseConfigurationOrDefault(CacheBackend.cassandra)["contactPoints"]);
+        }
+
+        [Fact]
         public void KnowledgeVersionRisesWithEachAction()
         {
             var session = Backend.NewSession();

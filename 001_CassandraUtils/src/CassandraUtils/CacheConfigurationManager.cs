@@ -210,9 +210,9 @@ namespace CassandraUtils
         // check that something new is filled in.
         if (StoredConfiguration.ContainsKey(c.Key))
         {
-          // Values that are not strings or string lists, such as the int percentage, never set
-          // saveConf, so they cannot count as something new.
-          if ((StoredConfiguration[c.Key] is string) &&
+          // Values that are not string lists, such as the int percentage, are compared by their
+          // string form.
+          if (!(StoredConfiguration[c.Key] is List<string>) &&
             (!StoredConfiguration[c.Key].ToString().Equals(c.Value.ToString())))
           {
             // the configuration entry stored and the new one are differnt, save this configuration.
@@ -222,8 +222,12 @@ namespace CassandraUtils
           {
             // the configuration entry is a list of string, check if everything in the list is equal
             var storedConfList = StoredConfiguration[c.Key] as List<string>;
-            // Only new entries missing from the stored list are detected. Removing an element does
-            // not count as a change.
+            // Both new entries missing from the stored list and stored entries removed from the new
+            // list count as a change.
+            if (storedConfList.Any(s => !(c.Value as List<string>).Contains(s)))
+            {
+              saveConf = true;
+            }
             foreach (var l in (c.Value as List<string>))
             {
               if (!storedConfList.Contains(l))
