@@ -75,6 +75,19 @@ namespace Lordario.Tests
         }
 
         [Fact]
+        public void GraphBackendFewerContactPointsAndANumberPortAreSaved()
+        {
+            var gm = new GraphDatabaseConfigurationManager(Backend.NewSession(), new[] { "10.0.0.1" });
+            gm.checkAndSaveConfiguration(GraphBackend.TITAN, new Dictionary<string, object> { { "contactPoints", new List<string> { "10.0.0.2", "10.0.0.3" } } });
+            gm.checkAndSaveConfiguration(GraphBackend.TITAN, new Dictionary<string, object> { { "contactPoints", new List<string> { "10.0.0.2" } } });
+            Assert.Equal(new List<string> { "10.0.0.2" }, gm.GetDatabaseConfigurationOrDefault(GraphBackend.TITAN)["contactPoints"]);
+
+            gm.checkAndSaveConfiguration(GraphBackend.VIRTUOSO, new Dictionary<string, object> { { "port", 1112 } });
+            gm.checkAndSaveConfiguration(GraphBackend.VIRTUOSO, new Dictionary<string, object> { { "port", 1113 } });
+            Assert.Equal(1113, gm.GetDatabaseConfigurationOrDefault(GraphBackend.VIRTUOSO)["port"]);
+        }
+
+        [Fact]
         public void KnowledgeVersionRisesWithEachAction()
         {
             var session = Backend.NewSession();

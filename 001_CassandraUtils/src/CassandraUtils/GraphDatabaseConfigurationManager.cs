@@ -248,19 +248,24 @@ namespace CassandraUtils
                 //check for new properties
                 if (existingConfig.ContainsKey(pair.Key))
                 {
-                    // For a string, any difference counts as a change.
-                    if ((existingConfig[pair.Key] is String) &&
+                    // For a value that is not a list, such as a string or a port saved as a number,
+                    // any difference in its string form counts as a change.
+                    if (!(existingConfig[pair.Key] is List<string>) &&
                         !existingConfig[pair.Key].ToString().Equals(pair.Value.ToString()))
                     {
                         wasConfigSaved = true;
                     }
                     else if (existingConfig[pair.Key] is List<string>)
                     {
-                        // For a list, only entries missing from the old list count, so removing
-                        // contact points alone is not a change. A new value that is not a
-                        // List<string> makes currentValueAsList null and the loop throws.
+                        // For a list, entries added or removed both count as a change. A new value
+                        // that is not a List<string> makes currentValueAsList null and the check throws.
                         List<string> oldValueAsList = (existingConfig[pair.Key] as List<string>);
                         List<string> currentValueAsList = (pair.Value as List<string>);
+
+                        if (oldValueAsList.Any(v => !currentValueAsList.Contains(v)))
+                        {
+                            wasConfigSaved = true;
+                        }
 
                         foreach (string value in currentValueAsList)
                         {
