@@ -42,7 +42,7 @@ namespace Cake.Testing
     {
       Assert.IsNotNull( assembly );
       var companyName = GetCompanyNameFromAssemblyInfo( assembly );
-      Assert.IsNotNull( companyName );
+      Assert.IsFalse( string.IsNullOrWhiteSpace( companyName ) );
       var folderbase = System.Environment.GetFolderPath( System.Environment.SpecialFolder.ApplicationData );
       Assert.IsNotNull( folderbase );
       // This removes the whole company folder, so the folders of every product under it go too.
@@ -58,7 +58,7 @@ namespace Cake.Testing
     {
       Assert.IsNotNull( assembly );
       var companyName = GetCompanyNameFromAssemblyInfo( assembly );
-      Assert.IsNotNull( companyName );
+      Assert.IsFalse( string.IsNullOrWhiteSpace( companyName ) );
       var assemblyName = GetAssemblyName( assembly );
 
       var folderbase = System.Environment.GetFolderPath( System.Environment.SpecialFolder.ApplicationData );
