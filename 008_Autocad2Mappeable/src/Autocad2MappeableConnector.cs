@@ -82,9 +82,9 @@ namespace Autocad2Mappeable
             {
                 result = GetConfigurationUserControlByReflection(false, out errors);
                 Artifact mResultData = null;
-                // A failed Init replaces errors only when the reflection lookup has already
-                // reported one. Otherwise the control is returned with no error.
-                if (result != null && !result.Init(configurationArtifact, sensitiveInformation, ref mResultData) && errors != null)
+                // A failed Init is reported as an error built from the data the control returns.
+                // The control is still returned.
+                if (result != null && !result.Init(configurationArtifact, sensitiveInformation, ref mResultData))
                 {
                     errors = new Error(mResultData, null, false, null);
                 }
@@ -184,11 +184,12 @@ namespace Autocad2Mappeable
                     {
                         if (itemElementInstance != null)
                         {
-                            var elementsProjects = GetAllProjectsFromInstance(itemElementInstance, out error);
+                            var elementsProjects = GetAllProjectsFromInstance(itemElementInstance, out Error projectsError);
                             // One instance that cannot list its models stops the whole loop,
                             // including instances that have not been visited yet.
-                            if (error != null)
+                            if (projectsError != null)
                             {
+                                error = projectsError;
                                 return false;
                             }
                             if (elementsProjects?.Count > 0)

@@ -52,5 +52,34 @@ namespace CakeLibs.Tests
                 Directory.Delete(folder, true);
             }
         }
+
+        /// <summary>
+        /// The first instance's drawing holds a property value that is no text, so its content cannot
+        /// be read; a second instance with another drawing follows, and the first error stays.
+        /// </summary>
+        [Fact]
+        public void AFailedContentFetchIsReportedWhenAnotherInstanceFollows()
+        {
+            string folder = Path.Combine(Path.GetTempPath(), "ModelSrlInterop-" + Path.GetRandomFileName());
+            Directory.CreateDirectory(Path.Combine(folder, "AutoCad", "acad-1"));
+            Directory.CreateDirectory(Path.Combine(folder, "AutoCad", "acad-2"));
+            File.WriteAllText(Path.Combine(folder, "AutoCad", "acad-1", "plant.json"), "{ \"Path\": \"/drawings/plant.dwg\", \"Components\": [ { \"Code\": \"P-101\", \"Name\": \"Pump\", \"Properties\": { \"Size\": { \"Width\": 2 } } } ] }");
+            File.WriteAllText(Path.Combine(folder, "AutoCad", "acad-2", "yard.json"), "{ \"Path\": \"/drawings/yard.dwg\", \"Components\": [] }");
+            File.Copy("/bin/sleep", Path.Combine(folder, "ModelSrlInterop"));
+            Process.Start("chmod", "+x " + Path.Combine(folder, "ModelSrlInterop")).WaitForExit();
+            Process server = Process.Start(Path.Combine(folder, "ModelSrlInterop"), "60");
+            ModelServerWrapper.DataFolder = folder;
+            try
+            {
+                var connector = new Autocad2MappeableConnector { Engine = new CAKEEngine() };
+                Assert.False(connector.ConfigureConnection(Autocad2MappeableConfigurationArtifactFactory.CreateConfigurationArtifact("/drawings/plant.dwg"), null, false, false, out Error error, out bool isCancel));
+                Assert.NotEqual("No instance of the Model Interop Server holds a model of this path.", error?.Message);
+            }
+            finally
+            {
+                server.Kill();
+                Directory.Delete(folder, true);
+            }
+        }
     }
 }
