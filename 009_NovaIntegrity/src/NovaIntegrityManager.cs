@@ -217,6 +217,7 @@ namespace Nova.Integrity
             // This counts names that matched a built-in method, whether or not the test passed.
             // The custom lookup only runs when some name did not match.
             int success_cont = 0;
+            bool builtInFailed = false;
             //Refresh all indexers
             this._indexer.RefreshPatternsTreeWithAllIndexablePatterns();
             if (testNames?.Count > 0)
@@ -235,12 +236,14 @@ namespace Nova.Integrity
                             if (!testSuccess)
                             {
                                 success = false;
+                                builtInFailed = true;
                                 errorMessage += testErrorMessage + "\n";
                             }
                         }
                         catch (Exception e)
                         {
                             success = false;
+                            builtInFailed = true;
                             errorMessage += e.Message + "\n";
                         }
                         success_cont++;
@@ -254,7 +257,10 @@ namespace Nova.Integrity
                 if (!string.IsNullOrEmpty(this.customDirectoryTest) && success_cont != testNames.Count)
                 {
                     // This call resets success and errorMessage to its own outcome before running.
+                    var builtInMessage = errorMessage;
                     this.ReadAndExecuteCustomTest(testNames, ref success, ref errorMessage);
+                    success = success && !builtInFailed;
+                    errorMessage = builtInMessage + errorMessage;
                 }
             }
             else
@@ -630,8 +636,8 @@ namespace Nova.Integrity
             this.Dispose(false);
         }
         /// <summary>
-        /// Disposing only releases the Nova instance. The engine and indexer are disposed only from
-        /// the finalizer, since they were supplied by the caller.
+        /// Disposing only releases the Nova instance. The engine and indexer are never disposed here,
+        /// since they were supplied by the caller.
         /// </summary>
         public void Dispose()
         {
@@ -643,11 +649,6 @@ namespace Nova.Integrity
             if (disposing)
             {
                 this._tests.novaCore?.Dispose();
-            }
-            else
-            {
-                this._engine?.Dispose(true);
-                this._indexer?.Dispose();
             }
             this._tests = null;
             this._engine = null;
