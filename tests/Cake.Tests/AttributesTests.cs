@@ -49,6 +49,10 @@ namespace Cake.Tests
             Assert.Equal("a1", (string)service.GetJson("/term/getAvailableAttributeForTerm" + q + coche.InternalCode)["attributeTerm"].Single()["id"]);
             Assert.Equal("Colour", (string)JObject.Parse(service.Delete("/term/removeAttributeForTerm" + q + car.InternalCode + "&attributeId=a1").text)["description"]);
             Assert.Empty(service.GetJson("/term/getAttributeForTerm" + q + car.InternalCode));
+
+            // An attribute set without a name is still offered to the translation.
+            service.PostJson("/term/setAttributeForTerm" + q + car.InternalCode, new { id = "a2", description = "Size" });
+            Assert.Equal("a2", (string)service.GetJson("/term/getAvailableAttributeForTerm" + q + coche.InternalCode)["attributeTerm"].Single()["id"]);
         }
     }
 }

@@ -35,18 +35,15 @@ namespace knowledgeMANAGER.Services.Core.DataModel
 
         public override int GetHashCode()
         {
-            // Hashes url, additionalComments and euros, which Equals ignores; equal objects
-            // differing in those can hash differently. A null name throws here.
+            // Hashes the same fields that Equals compares.
             int hashCode = unchecked(17 * 23);
 
             hashCode = hashCode * 23 + (id?.GetHashCode() ?? 0);
             hashCode = hashCode * 23 + (description?.GetHashCode() ?? 0);
             hashCode = hashCode * 23 + (meaningYes?.GetHashCode() ?? 0);
             hashCode = hashCode * 23 + (meaningNo?.GetHashCode() ?? 0);
-            hashCode = hashCode * 23 + name.GetHashCode();
-            hashCode = hashCode * 23 + (url?.GetHashCode() ?? 0);
-            hashCode = hashCode * 23 + (additionalComments?.GetHashCode() ?? 0);
-            hashCode = hashCode * 23 + euros.GetHashCode();
+            hashCode = hashCode * 23 + (name?.GetHashCode() ?? 0);
+            hashCode = hashCode * 23 + isVisible.GetHashCode();
 
             return hashCode;
         }
