@@ -96,8 +96,8 @@ namespace knowledgeMANAGER.Services.Core.DataModel
         }
 
         /// <summary>
-        /// This hash also mixes in caseLawRationale and type, which Equals ignores, so two equal
-        /// objects can hash apart in a set or dictionary key.
+        /// This hash mixes in only the fields Equals compares, so two equal objects hash alike in
+        /// a set or dictionary key.
         /// </summary>
         public override int GetHashCode()
         {
@@ -105,7 +105,7 @@ namespace knowledgeMANAGER.Services.Core.DataModel
             {
                 // Each step multiplies by 23 and adds one field's hash, with null as 0; unchecked
                 // lets overflow wrap instead of throwing.
-                return (((((((17 * 23 + (id?.GetHashCode() ?? 0)) * 23 + (question?.GetHashCode() ?? 0)) * 23 + (information?.GetHashCode() ?? 0)) * 23 + (meaningYes?.GetHashCode() ?? 0)) * 23 + (meaningNo?.GetHashCode() ?? 0)) * 23 + (meaningNa?.GetHashCode() ?? 0)) * 23 + (caseLawRationale?.GetHashCode() ?? 0)) * 23 + type.GetHashCode();
+                return ((((((17 * 23 + (id?.GetHashCode() ?? 0)) * 23 + (question?.GetHashCode() ?? 0)) * 23 + (information?.GetHashCode() ?? 0)) * 23 + (meaningYes?.GetHashCode() ?? 0)) * 23 + (meaningNo?.GetHashCode() ?? 0)) * 23 + (meaningNa?.GetHashCode() ?? 0)) * 23 + isVisible.GetHashCode();
             }
         }
     }
