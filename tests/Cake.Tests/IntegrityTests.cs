@@ -1,7 +1,9 @@
 using System;
 using System.IO;
 using System.Linq;
+using System.Net;
 using Cake.Engine;
+using Newtonsoft.Json.Linq;
 using Xunit;
 
 namespace Cake.Tests
@@ -65,6 +67,13 @@ namespace Cake.Tests
 
             var stats = service.PostJson("/integrity/stats", new { body = new { sessionId = sid } });
             Assert.Equal(new[] { 2, 1, 1 }, new[] { (int)stats["totalTests"], (int)stats["totalPassedTests"], (int)stats["totalFailedTests"] });
+
+            // A date range without runs leaves every test without a latest run, and gives no stats.
+            var noRuns = new { filterType = 0, startDate = "2000-01-01", endDate = "2000-01-02" };
+            var inRange = service.PostJson("/integrity/getIntegrityResults", new { body = new { sessionId = sid, filter = noRuns } });
+            Assert.Equal(2, inRange.Count());
+            Assert.All(inRange, r => Assert.Equal(JTokenType.Null, r["lastTestInformationResult"].Type));
+            Assert.Equal(HttpStatusCode.NoContent, service.Post("/integrity/stats", new { body = new { sessionId = sid, filter = noRuns } }).status);
         }
     }
 }

@@ -31,11 +31,11 @@ namespace knowledgeMANAGER.Services.Core.DataModel
 				TestType = testResult.TestType;
 
 				TestInformationResult testInformationResult = null;
-				// The latest run is the one with the greatest date key; the ?. guard only covers a
-				// null dictionary, and Keys.Max() throws on an empty one.
-				LastTestInformationResult = testResult.TestInformationResult?.TryGetValue(testResult.TestInformationResult.Keys.Max(), out testInformationResult) == true ? testInformationResult : null;
-				// This reads the dictionary without the null guard used just above.
-				LastExecutionDate = testResult.TestInformationResult.Keys.Max();
+				// The latest run is the one with the greatest date key; a null or
+				// empty dictionary leaves it null.
+				LastTestInformationResult = testResult.TestInformationResult?.Count > 0 && testResult.TestInformationResult.TryGetValue(testResult.TestInformationResult.Keys.Max(), out testInformationResult) ? testInformationResult : null;
+				// A null or empty dictionary leaves the date at DateTime.MinValue.
+				LastExecutionDate = testResult.TestInformationResult?.Count > 0 ? testResult.TestInformationResult.Keys.Max() : DateTime.MinValue;
 				// The caller's dictionary is stored as is, so later changes to it show here.
 				AllTestsInformationResults = testResult.TestInformationResult;
 			}

@@ -91,7 +91,8 @@ namespace knowledgeMANAGER.Services.Core.Managers
         public IntegrityStats GetIntegrityStats(IntegrityFilter filter)
         {
             IntegrityStats stats = null;
-            List<TestResultsDTO> testResults = GetTestResultsFromMetas(filter);
+            // A test with no run in the filter's range has no latest run and is left out.
+            List<TestResultsDTO> testResults = GetTestResultsFromMetas(filter).Where(x => x.LastTestInformationResult != null).ToList();
 
             if (testResults?.Count > 0)
             {
