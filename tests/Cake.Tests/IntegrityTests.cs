@@ -57,6 +57,7 @@ namespace Cake.Tests
             Assert.True((bool)car["lastTestInformationResult"]["success"]);
             Assert.Equal("Car is a Vehicle.", (string)car["lastTestInformationResult"]["testInformation"]["obtainedAnswers"][0]["value"]);
             Assert.Equal(2, service.PostJson("/integrity/calculateIntegrityTests", new { body = new { sessionId = sid, testNames = new[] { "carTest", "truckTest" } } }).Count());
+            Assert.Equal("carTest", (string)service.PostJson("/integrity/calculateIntegrityTests", new { body = new { sessionId = sid, testNames = new[] { "carTest" } } }).Single()["name"]);
             Assert.Equal(2, service.PostJson("/integrity/calculateAllIntegrityTests", new { body = new { sessionId = sid } }).Count());
 
             var results = service.PostJson("/integrity/getIntegrityResults", new { body = new { sessionId = sid } });

@@ -40,7 +40,7 @@ namespace knowledgeMANAGER.Services.Core.Managers
             // null-conditional is reached.
             _testManager.ExecuteTest(testNames.ToList(), out bool executed, out string errorMessage);
             // If execution fails, an empty list is returned and errorMessage is discarded.
-            return !executed ? new List<TestResultsDTO>() : GetTestResultsFromMetas(filter, null, testNames?.ToHashSet());
+            return !executed ? new List<TestResultsDTO>() : GetTestResultsFromMetas(filter, string.Empty, testNames?.ToHashSet());
         }
 
         public TestResultsDTO CalculateIntegrityTest(string testName, IntegrityFilter filter)
