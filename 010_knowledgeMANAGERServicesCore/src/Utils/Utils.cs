@@ -24,11 +24,11 @@ namespace knowledgeMANAGER.Services.Core.Utils
         /// <returns></returns>
         public static long ConvertDateToMilliseconds(DateTime date)
         {
-            // This base date has an unspecified Kind, and ticks are subtracted whatever Kind the
-            // input has. For example, 1970-01-01 00:00:01.5 gives 1500.
+            // This base date stands for UTC, and the input is converted to UTC before the ticks are
+            // subtracted. For example, 1970-01-01 00:00:01.5 UTC gives 1500.
             DateTime initialDate = new DateTime(1970, 1, 1);
 
-            var requiredDateTicks = date.Ticks - initialDate.Ticks;
+            var requiredDateTicks = date.ToUniversalTime().Ticks - initialDate.Ticks;
 
             var span = new TimeSpan(requiredDateTicks);
             // Floor rounds down, so for dates before 1970 a partial millisecond moves to the more
