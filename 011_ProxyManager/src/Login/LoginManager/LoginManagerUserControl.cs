@@ -150,14 +150,14 @@ namespace ProxyManager.Login.LoginManager
 			{
 				ClearEdition();
 			}
-			else
+			else if (ViewModel.CurrentItem != null)
 			{
 				ViewModel.InEdition		 = true;
 
 				ViewModel.EditingLogin		 = ViewModel.CurrentItem;
 				
 				ViewModel.EditingPassword	 = null;
-				// Throws if no row is current, because EditingLogin would be null.
+				// EditingLogin is the current row here, so it is never null.
 				ViewModel.EditingUserName	 = ViewModel.EditingLogin.UserName;
 
 				editUserNameControl?.Focus();
