@@ -218,7 +218,7 @@ namespace ProxyManager.Main
         
         /// <summary>
         /// Only returns to the services list when the service was created. On failure the form
-        /// stays open and the error text in err is not shown to the user.
+        /// stays open and the error text in err is shown to the user.
         /// </summary>
         public void OnRequestAddService(string serviceName, string serviceDescription, ProxySettings settings)
         {
@@ -234,6 +234,10 @@ namespace ProxyManager.Main
                     _servicesViewUserControl.Refresh();
                     WindowExtension.WaitForApplicationIdle();
                     SwitchView(ViewModel.ServicesPageView);
+                }
+                else if (!string.IsNullOrWhiteSpace(err))
+                {
+                    WPFMessageBox.Show(WindowExtension.GetCurrentExeIcon(), App.AssemblyTitle, err, MessageBoxButton.OK, MessageBoxImage.Error);
                 }
 
                 RestoreAfterForm();
