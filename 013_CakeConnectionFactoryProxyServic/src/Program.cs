@@ -184,6 +184,10 @@ namespace Cake.ConnectionFactory.Proxy.Service
                 Console.ReadLine();
                 _selfHost.Abort();
                 _selfHost = null;
+                if (_isService)
+                {
+                    throw;
+                }
             }
             finally
             {
