@@ -39,5 +39,17 @@ namespace Cake.Tests
             Assert.Equal("Automobile", (string)diff["modified"].Single()["name"]);
             Assert.Equal(500, (int)service.Get("/baseline/diff?sessionId=" + sid + "&id=" + (id + 1000)).status);
         }
+
+        [Fact]
+        public void RefusesABaselineUnderATakenName()
+        {
+            string sid = service.OpenSession("baselines-taken").SessionId;
+            var baseline = new { sessionId = sid, baseline = new { baselineName = "v1", createdBy = "tester" } };
+            service.PostJson("/baseline/add", baseline);
+
+            var (status, text) = service.Post("/baseline/add", baseline);
+            Assert.Equal(500, (int)status);
+            Assert.Contains("There is already a baseline named v1", text);
+        }
     }
 }

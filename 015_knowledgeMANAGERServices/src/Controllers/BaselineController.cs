@@ -183,11 +183,15 @@ namespace knowledgeMANAGER.Services.Controllers
                         Stopwatch swHelpMethods = new Stopwatch();
                         Stopwatch swMethods = new Stopwatch();
 
-                        // The return value and error are not checked, so a failed creation still
-                        // answers 200 with b as the engine left it, possibly null.
-                        ds.Engine.CM_CreateBaseline(baselineName, comments, isMajor, forceNewLightBaseline, createdBy, metrics, ref swHelpMethods, ref swMethods, ref principalOwlBaselineId, ref error, ref b);
-
-                        result = StatusCode(200, b);
+                        // A failed creation answers 500 with the engine's error text.
+                        if (ds.Engine.CM_CreateBaseline(baselineName, comments, isMajor, forceNewLightBaseline, createdBy, metrics, ref swHelpMethods, ref swMethods, ref principalOwlBaselineId, ref error, ref b))
+                        {
+                            result = StatusCode(200, b);
+                        }
+                        else
+                        {
+                            result = StatusCode(500, error);
+                        }
                     }
                     else
                     {
