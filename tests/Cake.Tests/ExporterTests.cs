@@ -93,6 +93,18 @@ namespace Cake.Tests
         }
 
         [Fact]
+        public void XmlReportOfTwoHierarchiesIsWellFormed()
+        {
+            var (session, _, _, _) = Open("exports-xml-roots");
+            var engine = session.Engine;
+            engine.AddRSHP(engine.Semantics_GeneralizationSpecialization, engine.CreateTerm("Building", null, null), engine.CreateTerm("House", null, null), null);
+
+            var xml = XDocument.Parse(service.Get("/generateXmlReport?sessionId=" + session.SessionId + "&twoLetterISORegion=ES").text);
+            Assert.Equal("building", xml.Root.Name.LocalName);
+            Assert.Equal(new[] { "car", "house", "truck", "vehicle" }, xml.Root.Descendants().Select(e => e.Name.LocalName).Distinct().OrderBy(n => n));
+        }
+
+        [Fact]
         public void OrganizationalPivotReportWritesSkosConcepts()
         {
             var (session, vehicle, car, coche) = Open("exports-rdf");

@@ -474,16 +474,16 @@ namespace knowledgeMANAGER.Services.Controllers
                     // closing tag per root.
                     foreach (en.Term term in terms) {
                         // The region code becomes xml:lang, and each root name becomes an element
-                        // that points to ELRD.xsd.
-                        xml += string.Format(xml_header, RefactorName(term.NormalizedName), twoLetterISORegion);
+                        // that points to ELRD.xsd. Only the first header keeps the XML declaration.
+                        string header = string.Format(xml_header, RefactorName(term.NormalizedName), twoLetterISORegion);
+                        xml += xml.Length == 0 ? header : header.Substring(header.IndexOf("?>") + 2);
                     }
                     foreach (en.Term term in terms) {
                         xml += GetAllChildrenXML(dataStore, semanticRelationshipType, term); // Starts the recursion to fill the XML report...
                     }
-                    foreach (en.Term term in terms) {
-                        // Closing tags follow the same root order as the opening tags. The result
-                        // is only well formed if that nesting balances. When it does not,
-                        // IndentXML returns an empty string.
+                    foreach (en.Term term in terms.Reverse()) {
+                        // Closing tags follow the reverse of the root order of the opening tags, so
+                        // the nesting balances. When it does not, IndentXML returns an empty string.
                         xml += string.Format(xml_footer, RefactorName(term.NormalizedName));
                     }
                     xml = IndentXML(xml);
@@ -1671,6 +1671,7 @@ namespace knowledgeMANAGER.Services.Controllers
                 }
             } catch (Exception exception) {
                 en.GenericLog.GetInstance()?.WriteException(exception);
+                return StatusCode(500, string.Format("{0}: {1}", Properties.Resource.ErrorOcurred, exception.Message));
             }
             file.Position = 0; // set stream position to start.
             return this.File(file, "application/rdf+xml", "OrganizationalPivotReport.rdf");
