@@ -304,6 +304,8 @@ namespace knowledgeMANAGER.Services.Controllers
                         }
 
                         bool ok = user.Engine.BuiltInRules.IMO_User2Languages(user, languages);
+                        if (!ok)
+                            return this.StatusCode(500, string.Format("{0}: {1}", Resource.ErrorOcurred, outMessage));
                         user.Save(true);
 
                         Cake.Services.Core.DataModel.ServiceSession session;
