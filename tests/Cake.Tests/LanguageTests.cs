@@ -42,5 +42,28 @@ namespace Cake.Tests
             Assert.True((bool)service.PostJson("/language/removeLanguageById" + q + "&languageId=" + french.JC, new { }));
             Assert.Null(engine.LanguageFromJC(french.JC));
         }
+
+        [Fact]
+        public void TranslationRowsOfADescendantPointToIt()
+        {
+            var session = service.OpenSession("languages-rows");
+            var engine = session.Engine;
+            var spanish = engine.AddLanguage("Spanish", "ES");
+            var house = engine.CreateTerm("House", null, null);
+            engine.AddRSHP(engine.Semantics_GeneralizationSpecialization, engine.CreateTerm("Building", null, null), house, null);
+            engine.SetTranslation(house, engine.CreateTerm("Casa", spanish, null));
+
+            var casa = service.GetJson("/language/getAllTermTranslationsByRSHP?sessionId=" + session.SessionId + "&rshpTypeId=0").Single(r => (string)r["name"] == "Casa");
+            Assert.Equal(house.InternalCode, (int)casa["termId"]);
+        }
+
+        [Fact]
+        public void TermTranslationsOfAnUnknownTermAreEmpty()
+        {
+            var session = service.OpenSession("languages-unknown");
+            var house = session.Engine.CreateTerm("House", null, null);
+
+            Assert.Empty(service.GetJson("/language/termTranslations?sessionId=" + session.SessionId + "&id=" + (house.InternalCode + 1000)));
+        }
     }
 }

@@ -385,10 +385,9 @@ namespace knowledgeMANAGER.Services.Core.Controllers
                                                 {
                                                     if (term != null && newTerm.State != Cake.Engine.Enums.CAKEElementState.Deleted)
                                                     {
-                                                        // Here termId is ke.InternalCode, taken from the
-                                                        // descendant entry, while the descendant's own row
-                                                        // above uses ke.Term.InternalCode for its id.
-                                                        data.Add(new { parentId = term.InternalCode, termId = ke.InternalCode, id = newTerm.InternalCode, name = newTerm.NormalizedNameFormat, scopNote = newTerm.ScopeNote, ScopeNoteB = newTerm.ScopeNoteB, TwoLetterISORegion = newTerm.Language.TwoLetterISORegion });
+                                                        // Here termId is ke.Term.InternalCode, the same value
+                                                        // the descendant's own row above uses for its id.
+                                                        data.Add(new { parentId = term.InternalCode, termId = ke.Term.InternalCode, id = newTerm.InternalCode, name = newTerm.NormalizedNameFormat, scopNote = newTerm.ScopeNote, ScopeNoteB = newTerm.ScopeNoteB, TwoLetterISORegion = newTerm.Language.TwoLetterISORegion });
                                                     }
                                                 }
                                             }
@@ -450,6 +449,8 @@ namespace knowledgeMANAGER.Services.Core.Controllers
 
                         OR = StatusCode(200, terms);
                     }
+                    else
+                        OR = StatusCode(200, new List<Term>());
                 }
                 else
                     OR = StatusCode(400, string.IsNullOrEmpty(errorMessage) ? Resource.ErrorBadParameters : errorMessage);
@@ -632,9 +633,12 @@ namespace knowledgeMANAGER.Services.Core.Controllers
 
                         if (deleted)
                         {
-                            // deleted is reassigned from DeleteLanguage, but the log entry, the
-                            // Save and the 200 below follow whatever it returns.
+                            // deleted is reassigned from DeleteLanguage; when it fails, the
+                            // default 500 above is returned without logging or saving.
                             deleted = dataStore.Languages.DeleteLanguage(language);
+
+                            if (!deleted)
+                                return OR;
 
                             SessionManager.GetSession<ServiceSession>(sessionId, out ServiceSession session);
 
