@@ -38,5 +38,17 @@ namespace Cake.Tests
             Assert.Equal("Organizational", (string)relationship["name"]);
             Assert.Equal(Cake.Engine.TermStatus.Accepted, (Cake.Engine.TermStatus)(int)relationship["status"]);
         }
+
+        [Fact]
+        public void SearchByIdWithCodesAndNotesFindsTheTerm()
+        {
+            var session = service.OpenSession("search-id");
+            var car = session.Engine.CreateTerm("Car", null, null);
+            car.ClassificationCode = "V-1";
+            car.ScopeNote = "Road vehicle";
+
+            var found = service.PostJson("/searchAll?sessionId=" + session.SessionId, new { id = car.InternalCode, isTermEnabled = true, isCodeEnabled = true, isNoteEnabled = true });
+            Assert.Equal("Car", (string)found["term"]["listNodes"].Single()["name"]);
+        }
     }
 }

@@ -90,7 +90,7 @@ namespace knowledgeMANAGER.Services.Core.Controllers
                         // The code and note branches add matches from the whole engine term set,
                         // not from the text search result. Later filters such as language,
                         // synonym, source and exact match still apply to these added terms.
-                        if (searchOptions.isCodeEnabled)
+                        if (searchOptions.isCodeEnabled && searchOptions.text != null)
                         {
                             var extraTerms = dataStore.Engine.Terms.Values.Where(t =>
                                 (t.Acc_Alias?.IndexOf(searchOptions?.text) >= 0) ||
@@ -99,7 +99,7 @@ namespace knowledgeMANAGER.Services.Core.Controllers
                                 (t.ClassificationCode?.IndexOf(searchOptions?.text) >= 0));
                             terms = terms?.Concat(extraTerms);
                         }
-                        if (searchOptions.isNoteEnabled)
+                        if (searchOptions.isNoteEnabled && searchOptions.text != null)
                         {
                             var extraTerms = dataStore.Engine.Terms.Values.Where(t =>
                                 (t.HistoryNote?.IndexOf(searchOptions?.text) >= 0) ||
