@@ -1,5 +1,8 @@
+using System.Collections.Generic;
 using System.Linq;
 using Cake.Engine;
+using knowledgeMANAGER.Services.Core.DataModel;
+using Newtonsoft.Json;
 using Newtonsoft.Json.Linq;
 using Xunit;
 
@@ -61,6 +64,23 @@ namespace Cake.Tests
 
             var languages = service.GetJson("/stats/getAllLanguageStatistics" + sid)["languageStats"];
             Assert.Equal(new[] { 3, 1 }, languages.Select(s => (int)s["numberOfTerms"]).OrderByDescending(n => n));
+        }
+
+        [Fact]
+        public void EachVisibleQuestionCountsOnce()
+        {
+            var session = service.OpenSession("statistics-questions");
+            string sid = "?sessionId=" + session.SessionId;
+            var engine = session.Engine;
+            var spanish = engine.AddLanguage("Spanish", "ES");
+            Term car = engine.CreateTerm("Car", null, null);
+            var question = new MetaAsQuestion { id = "q1", question = "Is it registered?", isVisible = true };
+            car.CreateSimpleMetaInThisTerm("Statement", JsonConvert.SerializeObject(new Dictionary<string, MetaAsQuestion> { [question.id] = question }));
+            car.CreateSimpleMetaInThisTerm(question.id, JsonConvert.SerializeObject(question));
+
+            var legacy = service.GetJson("/stats/getStatistics" + sid + "&languageId=" + spanish.JC);
+            Assert.Equal(1, (int)legacy["generalStats"]["numberOfQuestions"]);
+            Assert.Equal(1, (int)service.GetJson("/stats/getAllLanguageStatistics" + sid)["generalStats"]["numberOfQuestions"]);
         }
     }
 }

@@ -143,14 +143,14 @@ namespace knowledgeMANAGER.Services.Core.Controllers
                             generalStats.NumberOfQuestions += (statements != null) ? statements.Count(answer => answer.isVisible) : 0;
                         });
                         // The first pass over the pivot terms adds the visible statements. This
-                        // second pass adds every meta whose value parses against the question
-                        // schema, so a meta that is also returned as a statement is counted twice.
+                        // second pass checks which metas parse against the question schema, but
+                        // does not add them to the total, since they are already counted above.
                         dataStore.Engine.PivotLanguage.Terms().ForEach(term =>
                         {
                             IEnumerable<Meta> metas = term.GetMetasOfThisTerm(true);
                             if (metas != null && metas.Count() > 0)
                             {
-                                generalStats.NumberOfQuestions += metas.Where(meta =>
+                                int parsedMetaQuestions = metas.Where(meta =>
                                 {
                                     bool isValid = !string.IsNullOrEmpty(meta.ValueAsString);
 
