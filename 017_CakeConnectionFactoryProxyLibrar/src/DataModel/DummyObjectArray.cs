@@ -7,14 +7,14 @@ namespace Cake.ConnectionFactory.Proxy.Library.Service.DataModel
     [DataContract]
     public class DummyObjectArray : ObjectArray
     {
-        private readonly object[] _items;
+        [DataMember(Name = "Item_Array")]
+        private object[] _items;
 
         public DummyObjectArray(object[] items)
         {
             this._items = items != null ? items.ToArray() : null;
         }
 
-        [DataMember]
         public override object[] Item_Array
         {
             get { return _items; }
