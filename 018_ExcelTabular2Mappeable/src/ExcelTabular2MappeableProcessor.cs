@@ -62,7 +62,15 @@ namespace ExcelTabular2Mappeable
                     using (FileStream fileStream = new FileStream(filePath, FileMode.Open))
                     {
                         //Open file
-                        spreadsheetControl.LoadDocument(fileStream, DocumentFormat.Xlsx);
+                        try
+                        {
+                            spreadsheetControl.LoadDocument(fileStream, DocumentFormat.Xlsx);
+                        }
+                        catch
+                        {
+                            errorAsString = Resources.FILEINUSEEXCEPTION;
+                            return false;
+                        }
 
                         worksheet = spreadsheetControl.Document.Worksheets.ActiveWorksheet;
 
@@ -161,7 +169,15 @@ namespace ExcelTabular2Mappeable
                         worksheet.Pictures.AddPicture(logoResult, worksheet.Cells[0, 0]);
 
                         //Save Excel
-                        spreadsheetControl.Document.SaveDocument(filePath);
+                        try
+                        {
+                            spreadsheetControl.Document.SaveDocument(filePath);
+                        }
+                        catch
+                        {
+                            errorAsString = Resources.FILEINUSEEXCEPTION;
+                            return false;
+                        }
                         // Success is reported only after the save completes.
                         toReturn = true;
                     }

@@ -65,6 +65,15 @@ namespace Exports.Tests
         }
 
         [Fact]
+        public void ExistingFileThatIsNoWorkbookIsReportedAsError()
+        {
+            File.WriteAllText(file, "parts");
+
+            Assert.False(ExcelTabular2MappeableProcessor.ExportThisDataTable(file, Parts("bolt"), out string error));
+            Assert.Equal(ExcelTabular2Mappeable.Properties.Resources.FILEINUSEEXCEPTION, error);
+        }
+
+        [Fact]
         public void TableWithoutColumnsWritesNoFile()
         {
             Assert.False(ExcelTabular2MappeableProcessor.ExportThisDataTable(file, new DataTable(), out string error));
