@@ -119,9 +119,8 @@ namespace Cake.Indexer.SampleExtensionLibrary
 
 
 
-                    // Runs even when the trigger or reaction element was not found, so
-                    // conceptReactionElement may still be null here.
-                    if (kinematicsRSHP != null && quantifierDecelerate != null)
+                    // Runs even when the trigger was not found, but needs the reaction element.
+                    if (kinematicsRSHP != null && quantifierDecelerate != null && conceptReactionElement != null)
                     {
                         acceleration = artifactToUse.Engine.Term("a", artifactToUse.Engine.MeasurementUnitType, false);
                         zero = artifactToUse.Engine.Term("0", artifactToUse.Engine.NumberType, false);
@@ -171,18 +170,23 @@ namespace Cake.Indexer.SampleExtensionLibrary
                             zero = artifactToUse.Engine.Term("0", artifactToUse.Engine.NumberType, false);
                         }
 
+                        if (acceleration == null)
+                        {
+                            acceleration = artifactToUse.Engine.Term("a", artifactToUse.Engine.MeasurementUnitType, false);
+                        }
+
                         sec = artifactToUse.Engine.Term("s", artifactToUse.Engine.MeasurementUnitType, false);
 
 
                         if (timeElement != null && zero != null && sec != null)
                         {
                             Cake.Engine.SemanticItem sinceSemantic = artifactToUse.Engine.SemanticItemFromJC(1000264);
-                            if (sinceSemantic != null)
+                            if (sinceSemantic != null && acceleration != null)
                             {
                                 Cake.Engine.RSHP sinceRSHP = new Cake.Engine.RSHP(artifactToUse, sinceSemantic);
 
-                                // acceleration is only set by the "decelerate" block; when that
-                                // block did not run, this KE receives a null term.
+                                // acceleration is reused from the "decelerate" block, or fetched
+                                // above when that block did not run.
                                 Cake.Engine.KE accelerateKE = new Cake.Engine.KE(sinceRSHP, acceleration, 1, 1);
                                 Cake.Engine.KE timeObjectKE = new Cake.Engine.KE(sinceRSHP, timeElement, 2, 2);
                                 

@@ -64,5 +64,51 @@ namespace CakeLibs.Tests
 
             Assert.Equal(new[] { 5554, engine.Semantics_Composition.JC, 505, 1000264, 501 }, artifact.RSHPs.Select(r => r.Kind.JC));
         }
+
+        [Fact]
+        public void FormalizeKeepsADecelerationWithoutReactionElement()
+        {
+            var engine = new CAKEEngine();
+            Func<int, SemanticItem> semantic = code => engine.Semantics[code] = new SemanticItem { Name = "semantic " + code, Engine = engine, InternalCode = code };
+            var artifact = new Artifact(engine, "requirement", engine.ObjectArtifactType, "R1", null, engine.PivotLanguage);
+            var topology = new RSHP(artifact, semantic(5554));
+            new KE(topology, engine.CreateTerm("obstacle sensor", null, null), 1, 1);
+            var kinematics = new RSHP(artifact, semantic(1000231));
+            new KE(kinematics, engine.CreateTerm("decelerate", null, null), 2, 7);
+            semantic(505);
+            foreach (string unit in new[] { "a", "m/s2" })
+                engine.CreateTerm(unit, null, engine.MeasurementUnitType);
+            engine.CreateTerm("0", null, engine.NumberType);
+            string log = string.Empty;
+
+            CCCFormalization.Formalize(new AuthoringInfo(), artifact, ref log);
+
+            Assert.Equal("\nReaction Element Not found\n", log);
+            Assert.Equal(new[] { 5554, 1000231 }, artifact.RSHPs.Select(r => r.Kind.JC));
+        }
+
+        [Fact]
+        public void FormalizeGivesAnImmediateReactionItsAcceleration()
+        {
+            var engine = new CAKEEngine();
+            Func<int, SemanticItem> semantic = code => engine.Semantics[code] = new SemanticItem { Name = "semantic " + code, Engine = engine, InternalCode = code };
+            var artifact = new Artifact(engine, "requirement", engine.ObjectArtifactType, "R1", null, engine.PivotLanguage);
+            var topology = new RSHP(artifact, semantic(5554));
+            new KE(topology, engine.CreateTerm("obstacle sensor", null, null), 1, 1);
+            var kinematics = new RSHP(artifact, semantic(1000231));
+            new KE(kinematics, engine.CreateTerm("train", null, null), 1, 5);
+            new KE(kinematics, engine.CreateTerm("immediately", null, null), 3, 8);
+            foreach (int code in new[] { 1000264, 501 })
+                semantic(code);
+            foreach (string unit in new[] { "a", "t", "s" })
+                engine.CreateTerm(unit, null, engine.MeasurementUnitType);
+            engine.CreateTerm("0", null, engine.NumberType);
+            string log = string.Empty;
+
+            CCCFormalization.Formalize(new AuthoringInfo(), artifact, ref log);
+
+            RSHP since = artifact.RSHPs.Single(r => r.Kind.JC == 1000264);
+            Assert.Equal(new[] { "a", "t" }, since.KEs.Select(ke => ke.Term?.Name));
+        }
     }
 }
