@@ -753,6 +753,7 @@ namespace FluentEditor2015
                     {
                         saveUpdateAnnots(txtBox, txtBoxEl);
                         isUpdated = true;
+                        newlyCreated = false;
                         e.Handled = true;
                         // Moves focus out so the box returns to read-only.
                         this.MoveFocus(new TraversalRequest(FocusNavigationDirection.First));
