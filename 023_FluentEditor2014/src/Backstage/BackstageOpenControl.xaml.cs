@@ -50,9 +50,9 @@ namespace FluentEditor2014.Backstage
                     BackstageUtils.GetMyBackstage(this).IsOpen = false;
                     App.OpenFile(filename, false);
                 }
-                catch (Exception)
+                catch (Exception ex)
                 {
-                    
+                    System.Windows.MessageBox.Show(ex.Message, "Open", MessageBoxButton.OK, MessageBoxImage.Error);
                 }
 
                 // The backstage is closed again here as well, after the file is opened or the
