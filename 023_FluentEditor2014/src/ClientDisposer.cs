@@ -11,8 +11,9 @@ namespace FluentEditor2014
         {
             if (client != null)
             {
+                Socket socket = client.Client;
                 client.Close();
-                client.Client.Dispose();
+                socket.Dispose();
             }
         }
     }

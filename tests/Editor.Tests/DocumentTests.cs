@@ -110,6 +110,28 @@ namespace Editor.Tests
             }
         }
 
+        [Fact]
+        public void ProtegeConnectionIsDisposedOnceClosed()
+        {
+            var listener = new TcpListener(IPAddress.Loopback, 0);
+            listener.Start();
+            try
+            {
+                var client = new TcpClient();
+                client.Connect(IPAddress.Loopback, ((IPEndPoint)listener.LocalEndpoint).Port);
+                using (var server = listener.AcceptTcpClient())
+                {
+                    ClientDisposer.disposeClient(client);
+
+                    Assert.Equal(0, server.GetStream().Read(new byte[1], 0, 1));
+                }
+            }
+            finally
+            {
+                listener.Stop();
+            }
+        }
+
         /// <summary>The settings file goes to a folder of the test's own: Mono's user folders follow XDG_DATA_HOME and XDG_CONFIG_HOME.</summary>
         [Fact]
         public void OptionsAreSavedAndReadBack()

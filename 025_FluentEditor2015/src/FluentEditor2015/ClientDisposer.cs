@@ -8,8 +8,9 @@ namespace FluentEditor2015
         {
             if (client != null)
             {
+                Socket socket = client.Client;
                 client.Close();
-                client.Client.Dispose();
+                socket.Dispose();
             }
         }
     } 
