@@ -210,7 +210,7 @@ namespace FluentEditor2015
                             var l2 = fluentWnd.reasonerControl.GetInstancesOf(nod, true);
                             foreach (var inst in l2)
                             {
-                                string name = getENName(inst, false);
+                                string name = getENName(inst, true);
                                 // Pairs are stored as (instance, parent label). An instance
                                 // reachable through several paths gets one edge per parent, never
                                 // a repeated one.
