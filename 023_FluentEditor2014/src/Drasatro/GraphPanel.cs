@@ -170,7 +170,7 @@ namespace Drasatro
 
         public MetricsInfo GetMetricInfo(int character, GraphicsContext context, DeviceDescription description)
         {
-            return GetTextMetrics(character.ToString(CultureInfo.InvariantCulture), context, description);
+            return GetTextMetrics(((char)Math.Abs(character)).ToString(), context, description);
         }
 
         void IGraphicsDevice.DrawPolygon(IEnumerable<Point> points, GraphicsContext context, DeviceDescription description)
@@ -264,11 +264,12 @@ namespace Drasatro
                     var metric = GetTextMetrics(s, context, description);
                     float YString = -g.MeasureString(s, f).Width / 2 + (float)metric.Ascent + (float)metric.Descent;
 
-                    g.TranslateTransform((float)location.X - LeftShift / 2, (float)(this.Height - location.Y));
+                    g.TranslateTransform((float)location.X - LeftShift / 2, (float)(_activationRectangle.Height - location.Y));
                     // The angle is negated because the flipped y axis reverses the sense of
                     // rotation between the device and GDI+.
                     g.RotateTransform(-(float)rotation);
                     g.DrawString(s, f, brush, new PointF(0, YString));
+                    g.ResetTransform();
                 }
                 else
                 {
@@ -473,7 +474,7 @@ namespace Drasatro
                 // half-replaced buffer.
                 closeBuffereGrapgics();
                 viewBuffer = null;
-                viewZoom = getWindowScaling();
+                viewZoom = getWindowScaling() * viewZoom;
                 viewOffset = new System.Drawing.Point(0, 0);
                 previewZoom = 1;
                 using (var graphics = this.CreateGraphics())
@@ -564,7 +565,7 @@ namespace Drasatro
 
         void GraphicControl_MouseMove(object sender, MouseEventArgs e)
         {
-            if (moving)
+            if (moving && viewBuffer != null)
             {
                 System.Drawing.Point r = new System.Drawing.Point(movingStartPoint.X - e.Location.X,
                                     movingStartPoint.Y - e.Location.Y);
@@ -697,9 +698,9 @@ namespace Drasatro
 
         Rectangle ConvertRectangle(RDotNet.Graphics.Rectangle rectangle)
         {
-            // Top and bottom are flipped against the current control height, so a device rectangle
-            // from y=10 to y=50 on a 300-high panel spans 250..290.
-            return Rectangle.FromLTRB((int)rectangle.Left, (int)(Height - rectangle.Top), (int)rectangle.Right, (int)(Height - rectangle.Bottom));
+            // Top and bottom are flipped against the height captured at activation, so a device
+            // rectangle from y=10 to y=50 with a 300-high activation size spans 250..290.
+            return Rectangle.FromLTRB((int)rectangle.Left, (int)(_activationRectangle.Height - rectangle.Top), (int)rectangle.Right, (int)(_activationRectangle.Height - rectangle.Bottom));
         }
 
         #endregion
