@@ -106,7 +106,11 @@ namespace Drasatro
                                                           if (dd == null || dd.Length == 0)
                                                               return;
 
-                                                          listHints.ItemsSource = buildHints(dd, txtText.Text);
+                                                          var items = buildHints(dd, txtText.Text);
+                                                          if (!items.Any())
+                                                              return;
+
+                                                          listHints.ItemsSource = items;
 
                                                           HintsVisible = true;
                                                       }));
@@ -272,6 +276,7 @@ namespace Drasatro
 
                 default:
                     lblText.Text = "";
+                    timer.Stop();
                     timer.Start();
                     break;
             }

@@ -106,7 +106,12 @@ namespace Drasatro
                     { 
                         return;
                     }
-                    listHints.ItemsSource = buildHints(hints, txtText.Text);
+                    var items = buildHints(hints, txtText.Text);
+                    if (!items.Any())
+                    {
+                        return;
+                    }
+                    listHints.ItemsSource = items;
                     HintsVisible = true;
                 }));
             }
@@ -281,6 +286,7 @@ namespace Drasatro
                     break;
                 default:
                     lblText.Text = "";
+                    timer.Stop();
                     timer.Start();
                     break;
             }
