@@ -263,6 +263,7 @@ namespace FluentEditor2015
                                                         // ontology is marked as an inner failure. On
                                                         // success, each one is cleared, by value first and
                                                         // otherwise by key.
+                                                        lock (BadReferences)
                                                         if (ReferenceManager.OWLReferencesProblem)
                                                         {
                                                             foreach (KeyValuePair<string, string> r in ReferenceManager.DirectImports)
@@ -282,7 +283,8 @@ namespace FluentEditor2015
                                                         // Uses the location as written in the command, not
                                                         // the resolved one, because entries are added under
                                                         // that same key.
-                                                        BadReferences.Remove(body.Ontology);
+                                                        lock (BadReferences)
+                                                            BadReferences.Remove(body.Ontology);
                                                         // A copy of all known prefixes. Prefixes reached
                                                         // through the tag tree are removed, and whatever is
                                                         // left gets placeholder tags below.
@@ -343,9 +345,9 @@ namespace FluentEditor2015
                                             lock (BadReferences)
                                                 BadReferences.Remove(body.Ontology);
                                             //make sure we have namespace right
-                                            if (!body.Namespace.EndsWith("/") && !body.Namespace.EndsWith("#") &&
-                                                !body.Namespace.Contains("#") &&
-                                                !string.IsNullOrWhiteSpace(body.Namespace))
+                                            if (!string.IsNullOrWhiteSpace(body.Namespace) &&
+                                                !body.Namespace.EndsWith("/") && !body.Namespace.EndsWith("#") &&
+                                                !body.Namespace.Contains("#"))
                                                 body.Namespace = body.Namespace + "#";
                                             //add the things
                                             string key = body.Prefix + "\n" + body.Namespace + "\n" + body.Ontology;
