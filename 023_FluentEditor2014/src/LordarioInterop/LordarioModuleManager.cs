@@ -104,7 +104,7 @@ namespace FluentEditor2015.LordarioInterop {
 
             // Highlight only words in signature
             wnd.CnlEditorControl.InModule = new Regex(MODBEG + "(" + string.Join("|", wordsToHighlight.Select(
-                                       k => Regex.Escape(k.Replace("a ", String.Empty).Replace("an ", String.Empty)))) + ")" + MODEND + OUTSIDEQUOTE, RegexOptions.IgnoreCase | RegexOptions.ExplicitCapture);
+                                       k => Regex.Escape(Regex.Replace(k, "^an? ", String.Empty)))) + ")" + MODEND + OUTSIDEQUOTE, RegexOptions.IgnoreCase | RegexOptions.ExplicitCapture);
             wnd.CnlEditorControl.InSignature = wordsToHighlight.ToList();
         }
 
