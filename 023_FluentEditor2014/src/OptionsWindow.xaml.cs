@@ -231,7 +231,7 @@ namespace FluentEditor2014
             List<FluentEditor2Window> allOpenedWindows = App.getAllOpenedFEWindows();
 
             #region Reasoner Settings View
-            if (ComboBoxReasoners.SelectedValue !=  fluentWind.CurrentReasoner.getReasonerName())
+            if (!object.Equals(ComboBoxReasoners.SelectedValue, fluentWind.CurrentReasoner.getReasonerName()))
             {
                 fluentWind.CurrentReasoner = fluentWind.loadedReasoners[(ComboBoxReasoners.SelectedValue ?? "HermiT").ToString()];
 
@@ -265,7 +265,7 @@ namespace FluentEditor2014
 
 
             #region Interface Language View
-            String selectedLang = ComboBoxCNLDictionaries.SelectedItem.ToString();
+            String selectedLang = (ComboBoxCNLDictionaries.SelectedItem ?? curLang).ToString();
             {
                 // The dictionary names carry a trailing "CNL" label, so it is cut off and the rest
                 // lowercased before storing. Example: "EN CNL" becomes "en".
@@ -320,7 +320,8 @@ namespace FluentEditor2014
                         //close welcome window in all opened FE2 windows
                         foreach (FluentEditor2Window fe in allOpenedWindows)
                         {
-                            fe.getWelcomeWindow().Close();
+                            if (fe.getWelcomeWindow() != null)
+                                fe.getWelcomeWindow().Close();
                         }
                     }
                     else if ((bool) CheckBoxWelcome.IsChecked)
