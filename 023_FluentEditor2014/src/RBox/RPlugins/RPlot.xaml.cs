@@ -94,17 +94,28 @@ namespace FluentEditor2015.RBox.RPlugins
                 // only FinishPlot sets it back to true.
                 RPictureBox.plotReady = false;
 
-                if(pluginRef.PreparePlot())
+                try
+                {
+                    if(pluginRef.PreparePlot())
+                        this.Dispatcher.Invoke(new Action(delegate
+                        {
+                            FinishPlot();
+                            plotting = false;
+                        }));
+                    else
+                        this.Dispatcher.Invoke(new Action(delegate
+                        {
+                            plotting = false;
+                        }));
+                }
+                catch
+                {
                     this.Dispatcher.Invoke(new Action(delegate
                     {
-                        FinishPlot();
                         plotting = false;
                     }));
-                else
-                    this.Dispatcher.Invoke(new Action(delegate
-                    {
-                        plotting = false;
-                    }));
+                    throw;
+                }
             });  
             t.Start();
         }
