@@ -144,11 +144,16 @@ namespace FluentEditor2015.RBox.RPlugins
             {
                 RPluginFactory.EngineBlock.SetState(EngineBlock.States.IsRunning);
 
-                var replayFunction = RPluginFactory._engine.GetSymbol("replayPlot").AsFunction();
+                try
+                {
+                    var replayFunction = RPluginFactory._engine.GetSymbol("replayPlot").AsFunction();
 
-                replayFunction.Invoke(currPlotEnv.GetSymbol("u"));
-
-                RPluginFactory.EngineBlock.SetState(EngineBlock.States.IsFinished);
+                    replayFunction.Invoke(currPlotEnv.GetSymbol("u"));
+                }
+                finally
+                {
+                    RPluginFactory.EngineBlock.SetState(EngineBlock.States.IsFinished);
+                }
 
                 return true;
             }
@@ -420,12 +425,15 @@ namespace FluentEditor2015.RBox.RPlugins
                 {
                     ((SafeHandle) engine).Dispose();
                     engine = null;
+                    Env = null;
+                    currPlotEnv = null;
                     IsLoaded = false;
                     DispatchMessage(FEWindow, "Cancellation was successful.", "");
                 }
                 else
                 {
-                    DispatchMessage(FEWindow, "Cancellation was successful. " + ex.Message, "");
+                    RPluginFactory.EngineBlock.SetState(EngineBlock.States.IsFinished);
+                    DispatchMessage(FEWindow, "The plugin could not be run: " + ex.Message, "");
                 }
             }
         }
