@@ -180,9 +180,8 @@ namespace FluentEditor2015
         /// <param name="kind"></param>
         public void SetInModule(string toAdd,EntityKind kind)
         {
-            // Strips the articles so the key matches the raw names used in listOfNode; this
-            // removes every "a " and "an " in the string, including those inside the name.
-            toAdd = toAdd.Replace("a ", "").Replace("an ", "");
+            // Strips the leading article so the key matches the raw names used in listOfNode.
+            toAdd = toAdd.StartsWith("a ") ? toAdd.Substring(2) : toAdd.StartsWith("an ") ? toAdd.Substring(3) : toAdd;
 
             // The key is checked with its kind, but Add fails on the name alone, so a name already
             // stored under another kind throws here.
@@ -313,7 +312,7 @@ namespace FluentEditor2015
                         
                         foreach (var el in childresult.Value)
                         {
-                            toRet.Add(el.Replace("a ","").Replace("an ",""));
+                            toRet.Add(el.StartsWith("a ") ? el.Substring(2) : el.StartsWith("an ") ? el.Substring(3) : el);
                         }
 
                         // The articles are stripped again so the subconcept names match the keys

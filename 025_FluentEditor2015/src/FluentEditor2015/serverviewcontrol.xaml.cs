@@ -313,11 +313,11 @@ namespace FluentEditor2015
             {
                 // Leading articles are removed, so listeners get the name without "a "/"an ". The
                 // kind is always reported as Concept.
-                Selections(this, new ListViewEventArgs() { selections = new HashSet<string>() { e.Replace("a ", "").Replace("an ","") }, kind = EntityKind.Concept });
+                Selections(this, new ListViewEventArgs() { selections = new HashSet<string>() { e.StartsWith("a ") ? e.Substring(2) : e.StartsWith("an ") ? e.Substring(3) : e }, kind = EntityKind.Concept });
 
             }
 
-            lastSelected = e.Replace("a ", "").Replace("an ", "");
+            lastSelected = e.StartsWith("a ") ? e.Substring(2) : e.StartsWith("an ") ? e.Substring(3) : e;
 
         }
 
