@@ -136,14 +136,21 @@ namespace FluentEditor2015{
                 };
                 Action<Lordario.Client.SparqlEndpointResult> doAfterResult = (result) =>
                 {
-                    // The header is the first line and each following line is a row. Splitting on
-                    // bare ',' does not honour CSV quoting, so a quoted cell containing a comma
-                    // spreads across columns. A trailing newline yields one extra empty row.
-                    var data = result.QueryResult.Split(new char[] { '\n' });
-                    cols = data[0].Split(new char[] { ',' });
+                    // The header is the first record and each following record is a row. CSV
+                    // quoting and line endings are honoured, and blank lines are skipped.
+                    var data = new List<string[]>();
+                    using (var parser = new Microsoft.VisualBasic.FileIO.TextFieldParser(new System.IO.StringReader(result.QueryResult ?? "")))
+                    {
+                        parser.SetDelimiters(",");
+                        parser.HasFieldsEnclosedInQuotes = true;
+                        parser.TrimWhiteSpace = false;
+                        while (!parser.EndOfData)
+                            data.Add(parser.ReadFields());
+                    }
+                    cols = data.Count > 0 ? data[0] : new string[] { "" };
                     // The conversion is lazy. It runs each time the grid enumerates ItemsSource,
                     // not once when the result arrives.
-                    rows = data.Skip(1).Select(x => this.Convert(x.Split(new char[] { ',' }).ToList(), this.fluentWnd.reasonerControl.GetOntologyID()));
+                    rows = data.Skip(1).Select(x => this.Convert(x.ToList(), this.fluentWnd.reasonerControl.GetOntologyID()));
                 };
                 Action renderResult = () =>
                 {
