@@ -119,16 +119,16 @@ namespace FluentEditor2014
         {
             lock (locker)
             {
-                // Once isTaskStarted is set, later calls return without starting a task.
+                // While isTaskStarted is set, later calls return without starting a task.
                 if (isTaskStarted)
                 {
                     return;
                 }
+                isTaskStarted = true;
             }
 
             Task asyncTask = new Task(() =>
             {
-                isTaskStarted = true;
                 NameRequest nameReq = new NameRequest(NameProperty.CANONICAL_ENGLISH, NameFlags.DISJUNCTIONS);
                 while (connData.connection == null)
                 {
@@ -149,6 +149,7 @@ namespace FluentEditor2014
                 Merge(Children[0], mergedTaxNode, new List<string> { parentPhrase });
                 parentNode.IsExpanded = true;
             });
+            asyncTask.ContinueWith(t => { lock (locker) { isTaskStarted = false; } });
             asyncTask.Start();
         }
 
@@ -330,17 +331,20 @@ namespace FluentEditor2014
             }
             if (!lordarioSignature.Contains(new KeyValuePair<string, EntityKind>(toAdd, kind)))
             {
-                lordarioSignature.Add(toAdd, kind);
+                lordarioSignature[toAdd] = kind;
             }
 
             // Nodes already in the tree are flagged directly and no lookup runs.
-            if (listOfNode.ContainsKey(toAdd))
+            lock (locker)
             {
-                foreach (TaxonomyNode node in listOfNode[toAdd])
+                if (listOfNode.ContainsKey(toAdd))
                 {
-                    node.IsInLordarioModule = true;
+                    foreach (TaxonomyNode node in listOfNode[toAdd])
+                    {
+                        node.IsInLordarioModule = true;
+                    }
+                    return;
                 }
-                return;
             }
             // Only concepts and instances that are not in the tree yet are looked up in the
             // background. If the name lookup throws, nothing is added.
@@ -362,8 +366,11 @@ namespace FluentEditor2014
                     {
                         return;
                     }
-                    TaxonomyNode newNode = CreateTaxNode(toAdd, Children[0]);
-                    Merge(Children[0], newNode);
+                    lock (locker)
+                    {
+                        TaxonomyNode newNode = CreateTaxNode(toAdd, Children[0]);
+                        Children[0].SetupChild(newNode);
+                    }
                 });
                 asyncTask.Start();
             }
@@ -531,11 +538,14 @@ namespace FluentEditor2014
         /// </summary>
         internal void ClearModule()
         {
-            foreach(KeyValuePair<string, List<TaxonomyNode>> pair in listOfNode)
+            lock (locker)
             {
-                foreach(TaxonomyNode node in pair.Value)
+                foreach(KeyValuePair<string, List<TaxonomyNode>> pair in listOfNode)
                 {
-                    node.IsInLordarioModule = false;
+                    foreach(TaxonomyNode node in pair.Value)
+                    {
+                        node.IsInLordarioModule = false;
+                    }
                 }
             }
             lordarioSignature = new Dictionary<string, EntityKind>();
