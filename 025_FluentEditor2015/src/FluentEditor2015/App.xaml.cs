@@ -595,7 +595,11 @@ namespace FluentEditor2015
         {
             try
             {
-                ExceptionHandler(e.ExceptionObject as Exception);
+                Exception exc = e.ExceptionObject as Exception;
+                if (Application.Current != null && Thread.CurrentThread != Application.Current.Dispatcher.Thread)
+                    Application.Current.Dispatcher.Invoke(new Action(() => ExceptionHandler(exc)));
+                else
+                    ExceptionHandler(exc);
             }
             catch (Exception ex)
             {
