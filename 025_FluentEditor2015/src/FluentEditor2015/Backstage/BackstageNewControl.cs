@@ -48,6 +48,7 @@ namespace FluentEditor2015.Backstage
         /// </summary>
         private static ObservableCollection<DocumentTemplate> documentTemplatesCpy = new ObservableCollection<DocumentTemplate>();
         private static ObservableCollection<DocumentTemplate> documentRemoteTemplates = new ObservableCollection<DocumentTemplate>();
+        private static readonly object templatesLoadLock = new object();
 
         /// <summary>
         /// True while the box holds the gray hint text rather than user input.
@@ -187,7 +188,7 @@ namespace FluentEditor2015.Backstage
         {
             // Skips double-clicks whose source is the ListView itself, so only clicks on an item's
             // content open it. The local list is checked first.
-            if (e.OriginalSource != this.listTemplates && this.listTemplates.SelectedItem is DocumentTemplate)
+            if (sender != this.remoteTemplates && e.OriginalSource != this.listTemplates && this.listTemplates.SelectedItem is DocumentTemplate)
             {
                 DocumentTemplate docTemp = this.listTemplates.SelectedItem as DocumentTemplate;
                 createFromTemplate(docTemp);
@@ -230,7 +231,7 @@ namespace FluentEditor2015.Backstage
                 return;
             var thread = new Thread(() =>
                                     {
-                                        lock (documentTemplates)
+                                        lock (templatesLoadLock)
                                         {
                                             LoadDocumentTemplates();
                                         }
@@ -651,8 +652,13 @@ namespace FluentEditor2015.Backstage
                 {
                     // First templates
                     string templateName = od.Name;
-                    System.Drawing.Bitmap icon = new Bitmap(System.Net.WebRequest.Create(od.IconLink).GetResponse().GetResponseStream());
-                    BitmapImage bImg = ToBitmapImage(icon);
+                    BitmapImage bImg;
+                    using (WebResponse iconResponse = System.Net.WebRequest.Create(od.IconLink).GetResponse())
+                    using (Stream iconStream = iconResponse.GetResponseStream())
+                    using (System.Drawing.Bitmap icon = new Bitmap(iconStream))
+                    {
+                        bImg = ToBitmapImage(icon);
+                    }
 
 
                     // Document template
