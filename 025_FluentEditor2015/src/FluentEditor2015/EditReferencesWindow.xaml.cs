@@ -186,8 +186,12 @@ namespace FluentEditor2015
             string _namespace;
             if (isEditMode)
             {
-                // Edit mode needs a selected row; with nothing selected, refItem is null and the
-                // next line throws.
+                // Edit mode needs a selected row.
+                if (grdRefList.SelectedItem == null)
+                {
+                    txtErrorMsg.Text = "Please select a reference to edit and try again.";
+                    return;
+                }
                 ExternalOWLReference refItem = (ExternalOWLReference)grdRefList.SelectedItem;
                 _url = refItem.Url;
                 _namespace = refItem.Prefix;
