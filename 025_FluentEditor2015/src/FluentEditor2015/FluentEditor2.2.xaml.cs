@@ -309,6 +309,8 @@ namespace FluentEditor2015
 
                             LordarioCheckSync = false;
                             long newSyncVersion = -1;
+                            try
+                            {
                             // Ambiguous prefixes stop the export before anything is sent; the
                             // outer catch turns this into the generic save-failed message.
                             if (GetRefsStatus() == ReferenceStatus.AmbiguousPrefix)
@@ -336,6 +338,11 @@ namespace FluentEditor2015
                                 annotMan.AssumeNotModifiedNow();
                                 lastLordarioSyncVersion = newSyncVersion;
 
+                                LordarioCheckSync = true;
+                            }
+                            }
+                            finally
+                            {
                                 LordarioCheckSync = true;
                             }
                         }
