@@ -380,10 +380,10 @@ namespace FluentEditor2015
             {
                 foreach (string r in sentence.Split(new char[] { ' ' }))
                 {
-                    // This picks the first sentence token that contains el without being part of a
-                    // hyphenated compound, so the token's full inflected form is used for the name
-                    // conversion. Only the ".\r\n" ending is stripped from the token.
-                    if (r.Contains(el) && (!(r.Contains(el + "-")) && !(r.Contains("-" + el))))
+                    // This picks the first sentence token that is el, followed by no further letter
+                    // or digit, without being part of a hyphenated compound, so the token's own form
+                    // is used for the name conversion. Only the ".\r\n" ending is stripped from the token.
+                    if (r.StartsWith(el) && (r.Length == el.Length || !Char.IsLetterOrDigit(r[el.Length])) && (!(r.Contains(el + "-")) && !(r.Contains("-" + el))))
                     {
                         el = r.Replace(".\r\n", "");
                         break;
@@ -763,8 +763,8 @@ namespace FluentEditor2015
                                  if (CurrentParsedParagraphMonitorExit || AutoCompleteParserMonitorExit)
                                      return;
                              }
-                             AutoCompleteParserMonitorChange = false;
                          }
+                         AutoCompleteParserMonitorChange = false;
                      }
                      lock (CurrentParsedParagraphMonitor)
                      {
@@ -885,6 +885,7 @@ namespace FluentEditor2015
                                 IsStructural = true;
                                 tax.Attach(IsStructural);
                             }
+                            bool merged = false;
                             this.Dispatcher.BeginInvoke(new Action(
                                 delegate()
                                 {
@@ -926,6 +927,7 @@ namespace FluentEditor2015
                                         // This releases the worker waiting on TaxonomyMonitor2
                                         // below, so each merge finishes before the next rebuild
                                         // starts and the worker does not run ahead of the UI.
+                                        merged = true;
                                         Monitor.Pulse(TaxonomyMonitor2);
                                     }
                                     IsStructural = true;
@@ -936,7 +938,8 @@ namespace FluentEditor2015
                                 // as return.
                                 if (TaxonomyMonitorExit)
                                     break;
-                                Monitor.Wait(TaxonomyMonitor2);
+                                if (!merged)
+                                    Monitor.Wait(TaxonomyMonitor2);
                                 if (TaxonomyMonitorExit)
                                     break;
                             }
