@@ -210,6 +210,7 @@ namespace FluentEditor2015
             // The grey hint sits under a transparent text box and shows only while the box is
             // empty.
             keyspacehint.Visibility = (txtKeyspace.Text.Length == 0 ? Visibility.Visible : Visibility.Hidden);
+            IsChecked = false;
         }
         private void txtCassandraEndpoint_GotFocus(object sender, RoutedEventArgs e)
         {
@@ -221,6 +222,7 @@ namespace FluentEditor2015
         private void txtCassandraEndpoint_TextChanged(object sender, TextChangedEventArgs e)
         {
             txtCassandraEndpointhint.Visibility = (txtCassandraEndpoint.Text.Length == 0 ? Visibility.Visible : Visibility.Hidden);
+            IsChecked = false;
         }
         private void txtPort_TextChanged(object sender, TextChangedEventArgs e)
         {
@@ -235,6 +237,7 @@ namespace FluentEditor2015
         private void txtServiceEndpoint_TextChanged(object sender, TextChangedEventArgs e)
         {
             txtServiceEndpointhint.Visibility = (txtServiceEndpoint.Text.Length == 0 ? Visibility.Visible : Visibility.Hidden);
+            IsChecked = false;
         }
 
         private void txtServiceEndpoint_GotFocus(object sender, RoutedEventArgs e)
@@ -250,6 +253,7 @@ namespace FluentEditor2015
         /// </summary>
         private void radio_cassandra_endpoint_Checked(object sender, RoutedEventArgs e)
         {
+            IsChecked = false;
             Use_cassandra_endpoint = true;
             cassandra_grid.Visibility = Visibility.Visible;
             Use_service_endpoint = false;
@@ -258,6 +262,7 @@ namespace FluentEditor2015
 
         private void radio_service_endpoint_Checked(object sender, RoutedEventArgs e)
         {
+            IsChecked = false;
             Use_cassandra_endpoint = false;
             cassandra_grid.Visibility = Visibility.Hidden;
             Use_service_endpoint = true;
