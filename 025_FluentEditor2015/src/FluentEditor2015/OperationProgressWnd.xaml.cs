@@ -45,7 +45,17 @@ namespace FluentEditor2015
             ((Owner as FluentEditor2Window).CanClose) = false;
             reasoningThread = new Thread(() =>
                 {
-                    Action();
+                    try
+                    {
+                        Action();
+                    }
+                    catch (Exception ex)
+                    {
+                        // A failure of the operation is shown, an abort is not; the window still
+                        // closes below.
+                        if (!(ex is ThreadAbortException))
+                            this.Dispatcher.BeginInvoke(new Action(() => MessageBox.Show(ex.Message, "Error", MessageBoxButton.OK, MessageBoxImage.Error)));
+                    }
                     // Clears the flag and wakes abort(), which may be waiting on progressGuard.
                     lock (progressGuard)
                     {
