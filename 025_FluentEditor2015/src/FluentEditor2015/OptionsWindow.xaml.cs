@@ -249,11 +249,10 @@ namespace FluentEditor2015
         private void Apply_Button_Click(object sender, RoutedEventArgs e)
         {
             var fweditors = App.getAllOpenedFEWindows();
-            // This compares a boxed object against a string, which is reference equality rather
-            // than value equality, so this branch may run even when the name is unchanged. When no
+            // This compares the selected value with the current reasoner name by value. When no
             // reasoner is selected, "HermiT" is used as the key. Switching reasoners deletes the
             // current materialization.
-            if (ComboBoxReasoners.SelectedValue != fluentWind.CurrentReasoner.getReasonerName())
+            if (!object.Equals(ComboBoxReasoners.SelectedValue, fluentWind.CurrentReasoner.getReasonerName()))
             {
                 fluentWind.CurrentReasoner = fluentWind.loadedReasoners[(ComboBoxReasoners.SelectedValue ?? "HermiT").ToString()];
                 fluentWind.reasonerControl.DeleteMaterialization();
@@ -315,16 +314,16 @@ namespace FluentEditor2015
                 }
                 if (checkBoxWelcomeClick)
                 {
-                    // Welcome panes are closed in every open editor, but only the current editor
-                    // is checked for having one; any other editor without a welcome pane would
-                    // throw when Close is called on it.
+                    // Welcome panes are closed in every open editor; editors without a welcome
+                    // pane are skipped.
                     if (CheckBoxWelcome.IsChecked == false && fluentWind.getWelcomeWindow() != null )
                     {
                         foreach (var f in fweditors)
                         {
                             LayoutContent w;
                             w = f.getWelcomeWindow();
-                            w.Close();
+                            if (w != null)
+                                w.Close();
                         }
                     }
                     else if (CheckBoxWelcome.IsChecked == true)
@@ -391,7 +390,8 @@ namespace FluentEditor2015
                         passBoxProxyPass.Password != DUMMY_PASSWORD))
                     {
                         Properties.Settings.Default.ProxyUser = txtBoxProxyUserName.Text;
-                        Properties.Settings.Default.ProxyPass = PasswordEncoder.EncryptPassword(passBoxProxyPass.Password);
+                        if (passBoxProxyPass.Password != DUMMY_PASSWORD)
+                            Properties.Settings.Default.ProxyPass = PasswordEncoder.EncryptPassword(passBoxProxyPass.Password);
                         savechanges = true;
                         resetProxyUser = true;
                     }
