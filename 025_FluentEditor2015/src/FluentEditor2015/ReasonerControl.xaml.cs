@@ -635,9 +635,7 @@ namespace FluentEditor2015
             OperationProgressWnd progWnd = new OperationProgressWnd(() =>
                 {
                     abort = true;
-                    // Cancelling marks the control ready at once, before the running job has
-                    // stopped.
-                    IsReady = true;
+                    // The control is marked ready again once the cancelled job has unwound.
                 });
             progWnd.Owner = fluentWnd;
             progWnd.WindowStartupLocation = WindowStartupLocation.CenterOwner;
@@ -813,6 +811,11 @@ namespace FluentEditor2015
                         if (!(ex is System.Threading.ThreadAbortException))
                             ProcessReasonerException(ex);
                     }));
+                }
+                finally
+                {
+                    if (abort)
+                        IsReady = true;
                 }
             };
             CnlEditorControl.HidePopup();
