@@ -57,6 +57,15 @@ namespace Editor.Tests
             Assert.Equal(2, tax.flatListOfNodes["mammal"].Count + tax.flatListOfNodes["Tom"].Count);
         }
 
+        /// <summary>The server view adds a name to the module once per kind it stands for.</summary>
+        [Fact]
+        public void NameAddedToTheModuleUnderASecondKindIsTaken()
+        {
+            var browser = new TaxonomyBrowser(tools, null, null);
+            browser.SetInModule("has-part", Lordario.ARS.EntityKind.Role);
+            Assert.Null(Record.Exception(() => browser.SetInModule("has-part", Lordario.ARS.EntityKind.DataRole)));
+        }
+
         [Fact]
         public void DocumentIsExportedAsRdfXml()
         {

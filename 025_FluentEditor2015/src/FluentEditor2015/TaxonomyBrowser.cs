@@ -183,10 +183,10 @@ namespace FluentEditor2015
             // Strips the leading article so the key matches the raw names used in listOfNode.
             toAdd = toAdd.StartsWith("a ") ? toAdd.Substring(2) : toAdd.StartsWith("an ") ? toAdd.Substring(3) : toAdd;
 
-            // The key is checked with its kind, but Add fails on the name alone, so a name already
-            // stored under another kind throws here.
+            // The key is checked with its kind; a name already stored under another kind takes
+            // the new kind.
             if (!lordarioSignature.Contains(new KeyValuePair<string,EntityKind>(toAdd,kind)))
-                lordarioSignature.Add(toAdd, kind);
+                lordarioSignature[toAdd] = kind;
 
             if (listOfNode.ContainsKey(toAdd))
             {                
