@@ -145,6 +145,7 @@ namespace FluentEditor2015
             {
                 DialogResult = false;
                 Close();
+                return;
             }
             workingThread.Abort();
             //wait the thread to die, but just for a little
