@@ -13,6 +13,7 @@ namespace Lordario.Client
             {
                 return Date.ToString("yyyy-MM-dd hh:mm:ss.ffff tt");
             }
+            private set { }
         }
 
         [DataMember]
