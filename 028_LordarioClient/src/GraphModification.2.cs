@@ -8,18 +8,23 @@ namespace Lordario.Client
     [DataContract]
     public enum GraphModificationType
     {
+        [EnumMember]
         Insert=0,
 
+        [EnumMember]
         Delete=1
     }
 
     [DataContract]
     public enum GraphModificationKind
     {
+        [EnumMember]
         Relation=0,
 
+        [EnumMember]
         IsA=1,
 
+        [EnumMember]
         Attribute=2
     }
 }
