@@ -509,7 +509,7 @@ namespace Lordario.Client
         private void CheckAccess(string dbName, AccessLevel leastRequiredAccessLvl, string exceptionMessage)
         {
             AccessLevel? userAccesLevel = GetUserAccess(GetLoggedInUsername(), dbName);
-            if (userAccesLevel < leastRequiredAccessLvl)
+            if (!HaveAccess(GetUserRole(GetLoggedInUsername()), leastRequiredAccessLvl, userAccesLevel))
                 throw new UnauthorizedAccessException(exceptionMessage);
         }
 
@@ -555,6 +555,8 @@ namespace Lordario.Client
             {
                 Lordario.Dispaching.JobInfo info;
                 jobRequester.TryGetJobResult(ProcessID, JobID, out info);
+                if (info == null)
+                    return null;
                 return new JobInfo
                 {
                     LastAccess = info.LastAccess,
@@ -579,6 +581,8 @@ namespace Lordario.Client
                 Lordario.Dispaching.JobInfo info;
                 
                 jobRequester.TryGetJobResult(JobID, out info);
+                if (info == null)
+                    return null;
 
                 return new JobInfo
                 {
