@@ -297,7 +297,7 @@ namespace Lordario.Client
                 }
                 else
                 {
-                    return Tuple.Create<QueryGraphRow[], string>(null, result.CommandDatabase);
+                    return Tuple.Create<QueryGraphRow[], string>(null, result != null ? result.CommandDatabase : null);
                 }
             }
             catch (Exception ex)
