@@ -199,7 +199,7 @@ namespace Lordario.Client
                             visitor.Visit(ast);
 
                             var modality = visitor.Modality;
-                            var existed = values.FirstOrDefault(x => x.Concept == visitor.Concept);
+                            var existed = values.FirstOrDefault(x => x.Concept == dlEnConverter.EN(job.CommandDatabase, visitor.Concept));
                             if (existed == null)
                             {
                                 var val = new ConstraintResult()
@@ -301,7 +301,7 @@ namespace Lordario.Client
                 {
                     if (till != default(DateTimeOffset) && day > till)
                         continue;
-                    if (from != default(DateTimeOffset) && day < from)
+                    if (from != default(DateTimeOffset) && day.AddDays(1) <= from)
                         break;
 
                     var query =

@@ -3,6 +3,9 @@ using System.Collections.Generic;
 using System.Diagnostics;
 using System.Linq;
 using System.ServiceModel;
+using Cassandra;
+using Cassandra.Data.Linq;
+using CassandraUtils.CommonTables;
 using Lordario.Client;
 using Lordario.UserManagement;
 using Xunit;
@@ -77,6 +80,20 @@ namespace LordarioServer.Tests
             Assert.ThrowsAny<Exception>(() => server.Client(user, "wrong-word").GetDatabases());
 
             Assert.Contains(client.GetLogs(db), l => l.Action == "CreateDatabase namespace: http://zoo.example/animals#" && l.Username == "admin");
+        }
+
+        [Fact]
+        public void AgentMessagesOfTheStartDayAreRead()
+        {
+            var session = Cluster.Builder().AddContactPoint("127.0.0.1").Build().Connect("lordario_" + db);
+            var table = session.GetTable<agents_messages>();
+            table.CreateIfNotExists();
+            table.Insert(new agents_messages { day = new DateTime(2026, 1, 5, 0, 0, 0, DateTimeKind.Utc), time = TimeUuid.NewId(new DateTimeOffset(2026, 1, 5, 9, 30, 0, TimeSpan.Zero)), message = "The cat is fed." }).Execute();
+
+            var messages = client.GetAgentsMessages(db, new DateTimeOffset(2026, 1, 5, 8, 0, 0, TimeSpan.Zero), default(DateTimeOffset), -1);
+
+            Assert.Equal("The cat is fed.", messages.Single().Message);
+            Assert.Equal(new DateTimeOffset(2026, 1, 5, 9, 30, 0, TimeSpan.Zero), messages.Single().Date);
         }
 
         [Fact]
