@@ -84,6 +84,7 @@ namespace Lordario.Client
             try
             {
 
+                CheckLoggedUserAccess(AccessLevel.Read, dbName);
                 string dlstartRule = "";
 
                 if (!String.IsNullOrWhiteSpace(startRule))

@@ -42,6 +42,14 @@ namespace LordarioServer.Tests
         }
 
         [Fact]
+        public void RuleGraphNeedsAccessToTheDatabase()
+        {
+            var user = "eve" + Guid.NewGuid().ToString("N").Substring(0, 6);
+            Assert.True(client.CreateUser(user, "secret-word", UserRole.ontouser));
+            Assert.Contains("does not have access", Assert.ThrowsAny<FaultException>(() => server.Client(user, "secret-word").GetRuleGraph(db)).Message);
+        }
+
+        [Fact]
         public void CallsWaitForNoServerVersionJob()
         {
             client.GetDatabases();
