@@ -232,6 +232,7 @@ namespace Lordario.Client
         {
             if (!IsDatabaseExist(dbName))
                 throw new ArgumentException(String.Format("Database: {0} does not exist.", dbName));
+            CheckAccess(dbName, AccessLevel.Read, String.Format("User: {0} does not have access to database: {1}",GetLoggedInUsername() , dbName) );
             // The existence check sits outside the try, so a missing database surfaces as a plain
             // ArgumentException. Everything after it is traced and rethrown as LordarioException
             // carrying the XML form, with the original as the inner exception.

@@ -124,5 +124,17 @@ namespace LordarioServer.Tests
             Assert.Equal("a cat", client.Iri2Cnl(db, "http://zoo.example/animals#cat", EntKind.Concept));
             Assert.Equal("Daisy[farm]", client.Iri2Cnl(db, "http://farm.example/stock#Daisy", EntKind.Instance));
         }
+
+        [Fact]
+        public void MappingsForCnlNeedAccessToTheDatabase()
+        {
+            var user = "bob" + Guid.NewGuid().ToString("N").Substring(0, 6);
+            Assert.True(client.CreateUser(user, "secret-word", UserRole.ontouser));
+            var bob = server.Client(user, "secret-word");
+            Assert.ThrowsAny<FaultException>(() => bob.GetMappingsForCnl(db, new[] { "Every cat is a mammal." }));
+
+            client.SetUserAccess(user, AccessLevel.Read, db);
+            Assert.NotNull(bob.GetMappingsForCnl(db, new[] { "Every cat is a mammal." }));
+        }
     }
 }
