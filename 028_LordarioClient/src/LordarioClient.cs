@@ -450,11 +450,10 @@ namespace Lordario.Client
 
                 var keyspacesList = traceingCluster.Metadata.GetKeyspaces().ToList();
                 foreach (var dbNameAccess in dbnamesAccessList) {
-                        if ((traceingCluster.Metadata.GetKeyspace(dbNameAccess.DbName)).GetTablesNames().Contains("done")) {
-
-                            if (!keyspacesList.Contains(dbNameAccess.DbName)) {
-                                _userManager.DeleteAccessToDatabase(dbNameAccess.DbName);
-                            } else if (dbNameAccess.DbName.StartsWith(KEYSPACE_PFX)) {
+                        if (!keyspacesList.Contains(dbNameAccess.DbName)) {
+                            _userManager.DeleteAccessToDatabase(dbNameAccess.DbName);
+                        } else if ((traceingCluster.Metadata.GetKeyspace(dbNameAccess.DbName)).GetTablesNames().Contains("done")) {
+                            if (dbNameAccess.DbName.StartsWith(KEYSPACE_PFX)) {
                                 dbslist.Add(dbNameAccess.DbName.Substring(KEYSPACE_PFX.Length));
                             }
                         }
