@@ -24,7 +24,7 @@ namespace Lordario.Client.WCF
         public ILordarioClient CreateWCFService(string endpoint, string username, string password)
         {
             //set up binding and endpoint address
-            if (endpoint.StartsWith("https"))
+            if (endpoint.StartsWith("https", StringComparison.OrdinalIgnoreCase))
             {
                 WSHttpBinding wsBinding = new WSHttpBinding();
                 wsBinding.SendTimeout = TimeSpan.FromMinutes(5);
