@@ -205,13 +205,13 @@ namespace Lordario.Dispaching.Cassandra
         }
 
         /// <summary>
-        /// Deletes every queued row of the process as a lightweight transaction, so the outcome is
-        /// settled at Serial consistency; scheduler_out rows are kept.
+        /// Deletes every queued row of the process at Quorum consistency; scheduler_out rows are
+        /// kept.
         /// </summary>
         public void CancelProcess(Guid ProcessID)
         {
-            session.GetTable<scheduler_main>().Where(v => v.process_id == ProcessID).Delete().IfExists()
-                       .SetConsistencyLevel(ConsistencyLevel.Quorum).SetSerialConsistencyLevel(ConsistencyLevel.Serial).Execute();
+            session.GetTable<scheduler_main>().Where(v => v.process_id == ProcessID).Delete()
+                       .SetConsistencyLevel(ConsistencyLevel.Quorum).Execute();
         }
 
         public void CancelJob(Guid ProcessID, Guid JobID)
