@@ -66,6 +66,22 @@ namespace Lordario.Tests
             Assert.NotEqual(first.GetAckID(), second.GetAckID());
         }
 
+        [Fact]
+        public void RetriedJobIsTakenAgainAfterTheWorkerAsksForMoreTime()
+        {
+            var session = Backend.NewSession();
+            var requester = new CassandraJobRequesterInterface(session);
+            var provider = new CassandraJobProviderInterface(session);
+            var id = requester.AddJob(session.Keyspace, "ann", command);
+
+            provider.RetryJob(provider.GetJob(60));
+            provider.NeedMoreTime(60);
+
+            var again = (CassandraJobHandler)provider.GetJob(60);
+            Assert.NotNull(again);
+            Assert.Equal(id, again.GetID());
+        }
+
     }
 
     [Collection("cache")]

@@ -50,6 +50,9 @@ namespace Lordario.Dispaching.Cassandra
         public void RetryJob(JobHandler job)
         {
             CassandraJobHandler h = job as CassandraJobHandler;
+            // Removing the entry stops NeedMoreTime from hiding the job again.
+            CassandraJobHandler removed;
+            runningJobs.TryRemove(h.GetID(), out removed);
             session.Execute(session
                 .Prepare("UPDATE \"scheduler_main\" SET \"hidden_till\"=? WHERE \"process_id\"=? AND \"id\"=? IF EXISTS")
                 .Bind(DateTimeOffset.UtcNow, h.GetProcessID(), h.GetID())
