@@ -169,9 +169,13 @@ namespace Lordario.Dispatching.Cassandra.WithCache {
             // A separate session is connected so that changing keyspace does not alter the shared
             // session.
             Session tempSession = (Session)lordariosession.Cluster.Connect();
-            tempSession.ChangeKeyspace(keyspace);
-            KnowledgeVersionManager kvmanager = new KnowledgeVersionManager(tempSession);
-            return kvmanager.getKnowledgeVersion();
+            try {
+                tempSession.ChangeKeyspace(keyspace);
+                KnowledgeVersionManager kvmanager = new KnowledgeVersionManager(tempSession);
+                return kvmanager.getKnowledgeVersion();
+            } finally {
+                tempSession.Dispose();
+            }
         }
 
         private bool isCached(string commandXml, string keyspace, string pageSize, string offset, out CacheElement resFromCache, long knowledgeVersion = -1) {
