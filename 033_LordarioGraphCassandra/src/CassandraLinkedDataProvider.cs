@@ -28,8 +28,8 @@ namespace Lordario.Graph.Cassandra
 
         /// <summary>
         /// The provider takes over the session, since Dispose closes it. A keyspace of null is
-        /// passed to GetTable as given, while the counter statements use an empty quoted name in
-        /// that case.
+        /// passed to GetTable as given, while the counter statements leave the table name
+        /// unqualified in that case.
         /// </summary>
         public CassandraLinkedDataProvider(Session session, string keyspace)
         {
@@ -115,7 +115,7 @@ namespace Lordario.Graph.Cassandra
             // bound as a parameter instead of being spliced into the text. Each call adds one to
             // the counter, so adding the same pair twice counts it twice even though the table row
             // is written only once.
-            cntBatch.Last().Add(new SimpleStatement("UPDATE \""+ (keyspace ?? "").Replace("\"", "\"\"") + "\".graph_instancesof_stats SET instance_count=instance_count+1 WHERE concept=?").Bind(conceptName));
+            cntBatch.Last().Add(new SimpleStatement("UPDATE " + (keyspace == null ? "" : "\"" + keyspace.Replace("\"", "\"\"") + "\".") + "graph_instancesof_stats SET instance_count=instance_count+1 WHERE concept=?").Bind(conceptName));
         }
 
         public void AddSubsumption(string conceptCName, string conceptDName)
@@ -143,7 +143,7 @@ namespace Lordario.Graph.Cassandra
             batch.First().Append(session.GetTable<graph_typesof>(keyspace: keyspace).Where(x => x.concept == conceptName && x.instance == instanceName).Delete());
             // This mirrors the increment in AddInstanceOf. Each call subtracts one whether or not
             // the row existed.
-            cntBatch.First().Add(new SimpleStatement("UPDATE \"" + (keyspace ?? "").Replace("\"", "\"\"") + "\".graph_instancesof_stats SET instance_count=instance_count-1 WHERE concept=?").Bind(conceptName));
+            cntBatch.First().Add(new SimpleStatement("UPDATE " + (keyspace == null ? "" : "\"" + keyspace.Replace("\"", "\"\"") + "\".") + "graph_instancesof_stats SET instance_count=instance_count-1 WHERE concept=?").Bind(conceptName));
         }
 
         public void RemoveSubsumption(string conceptCName, string conceptDName)
