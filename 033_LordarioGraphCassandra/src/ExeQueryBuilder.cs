@@ -815,10 +815,15 @@ namespace Lordario.Graph.Cassandra
 				string rid = triplet.Item2;
 				bool is_forward;
 
-				// The lexicographically smaller variable becomes the evaluation source, so each
-				// variable pair gets one direction. is_forward is true when the triplet's own
-				// subject is the larger name, e.g. ("b", r, "a") gives cur "a", next "b", true.
-				if (triplet.Item1.CompareTo(triplet.Item3) <= 0) {
+				// A variable with restriction nodes becomes the evaluation source; if both or
+				// neither have them, the lexicographically smaller one does, so each variable pair
+				// gets one direction. is_forward is true when the triplet's own subject is not the
+				// source, e.g. ("b", r, "a") with both restricted gives cur "a", next "b", true.
+				bool subject_restricted = nodes.ContainsKey(triplet.Item1);
+				bool subject_is_source = subject_restricted != nodes.ContainsKey(triplet.Item3)
+					? subject_restricted
+					: triplet.Item1.CompareTo(triplet.Item3) <= 0;
+				if (subject_is_source) {
 					cur_var = triplet.Item1;
 					next_var = triplet.Item3;
 					is_forward = false;

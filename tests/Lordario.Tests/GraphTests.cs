@@ -107,6 +107,26 @@ namespace Lordario.Tests
         }
 
         [Fact]
+        public void RuleRunsFromTheVariableThatIsRestricted()
+        {
+            Cassandra.Session session;
+            var graph = Cats(out session);
+            // cat(?b) ∧ likes(?b, ?a) → exe(?b, ?a): only the later variable has a restriction
+            var exe = new ExeStatement(null) { slp = new SwrlItemList(null), args = new SwrlVarList(null) };
+            exe.slp.list.Add(new SwrlInstance(null) { C = new Atomic(null, "cat"), I = new SwrlIVar(null) { VAR = "b" } });
+            exe.slp.list.Add(new SwrlRole(null) { R = "likes", I = new SwrlIVar(null) { VAR = "b" }, J = new SwrlIVar(null) { VAR = "a" } });
+            exe.args.list.Add(new SwrlIVar(null) { VAR = "b" });
+            exe.args.list.Add(new SwrlIVar(null) { VAR = "a" });
+            var rule = new Paragraph(null);
+            rule.Statements.Add(exe);
+
+            var rows = graph.ExeRule(rule, new HashSet<string> { "Tom", "Spike", "Jerry" }).ToList();
+
+            Assert.Single(rows);
+            Assert.Equal(new object[] { "Tom", "Jerry" }, rows[0]);
+        }
+
+        [Fact]
         public void StatusListsErrorsAndWarnings()
         {
             var session = Backend.NewSession();
