@@ -91,7 +91,7 @@ namespace Lordario.LogManagement.Cassandra
 
             btch.Append(_session.GetTable<log_entity>(null, keyspace).Insert(new log_entity
                                         {
-                                            day_yyyymmdd = date.Date,
+                                            day_yyyymmdd = date.UtcDateTime.Date,
                                             date = GuidGenerator.GenerateTimeBasedGuid(date),
                                             action = action,
                                             process_id = processId,
