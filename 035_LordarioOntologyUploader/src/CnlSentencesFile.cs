@@ -36,8 +36,8 @@ namespace Lordario.OntologyUploader
                         {
                             sb.AppendFormat(" {0}", line);
                         }
-                        // The "?>." terminator is appended once at the end of the joined block.
-                        sb.Append("?>.");
+                        // The closing line is appended last; a bare "?>." terminator is attached without a space.
+                        sb.Append(line.Trim() == "?>." ? "?>." : " " + line);
                         yield return sb.ToString();
                     }
                 }

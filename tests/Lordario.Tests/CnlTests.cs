@@ -50,5 +50,25 @@ namespace Lordario.Tests
 
             Assert.Equal("cat(Tom)\r\nlikes(Jerry, Tom)\r\nTom = Thomas\r\nlikes(Tom, Jerry)\r\ncat ⊑ animal", tools.SerializeDLAst(simple, false));
         }
+
+        [Fact]
+        public void CnlFileJoinsABlockWithItsClosingLine()
+        {
+            var file = System.IO.Path.GetTempFileName();
+            System.IO.File.WriteAllText(file, "Tom is a cat.\nComment: <?\nfirst line\nlast line ?>.\n");
+            try
+            {
+                var lines = new System.Collections.Generic.List<string>();
+                using (var e = new Lordario.OntologyUploader.CnlSentencesFile(file).GetInputEnumerator())
+                    while (e.MoveNext())
+                        lines.Add(e.Current);
+
+                Assert.Equal(new[] { "Tom is a cat.", "Comment: <? first line last line ?>." }, lines);
+            }
+            finally
+            {
+                System.IO.File.Delete(file);
+            }
+        }
     }
 }
