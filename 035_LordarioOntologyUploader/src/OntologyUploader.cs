@@ -118,7 +118,10 @@ public static class OntologyUploader
         {
             delStorageManager = new BuffersManager(packageSize, null);
             string refs;
-            numberOfBuffersToDel = ReadAndSegregateCNL(new CnlSentencesList(toDelLogic), delStorageManager, out refs, out defaultNamespace);
+            string delNamespace;
+            numberOfBuffersToDel = ReadAndSegregateCNL(new CnlSentencesList(toDelLogic), delStorageManager, out refs, out delNamespace);
+            if (defaultNamespace == null)
+                defaultNamespace = delNamespace;
             LoadReferences(client, DbName, packageSize, dumpingStorageFactory, expectedStatements, buffersManager, loggingHandler, filePath, refs, false, cleanDatabaseIfExists, bulkUploadPhase);
         }
 
@@ -355,6 +358,7 @@ public static class OntologyUploader
                             // piece size, so a piece that is still over 10 MiB is split finer
                             // rather than recursing with the same limit.
                             var uploadResult = uploadFromFile(client, DbName, filePath: tempFile, packageSize: packageSize, loggingMethod: loggingMethod, checkModalities: checkModalities, dumpingStorageFactory: dumpingStorageFactory, uploadImports: uploadImports, bulkUploadPhase: bulkUploadPhase, isImportUpload: isImportUpload, importDepth: importDepth, bigOwlFileSize: (int)Math.Ceiling(owlfileSize / 10.0));
+                            alreadyUploadedReferences.Remove(tempFile);
                             if (!uploadResult.success)
                                 return new UploadResult(false, uploadResult.knowledgeVersion);
 
@@ -364,9 +368,9 @@ public static class OntologyUploader
 
                             instream = XmlWriter.Create(tempFile, settings);
                             // Each new piece repeats the first processing instruction or XML
-                            // declaration seen; this requires the source to have one before the
-                            // first split.
-                            instream.WriteProcessingInstruction(pattributes.Item1, pattributes.Item2);
+                            // declaration seen, when the source had one before the first split.
+                            if (pattributes != null)
+                                instream.WriteProcessingInstruction(pattributes.Item1, pattributes.Item2);
                             instream.WriteStartElement("rdf", "RDF", "http://www.w3.org/1999/02/22-rdf-syntax-ns#");
 
                             foreach (var at in rattributes)
@@ -395,9 +399,9 @@ public static class OntologyUploader
 
             File.Delete(tempFile);
         }
-        // Returns a failed result even when every piece uploaded; callers receive the last
-        // knowledge version in either case.
-        return new UploadResult(false, lastUploadedKnowledgeVesion);
+        // Returns a successful result once every piece uploaded; callers receive the last
+        // knowledge version.
+        return new UploadResult(true, lastUploadedKnowledgeVesion);
     }
 
     static void LoadReferences(ILordarioClient client, string DbName, int packageSize, IDumpingStorageFactory dumpingStorageFactory, int importDepth, BuffersManager storage, EventHandler loggingMethod, string filePath, string source, bool isFile, bool uploadImports, int bulkUploadPhase = 0)
@@ -447,9 +451,9 @@ public static class OntologyUploader
                 throw new InvalidOperationException("Unknown error during import");
         }
 
-        // References accumulate across nested loads; Union keeps pairs from both sides, so the
-        // same prefix with two different namespaces makes ToDictionary throw.
-        AllReferences = new SortedDictionary<string, string>(AllReferences.Union(refsMan.AllReferences).ToDictionary(k => k.Key, k => k.Value));
+        // References accumulate across nested loads; Union keeps pairs from both sides, and for
+        // a prefix bound to two different namespaces the binding seen first is kept.
+        AllReferences = new SortedDictionary<string, string>(AllReferences.Union(refsMan.AllReferences).GroupBy(k => k.Key).ToDictionary(g => g.Key, g => g.First().Value));
         imports = refsMan.DirectImports;
         defaultNamespace = refsMan.DefaultNamespace;
 
@@ -488,7 +492,7 @@ public static class OntologyUploader
 
                         if (imports.ContainsKey(originalReference) || imports.ContainsKey(GetFilename(originalReference, ".rdf")) || imports.ContainsKey(RemoveTrimmingHash(originalReference)))
                         {
-                            if (originalReference.Contains("/#"))
+                            if (originalReference.Contains("/#") || !imports.ContainsKey(originalReference))
                                 originalReference = RemoveTrimmingHash(originalReference);
                             if (imports.ContainsKey(GetFilename(originalReference, ".rdf")))
                                 originalReference = GetFilename(originalReference, ".rdf");
@@ -538,6 +542,7 @@ public static class OntologyUploader
 
     public static UploadResult BulkUpload(ILordarioClient client, string DbName, string filePath, int packageSize, EventHandler loggingMethod, bool checkModalities = false, IDumpingStorageFactory dumpingStorageFactory = null, bool uploadImports = false)
     {
+        AllReferences = new SortedDictionary<string, string>();
         loggingMethod(null, new LoggerArguments.LogEventArg("Starting phase1 of Bulk Upload: computing the modules."));
         uploadFromFile(client, DbName, filePath: filePath, packageSize: packageSize, loggingMethod: loggingMethod, checkModalities: checkModalities, dumpingStorageFactory: dumpingStorageFactory, uploadImports: uploadImports, bulkUploadPhase: 1);
 

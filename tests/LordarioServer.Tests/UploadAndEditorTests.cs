@@ -2,6 +2,7 @@ using System;
 using System.Collections.Generic;
 using System.IO;
 using System.Linq;
+using System.Threading.Tasks;
 using Lordario;
 using Lordario.Client;
 using Lordario.OntologyUploader;
@@ -49,6 +50,26 @@ namespace LordarioServer.Tests
             }
             Assert.Equal(new[] { "Every dog is a mammal.", "Rex is a dog." }, client.GetStatements(db).Select(s => s.Statement).OrderBy(s => s));
             Assert.Contains(log, m => m.StartsWith("Successfully uploaded 1 packages with total 2 statements"));
+        }
+
+        [Fact]
+        public void FileIsBulkUploadedFromAnotherThread()
+        {
+            Assert.True(OntologyUploader.UploadCNL(client, db, new List<string> { "Every dog is a mammal." }, null).success);
+            var file = Path.Combine(Path.GetTempPath(), db + ".encnl");
+            File.WriteAllText(file, "Rex is a dog.\r\n");
+            UploadResult result;
+            try
+            {
+                // a thread of its own, where the thread-static fields set up above are unset
+                result = Task.Factory.StartNew(() => OntologyUploader.BulkUpload(client, db, file, 10, (s, e) => { }), TaskCreationOptions.LongRunning).Result;
+            }
+            finally
+            {
+                File.Delete(file);
+            }
+            Assert.True(result.success);
+            Assert.Equal(new[] { "Every dog is a mammal.", "Rex is a dog." }, client.GetStatements(db).Select(s => s.Statement).OrderBy(s => s));
         }
 
         [Fact]
