@@ -158,6 +158,7 @@ namespace Lordario.Splitting.Cassandra {
             for ( int i=0; i<TheBatch.Length; ++i ) {
                 if ( !TheBatch[i].IsEmpty ) {
                     if ( bulkPhase2 ) {
+                        TheBatch[i].SetConsistencyLevel(ConsistencyLevel.Quorum).Execute();
                         TheBatch[i] = session.CreateBigBatch();
                         // Records every symbol touched by Insert or Delete on this instance, so a
                         // later bulk phase-2 GetModule can tell the work is already done.

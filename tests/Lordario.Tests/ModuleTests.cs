@@ -39,6 +39,19 @@ namespace Lordario.Tests
         }
 
         [Fact]
+        public void BulkPhaseTwoStoresTheStatementsAndMarksTheirSymbols()
+        {
+            var session = Backend.NewSession();
+            var modules = new CassandraModularizer(session, session.Keyspace);
+            modules.Begin();
+            modules.Insert(Lines("cat ⊑ animal", "cat(_Tom)"), false);
+            modules.Apply(false, true);
+
+            Assert.Equal(2, modules.GetEverything().Count());
+            Assert.True(session.GetTable<bulk_phase2_mark>(null, session.Keyspace).Count().Execute() > 0);
+        }
+
+        [Fact]
         public void NamespacedModuleLeavesOtherNamespacesOut()
         {
             var session = Backend.NewSession();
