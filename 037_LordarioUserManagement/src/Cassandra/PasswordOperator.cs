@@ -7,7 +7,7 @@ namespace Lordario.UserManagement.Cassandra
     using System.Text;
     public class PasswordOperator : IPasswordOperator
     {
-        private static RNGCryptoServiceProvider rngCsp = new RNGCryptoServiceProvider();
+        private readonly RNGCryptoServiceProvider rngCsp = new RNGCryptoServiceProvider();
 
         private const int SALT_LENGTH = 47;
 
