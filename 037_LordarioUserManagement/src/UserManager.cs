@@ -18,7 +18,7 @@ namespace Lordario.UserManagement
 
 		public const int MIN_PASSWORD_LENGTH = 5;
 
-	    private static IPasswordOperator _passwordOperator;
+	    private IPasswordOperator _passwordOperator;
 	    private static Regex emailValidatorRGX = new Regex(@"^(.+)(@)(.+)$", RegexOptions.Compiled);
         private ITableStorageDataSource _cassandraTableStorageDataSource;
 
