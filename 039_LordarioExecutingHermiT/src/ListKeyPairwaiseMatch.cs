@@ -42,7 +42,7 @@ namespace Lordario.Executing.HermiT
 
                 // The first differing key decides the result, so the remaining keys are not looked
                 // up.
-                if (!val1.equals(val2))
+                if (val1 == null || !val1.equals(val2))
                 {
                     pairwaiseMatch = false;
                     break;

@@ -57,6 +57,17 @@ namespace Lordario.Tests
         }
 
         [Fact]
+        public void KeyMatchFailsWhenTheFirstResourceLacksAKey()
+        {
+            var ctx = new Context();
+            ctx.Triples.AddRange(new[] {
+                new Triple(U("l1"), First, U("name")), new Triple(U("l1"), Rest, Nil),
+                new Triple(U("tom2"), U("name"), Node.createLiteral("Tom")) });
+
+            Assert.False(new ListKeyPairwaiseMatch().bodyCall(new[] { U("tom"), U("tom2"), U("l1") }, 3, ctx));
+        }
+
+        [Fact]
         public void MyBuiltInPrintsTheBoundArguments()
         {
             var ctx = new Context();
