@@ -272,10 +272,11 @@ namespace FluentEditor2014
 
         private void ctrlTags_OnTagClicked(object sender, string e)
         {
+            string name = e.StartsWith("a ") ? e.Substring(2) : e.StartsWith("an ") ? e.Substring(3) : e;
             if (selectionsHandler != null)
-                selectionsHandler(this, new ListViewEventArgs() { selections = new HashSet<string>() { e.StartsWith("a ") ? e.Substring(2) : e.StartsWith("an ") ? e.Substring(3) : e }, kind = EntityKind.CONCEPT });
+                selectionsHandler(this, new ListViewEventArgs() { selections = new HashSet<string>() { name }, kind = EntityKind.CONCEPT });
 			// Remembered so the lost-focus handler can tell listeners which selection to drop.
-			lastSelected = e.StartsWith("a ") ? e.Substring(2) : e.StartsWith("an ") ? e.Substring(3) : e;
+			lastSelected = name;
         }
 
         private void MainGrid_LostFocus(object sender, RoutedEventArgs e)

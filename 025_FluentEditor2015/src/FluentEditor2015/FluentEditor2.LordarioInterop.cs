@@ -337,8 +337,6 @@ namespace FluentEditor2015
                                 // changes.
                                 annotMan.AssumeNotModifiedNow();
                                 lastLordarioSyncVersion = newSyncVersion;
-
-                                LordarioCheckSync = true;
                             }
                             }
                             finally

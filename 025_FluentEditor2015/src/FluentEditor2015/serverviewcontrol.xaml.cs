@@ -308,16 +308,17 @@ namespace FluentEditor2015
 
         private void ctrlTags_OnTagClicked(object sender, string e)
         {
+            string name = e.StartsWith("a ") ? e.Substring(2) : e.StartsWith("an ") ? e.Substring(3) : e;
 
             if (Selections != null)
             {
                 // Leading articles are removed, so listeners get the name without "a "/"an ". The
                 // kind is always reported as Concept.
-                Selections(this, new ListViewEventArgs() { selections = new HashSet<string>() { e.StartsWith("a ") ? e.Substring(2) : e.StartsWith("an ") ? e.Substring(3) : e }, kind = EntityKind.Concept });
+                Selections(this, new ListViewEventArgs() { selections = new HashSet<string>() { name }, kind = EntityKind.Concept });
 
             }
 
-            lastSelected = e.StartsWith("a ") ? e.Substring(2) : e.StartsWith("an ") ? e.Substring(3) : e;
+            lastSelected = name;
 
         }
 
