@@ -25,10 +25,7 @@ namespace CakeLibs.Tests
             Directory.CreateDirectory(Path.Combine(folder, "AutoCad", "acad-1"));
             File.WriteAllText(Path.Combine(folder, "AutoCad", "acad-1", "plant.json"),
                 "{ \"Path\": \"/drawings/plant.dwg\", \"Components\": [ { \"Code\": \"P-101\", \"Name\": \"Pump\", \"Properties\": { \"Layer\": \"Pumps\" } }, { \"Code\": \"V-201\", \"Name\": \"Valve\", \"Properties\": { \"Layer\": \"Valves\" } } ] }");
-            File.Copy("/bin/sleep", Path.Combine(folder, "ModelSrlInterop"));
-            Process.Start("chmod", "+x " + Path.Combine(folder, "ModelSrlInterop")).WaitForExit();
-            Process server = Process.Start(Path.Combine(folder, "ModelSrlInterop"), "60");
-            ModelServerWrapper.DataFolder = folder;
+            Process server = StartInteropServer(folder);
             try
             {
                 var connector = new Autocad2MappeableConnector { Engine = new CAKEEngine() };
@@ -65,10 +62,7 @@ namespace CakeLibs.Tests
             Directory.CreateDirectory(Path.Combine(folder, "AutoCad", "acad-2"));
             File.WriteAllText(Path.Combine(folder, "AutoCad", "acad-1", "plant.json"), "{ \"Path\": \"/drawings/plant.dwg\", \"Components\": [ { \"Code\": \"P-101\", \"Name\": \"Pump\", \"Properties\": { \"Size\": { \"Width\": 2 } } } ] }");
             File.WriteAllText(Path.Combine(folder, "AutoCad", "acad-2", "yard.json"), "{ \"Path\": \"/drawings/yard.dwg\", \"Components\": [] }");
-            File.Copy("/bin/sleep", Path.Combine(folder, "ModelSrlInterop"));
-            Process.Start("chmod", "+x " + Path.Combine(folder, "ModelSrlInterop")).WaitForExit();
-            Process server = Process.Start(Path.Combine(folder, "ModelSrlInterop"), "60");
-            ModelServerWrapper.DataFolder = folder;
+            Process server = StartInteropServer(folder);
             try
             {
                 var connector = new Autocad2MappeableConnector { Engine = new CAKEEngine() };
@@ -80,6 +74,16 @@ namespace CakeLibs.Tests
                 server.Kill();
                 Directory.Delete(folder, true);
             }
+        }
+
+        /// <summary>Starts a process named ModelSrlInterop, as the connector checks, and points the wrapper at the folder.</summary>
+        static Process StartInteropServer(string folder)
+        {
+            File.Copy("/bin/sleep", Path.Combine(folder, "ModelSrlInterop"));
+            Process.Start("chmod", "+x " + Path.Combine(folder, "ModelSrlInterop")).WaitForExit();
+            Process server = Process.Start(Path.Combine(folder, "ModelSrlInterop"), "60");
+            ModelServerWrapper.DataFolder = folder;
+            return server;
         }
     }
 }

@@ -43,11 +43,7 @@ namespace CakeLibs.Tests
         [Fact]
         public void FormalizeReadsEachQuantifierOfTheKinematics()
         {
-            var engine = new CAKEEngine();
-            Func<int, SemanticItem> semantic = code => engine.Semantics[code] = new SemanticItem { Name = "semantic " + code, Engine = engine, InternalCode = code };
-            var artifact = new Artifact(engine, "requirement", engine.ObjectArtifactType, "R1", null, engine.PivotLanguage);
-            var topology = new RSHP(artifact, semantic(5554));
-            new KE(topology, engine.CreateTerm("obstacle sensor", null, null), 1, 1);
+            var (engine, artifact, semantic, topology) = Requirement();
             new KE(topology, engine.CreateTerm("obstacle", null, null), 2, 3);
             var kinematics = new RSHP(artifact, semantic(1000231));
             new KE(kinematics, engine.CreateTerm("train", null, null), 1, 5);
@@ -68,11 +64,7 @@ namespace CakeLibs.Tests
         [Fact]
         public void FormalizeKeepsADecelerationWithoutReactionElement()
         {
-            var engine = new CAKEEngine();
-            Func<int, SemanticItem> semantic = code => engine.Semantics[code] = new SemanticItem { Name = "semantic " + code, Engine = engine, InternalCode = code };
-            var artifact = new Artifact(engine, "requirement", engine.ObjectArtifactType, "R1", null, engine.PivotLanguage);
-            var topology = new RSHP(artifact, semantic(5554));
-            new KE(topology, engine.CreateTerm("obstacle sensor", null, null), 1, 1);
+            var (engine, artifact, semantic, _) = Requirement();
             var kinematics = new RSHP(artifact, semantic(1000231));
             new KE(kinematics, engine.CreateTerm("decelerate", null, null), 2, 7);
             semantic(505);
@@ -90,11 +82,7 @@ namespace CakeLibs.Tests
         [Fact]
         public void FormalizeGivesAnImmediateReactionItsAcceleration()
         {
-            var engine = new CAKEEngine();
-            Func<int, SemanticItem> semantic = code => engine.Semantics[code] = new SemanticItem { Name = "semantic " + code, Engine = engine, InternalCode = code };
-            var artifact = new Artifact(engine, "requirement", engine.ObjectArtifactType, "R1", null, engine.PivotLanguage);
-            var topology = new RSHP(artifact, semantic(5554));
-            new KE(topology, engine.CreateTerm("obstacle sensor", null, null), 1, 1);
+            var (engine, artifact, semantic, _) = Requirement();
             var kinematics = new RSHP(artifact, semantic(1000231));
             new KE(kinematics, engine.CreateTerm("train", null, null), 1, 5);
             new KE(kinematics, engine.CreateTerm("immediately", null, null), 3, 8);
@@ -109,6 +97,20 @@ namespace CakeLibs.Tests
 
             RSHP since = artifact.RSHPs.Single(r => r.Kind.JC == 1000264);
             Assert.Equal(new[] { "a", "t" }, since.KEs.Select(ke => ke.Term?.Name));
+        }
+
+        /// <summary>
+        /// A requirement artifact whose topology relation (semantic code 5554) holds the obstacle
+        /// sensor; semantic puts a semantic under its code in the engine, as the host does.
+        /// </summary>
+        static (CAKEEngine, Artifact, Func<int, SemanticItem>, RSHP) Requirement()
+        {
+            var engine = new CAKEEngine();
+            Func<int, SemanticItem> semantic = code => engine.Semantics[code] = new SemanticItem { Name = "semantic " + code, Engine = engine, InternalCode = code };
+            var artifact = new Artifact(engine, "requirement", engine.ObjectArtifactType, "R1", null, engine.PivotLanguage);
+            var topology = new RSHP(artifact, semantic(5554));
+            new KE(topology, engine.CreateTerm("obstacle sensor", null, null), 1, 1);
+            return (engine, artifact, semantic, topology);
         }
     }
 }
