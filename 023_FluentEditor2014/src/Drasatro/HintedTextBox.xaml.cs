@@ -289,8 +289,9 @@ namespace Drasatro
         private void listHints_PreviewMouseLeftButtonDown(object sender, MouseButtonEventArgs e)
         {
             // Preview handler: it acts on the item already selected before this click, such as one
-            // picked with the arrow keys.
-            if (listHints.SelectedItem != null)
+            // picked with the arrow keys, when the click falls on that item; a click on another row
+            // is left to that row's own handler.
+            if (listHints.SelectedItem != null && (e.OriginalSource as FrameworkElement)?.DataContext == listHints.SelectedItem)
             {
                 txtText.Text = listHints.SelectedItem.ToString();
                 txtText.Select(txtText.Text.Length, 0);

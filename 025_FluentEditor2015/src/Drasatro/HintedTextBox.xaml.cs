@@ -300,8 +300,8 @@ namespace Drasatro
         private void listHints_PreviewMouseLeftButtonDown(object sender, MouseButtonEventArgs e)
         {
             // Uses the item selected before this click, since the preview runs before the ListBox
-            // changes its selection.
-            if (listHints.SelectedItem != null)
+            // changes its selection; a click on another row is left to that row's own handler.
+            if (listHints.SelectedItem != null && (e.OriginalSource as FrameworkElement)?.DataContext == listHints.SelectedItem)
             {
                 txtText.Text = listHints.SelectedItem.ToString();
                 txtText.Select(txtText.Text.Length, 0);
