@@ -113,7 +113,7 @@ namespace Lordario.CNL
         public void loadW3CAnnotationsFromText(string text, bool withoutValidation = false, Func<string, string> transformSubjectId = null)
         {
             foreach (Match m in pfxRg.Matches(text))
-                pfx2ns[m.Groups["ns"].Value] = Tuple.Create(m.Groups["pfx"].Value, m.Groups["ns"].Value);
+                pfx2ns[m.Groups["pfx"].Value] = Tuple.Create(m.Groups["ns"].Value, "");
             foreach (Match m in lineRg.Matches(text))
             {
                 var subj = transformSubjectId == null ? m.Groups["subj"].Value : transformSubjectId(m.Groups["subj"].Value);
@@ -142,7 +142,7 @@ namespace Lordario.CNL
         /// <summary>The prefixes the annotation properties use that the loaded text does not declare.</summary>
         public IEnumerable<string> getUnknownPrefixesInAnnotations()
         {
-            var known = new HashSet<string>(pfx2ns.Values.Select(v => v.Item1));
+            var known = new HashSet<string>(pfx2ns.Keys);
             return entries.Select(e => e.Item3.Type).Where(t => t != null && t.Contains(':'))
                 .Select(t => t.Substring(0, t.IndexOf(':'))).Where(p => !known.Contains(p)).Distinct().ToList();
         }

@@ -162,7 +162,7 @@ namespace Lordario.CNL
             if (entries.Count == 0) return "";
             var sb = new System.Text.StringBuilder();
             sb.AppendLine(ANNOTATION_START);
-            foreach (var p in pfx2ns.Values) sb.AppendLine("Prefix: " + p.Item1 + ": '" + p.Item2 + "'.");
+            foreach (var p in pfx2ns) sb.AppendLine("Prefix: " + p.Key + ": '" + p.Value.Item1 + "'.");
             foreach (var g in entries.GroupBy(e => Tuple.Create(e.Item1, e.Item2)))
                 foreach (var l in SerializeAnnotations(g.Key.Item1, g.Key.Item2, g.Select(e => e.Item3).ToList())) sb.AppendLine(l);
             return sb.ToString();

@@ -36,6 +36,14 @@ namespace LordarioServer.Tests
         }
 
         [Fact]
+        public void AnnotationsWithTheirOwnPrefixAreSaved()
+        {
+            var db = Zoo();
+            client.SaveChangesEN(db, new[] { "Annotations:\r\nPrefix: zoo: 'http://zoo.example/notes#'." }, null, false);
+            Assert.Contains(client.GetAllMappings(db), m => m.Prefix == "zoo" && m.Namespace == "http://zoo.example/notes#");
+        }
+
+        [Fact]
         public void SavedStatementsAreReadBackAndTheVersionRises()
         {
             var db = Zoo();
