@@ -1,5 +1,6 @@
 using System.Collections.Generic;
 using System.Linq;
+using System.Reflection;
 using Cake.Engine;
 using Cake.Indexer;
 using Cake.Transformations;
@@ -42,6 +43,23 @@ namespace CakeLibs.Tests
             Assert.True(configuration.GetInputAndOutputVariablesAsString(formulas[1], out string inputs, out string outputs));
             Assert.Equal("door_open, window_open", inputs);
             Assert.Equal("alarm_on, light_on", outputs);
+        }
+
+        /// <summary>The formulas of the sentences in Strix mode, through the given indexer (by default a new one).</summary>
+        private static List<string> StrixFormulas(CAKEEngine engine, Indexer indexer, params string[] sentences)
+        {
+            var configuration = new LTLTransformationConfiguration(engine, "LTL", "requirements");
+            configuration.SetMode(Modes.Strix);
+            configuration.SetInputAsStrings(sentences);
+            return Factory.CreateTransformation(configuration, indexer ?? new Indexer(engine)).RunForStrings(out string log, out IEnumerable<string> all).ToList();
+        }
+
+        [Theory]
+        [InlineData("The alarm is on if the door is open or the window is open.", "door_open || window_open -> alarm_on")]
+        [InlineData("If the door is open then the alarm is on and then the light is on.", "door_open -> alarm_on && light_on")]
+        public void Nlp2LtlKeepsConditionsBeforeTheArrowAndOneArrow(string sentence, string formula)
+        {
+            Assert.Equal(new[] { formula }, StrixFormulas(RequirementsEngine(), null, sentence));
         }
 
         [Fact]

@@ -562,9 +562,9 @@ namespace Cake.Transformations.Transformations.LTL.Implementation
         /// <summary>
         /// Renders ordered relationships into a formula. Conditions and actions keep separate
         /// counters, so a link operator is only searched between two conditions or between two
-        /// actions, never across the boundary. In an implication, " -&gt; " is placed before every
-        /// action predicate. Returns "" unless at least one relationship is of the LTL generation
-        /// kind.
+        /// actions, never across the boundary. In an implication, " -&gt; " is placed before the
+        /// first action predicate. Returns "" unless at least one relationship is of the LTL
+        /// generation kind.
         /// </summary>
         private string Process_Operators(TRCHashSet<RSHP> rshps, List<InputInfo> inputPhrase, ref string inputVariables, ref string outputVariables)
         {
@@ -585,7 +585,8 @@ namespace Cake.Transformations.Transformations.LTL.Implementation
                 {
                     // Handles an action written before its condition. For "B when A", the action
                     // gives " -> B". The condition then stashes that text, writes "A", and
-                    // re-appends the stash, which yields "A -> B".
+                    // re-appends the stash, which yields "A -> B". Each later condition takes the
+                    // stash off the end again, so "B when A or C" yields "A || C -> B".
                     if (IsCondition(rshp))
                     {
                         // isFirstCondition is set only when no action preceded, and from then on
@@ -596,8 +597,11 @@ namespace Cake.Transformations.Transformations.LTL.Implementation
                         }
                         else
                         {
-                            nextConditions.Append(conditions.ToString());
-                            conditions.Clear();
+                            if (nextConditions.Length == 0)
+                            {
+                                nextConditions.Append(conditions.ToString());
+                            }
+                            conditions.Remove(conditions.Length - nextConditions.Length, nextConditions.Length);
                         }
                         variables = string.Empty;
                         ProcessToExtractPredicate(ref conditionsPosition, ref variables, rshp, lastRSHP, inputPhrase, ref conditions);
@@ -612,7 +616,6 @@ namespace Cake.Transformations.Transformations.LTL.Implementation
                         if (!isFirstCondition)
                         {
                             conditions.Append(nextConditions.ToString());
-                            nextConditions.Clear();
                         }
                     }
                     else if (IsAction(rshp))
@@ -624,7 +627,7 @@ namespace Cake.Transformations.Transformations.LTL.Implementation
                         {
                             isFirstAction = true;
                         }
-                        if (isImplication)
+                        if (isImplication && actionPosition == 0)
                         {
                             conditions.Append(IMPLICATION); // Adding the ImplicationOperator
                         }
