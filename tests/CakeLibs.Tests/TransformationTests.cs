@@ -63,6 +63,18 @@ namespace CakeLibs.Tests
         }
 
         [Fact]
+        public void Nlp2LtlComparesARelationshipWithALongerOne()
+        {
+            CAKEEngine engine = RequirementsEngine();
+            var indexer = new Indexer(engine);
+            var artifact = new Artifact(engine, "patterns", engine.ObjectArtifactType, null, null, engine.WorkingLanguage);
+            indexer.IndexText("If the door is open then the alarm is on.", artifact);
+            artifact.RSHPs[0].PatternThatProducesThisRSHP.SubPatterns.Add(artifact.RSHPs[1].PatternThatProducesThisRSHP);
+
+            Assert.Equal(new[] { "door_open -> alarm_on && light_on" }, StrixFormulas(engine, indexer, "If the door is open then the alarm is on and the light is on."));
+        }
+
+        [Fact]
         public void StrixBisectionFindsTheUnrealizableRequirement()
         {
             var configuration = Factory.GetAllTransformations(null).OfType<StrixTransformationConfiguration>().Single();

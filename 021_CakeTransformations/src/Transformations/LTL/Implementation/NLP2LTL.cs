@@ -1479,7 +1479,7 @@ namespace Cake.Transformations.Transformations.LTL.Implementation
                     result = false;
                     end = true;
                 }
-                for (int i = 0; i < subs.Count() && !end; i++)
+                for (int i = 0; !end && i < subs.Count(); i++)
                 {
                     if (boss[i]?.Term != subs[i]?.Term)
                     {
