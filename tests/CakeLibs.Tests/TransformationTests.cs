@@ -74,6 +74,31 @@ namespace CakeLibs.Tests
             Assert.Equal(new[] { "door_open -> alarm_on && light_on" }, StrixFormulas(engine, indexer, "If the door is open then the alarm is on and the light is on."));
         }
 
+        /// <summary>The history after two formulas and the given number of End predicates "the door reaches open" (Strix mode).</summary>
+        private static List<string> HistoryAfterEndPredicates(int count)
+        {
+            CAKEEngine engine = RequirementsEngine();
+            var configuration = new LTLTransformationConfiguration(engine, "LTL", "requirements");
+            configuration.SetMode(Modes.Strix);
+            configuration.SetInputAsStrings(new[] { "If the door is open then the alarm is on.", "If the window is open then the light is on." });
+            TransformationBase transformation = Factory.CreateTransformation(configuration, new Indexer(engine));
+            transformation.RunForStrings(out string log, out IEnumerable<string> all);
+            object nlp2ltl = transformation.GetType().GetField("_NLP2LTL", BindingFlags.Instance | BindingFlags.NonPublic).GetValue(transformation);
+            var rshp = new RSHP(new Artifact(engine, "end", engine.ObjectArtifactType, null, null, engine.WorkingLanguage), engine.Semantics_LTL_State_Action) { SubKind = engine.Semantics_LTL_End };
+            new KE(rshp, engine.Terms.Values.Single(t => t.Name == "door"), 1, 1);
+            new KE(rshp, engine.CreateTerm("reaches", null, engine.VerbType), 0, 2);
+            new KE(rshp, engine.Terms.Values.Single(t => t.Name == "open"), 2, 3);
+            for (int i = 0; i < count; i++)
+                nlp2ltl.GetType().GetMethod("GetPredicateFromRelationship", BindingFlags.Instance | BindingFlags.NonPublic).Invoke(nlp2ltl, new object[] { rshp, string.Empty });
+            return ((HashSet<string>)nlp2ltl.GetType().GetField("_GeneratedStatements", BindingFlags.Instance | BindingFlags.NonPublic).GetValue(nlp2ltl)).ToList();
+        }
+
+        [Fact]
+        public void Nlp2LtlEndPredicateUpdatesEarlierStrixFormulas()
+        {
+            Assert.Contains("(door_open && !door_ltl end_open) -> alarm_on", HistoryAfterEndPredicates(1));
+        }
+
         [Fact]
         public void StrixBisectionFindsTheUnrealizableRequirement()
         {

@@ -1315,10 +1315,6 @@ namespace Cake.Transformations.Transformations.LTL.Implementation
         {
             if (predicate != null && !string.IsNullOrWhiteSpace(predicate.ToString()) && !string.IsNullOrWhiteSpace(firstValue) && !string.IsNullOrWhiteSpace(secondValue))
             {
-                // Earlier statements are rewritten before this predicate is filled. The atomic and
-                // additional strings passed in still contain their {0}/{1} placeholders at this
-                // point.
-                SetAdditionalPredicate(atomicPredicate, additionalPredicate, firstValue, secondValue);
                 string valuesUpdated = string.Empty;
                 switch(_Mode)
                 {
@@ -1348,6 +1344,10 @@ namespace Cake.Transformations.Transformations.LTL.Implementation
                         valuesUpdated = string.Format(predicate.ToString(), firstValue, secondValue);
                         break;
                 }
+                // Earlier statements are rewritten with the values as this mode writes them. The
+                // atomic and additional strings passed in still contain their {0}/{1}
+                // placeholders at this point.
+                SetAdditionalPredicate(atomicPredicate, additionalPredicate, firstValue, secondValue);
                 predicate.Clear();
                 predicate.Append(valuesUpdated);
             }
@@ -1361,7 +1361,7 @@ namespace Cake.Transformations.Transformations.LTL.Implementation
         {
             HashSet<string> strings = new HashSet<string>();
             if (_GeneratedStatements?.Count > 0 && !string.IsNullOrWhiteSpace(atomicPredicate) && !string.IsNullOrWhiteSpace(additionalPredicate) &&
-                !string.IsNullOrWhiteSpace(firstValue) && !string.IsNullOrWhiteSpace(secondValue))
+                firstValue != null && secondValue != null)
             {
                 string otherString;
                 string firstAtomicPredicate;
