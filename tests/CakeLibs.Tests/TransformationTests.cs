@@ -100,6 +100,12 @@ namespace CakeLibs.Tests
         }
 
         [Fact]
+        public void Nlp2LtlEndPredicateKeepsTheOtherFormulasAndWrapsOnce()
+        {
+            Assert.Equal(new[] { "(door_open && !door_ltl end_open) -> alarm_on", "window_open -> light_on" }, HistoryAfterEndPredicates(2));
+        }
+
+        [Fact]
         public void StrixBisectionFindsTheUnrealizableRequirement()
         {
             var configuration = Factory.GetAllTransformations(null).OfType<StrixTransformationConfiguration>().Single();

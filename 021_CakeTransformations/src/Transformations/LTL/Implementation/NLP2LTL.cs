@@ -1366,45 +1366,45 @@ namespace Cake.Transformations.Transformations.LTL.Implementation
                 string otherString;
                 string firstAtomicPredicate;
                 string secondAtomicPredicate;
+                string atomicPredicatePattern;
                 foreach (string str in _GeneratedStatements)
                 {
+                    otherString = str;
                     firstAtomicPredicate = string.Format(atomicPredicate, firstValue, secondValue);
                     secondAtomicPredicate = string.Format(additionalPredicate, firstValue, secondValue);
                     secondAtomicPredicate = OPEN_PARENTHESIS + firstAtomicPredicate + AND + secondAtomicPredicate + CLOSE_PARENTHESIS;
+                    // The atomic predicate is matched as a whole name, not inside a longer or a
+                    // negated one, and not where it already carries the End predicate.
+                    atomicPredicatePattern = @"(?<![\w!])" + Regex.Escape(firstAtomicPredicate) + @"(?!\w|" + Regex.Escape(secondAtomicPredicate.Substring(OPEN_PARENTHESIS.Length + firstAtomicPredicate.Length)) + ")";
                     if (str.Contains(firstAtomicPredicate))
                     {
                         if (!string.IsNullOrWhiteSpace(str) && str.Contains(firstAtomicPredicate))
                         {
-                            // The atomic predicate text is used as a regex pattern, under a 500 ms
-                            // timeout.
-                            otherString = Regex.Replace(str, firstAtomicPredicate, secondAtomicPredicate, RegexOptions.None, TimeSpan.FromMilliseconds(500));
+                            // The regex runs under a 500 ms timeout.
+                            otherString = Regex.Replace(str, atomicPredicatePattern, secondAtomicPredicate, RegexOptions.None, TimeSpan.FromMilliseconds(500));
                         }
                         else
                         {
                             otherString = str;
                         }
-                        strings.Add(otherString);
                     }
 
                     firstAtomicPredicate = string.Format(atomicPredicate, secondValue, firstValue);
                     secondAtomicPredicate = string.Format(additionalPredicate, secondValue, firstValue);
                     secondAtomicPredicate = OPEN_PARENTHESIS + firstAtomicPredicate + AND + secondAtomicPredicate + CLOSE_PARENTHESIS;
+                    atomicPredicatePattern = @"(?<![\w!])" + Regex.Escape(firstAtomicPredicate) + @"(?!\w|" + Regex.Escape(secondAtomicPredicate.Substring(OPEN_PARENTHESIS.Length + firstAtomicPredicate.Length)) + ")";
                     if (str.Contains(firstAtomicPredicate))
                     {
                         if (!string.IsNullOrWhiteSpace(str) && str.Contains(firstAtomicPredicate))
                         {
-                            otherString = Regex.Replace(str, firstAtomicPredicate, secondAtomicPredicate, RegexOptions.None, TimeSpan.FromMilliseconds(500));
+                            otherString = Regex.Replace(otherString, atomicPredicatePattern, secondAtomicPredicate, RegexOptions.None, TimeSpan.FromMilliseconds(500));
                         }
-                        else
-                        {
-                            otherString = str;
-                        }
-                        strings.Add(otherString);
                     }
+                    strings.Add(otherString);
                 }
             }
-            // When any statement matched, the history becomes exactly the rewritten statements.
-            // Statements that did not contain either form are not carried over.
+            // The history becomes the statements in their order, each rewritten where it holds
+            // either form.
             if (strings?.Count > 0)
             {
                 _GeneratedStatements.Clear();
