@@ -106,6 +106,21 @@ namespace CakeLibs.Tests
         }
 
         [Fact]
+        public void Nlp2LtlKeepsEachSrlArtifactWithItsFormula()
+        {
+            CAKEEngine engine = RequirementsEngine();
+            var configuration = new LTLTransformationConfiguration(engine, "LTL", "requirements");
+            configuration.SetMode(Modes.Strix);
+            configuration.SetInputAsSRLArtifacts(new[] { "If the door is open then the alarm is on.", "The door.", "If the door is open then the alarm is on.", "If the window is open then the light is on." }
+                .Select(d => new SRL.ResourceShape.Artifact { Name = "requirement", Description = d }).ToList());
+
+            List<SRL.ResourceShape.Artifact> result = Factory.CreateTransformation(configuration, new Indexer(engine)).RunForSRLArtifacts(out string log, out IEnumerable<SRL.ResourceShape.Artifact> all).ToList();
+
+            Assert.Equal(result, all);
+            Assert.Equal(new[] { "door_open -> alarm_on", "door_open -> alarm_on", "window_open -> light_on" }, all.Select(a => a.Description));
+        }
+
+        [Fact]
         public void StrixBisectionFindsTheUnrealizableRequirement()
         {
             var configuration = Factory.GetAllTransformations(null).OfType<StrixTransformationConfiguration>().Single();

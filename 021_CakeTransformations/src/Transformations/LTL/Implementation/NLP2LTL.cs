@@ -426,8 +426,8 @@ namespace Cake.Transformations.Transformations.LTL.Implementation
         }
         /// <summary>
         /// Wraps the formula for one SRL artifact as a new work-product artifact. It also keeps
-        /// _InternalAllTransformationsSoFarAsSRLArtifact aligned by index with the string history
-        /// returned from the string transform.
+        /// each artifact of _InternalAllTransformationsSoFarAsSRLArtifact with its own formula of
+        /// the string history returned from the string transform.
         /// </summary>
         private SRL.ResourceShape.Artifact Transform_Private(SRL.ResourceShape.Artifact inputAsSRLArtifact, ref string log, out IEnumerable<SRL.ResourceShape.Artifact> allTransformationsSoFar)
         {
@@ -443,6 +443,7 @@ namespace Cake.Transformations.Transformations.LTL.Implementation
                 string inputVariables = string.Empty;
                 string outputVariables = string.Empty;
                 IEnumerable<string> allTransformationsSoFarAsStrings;
+                List<string> statementsBefore = _GeneratedStatements.ToList();
                 // The input artifact's Description is treated as the requirement sentence.
                 ltl = Transform_Private(inputAsSRLArtifact.Description, ref inputVariables, ref outputVariables, ref log, out allTransformationsSoFarAsStrings);
                 if (!string.IsNullOrWhiteSpace(ltl))
@@ -470,17 +471,17 @@ namespace Cake.Transformations.Transformations.LTL.Implementation
                 bool updatedFound = false;
                 if(artifactTransformed != null && allTransformationsSoFarAsStrings != null && allTransformationsSoFarAsStrings.Count() > 0)
                 {
-                    // Branches on internal list size versus history size. The lists are paired by
-                    // index, so the history must be enumerated in the same order each time for
-                    // descriptions to land on the matching artifact.
+                    // Branches on internal list size versus history size. Each artifact is paired
+                    // with the formula that now stands where its own stood in the history before
+                    // this call.
                     if(_InternalAllTransformationsSoFarAsSRLArtifact.Count < allTransformationsSoFarAsStrings.Count())
                     {
                         if (_InternalAllTransformationsSoFarAsSRLArtifact.Count == 0)
                         {
                             SRL.ResourceShape.Artifact artifact;
-                            foreach (string result in allTransformationsSoFarAsStrings)
+                            foreach (string result in allTransformationsSoFarAsStrings.Where(s => !string.IsNullOrWhiteSpace(s)))
                             {
-                                artifact = new SRL.ResourceShape.Artifact() {  Type = SRLShapeConstants.EngineeringStudioWorkproductArtifactType };
+                                artifact = result == ltl ? artifactTransformed : new SRL.ResourceShape.Artifact() {  Type = SRLShapeConstants.EngineeringStudioWorkproductArtifactType };
                                 if (string.IsNullOrWhiteSpace(artifact.Identifier))
                                 {
                                     artifact.Identifier = Guid.NewGuid().ToString();
@@ -493,7 +494,7 @@ namespace Cake.Transformations.Transformations.LTL.Implementation
                         }
                         else
                         {
-                            var allTransformationsSoFarAsStringsAsList = allTransformationsSoFarAsStrings.ToList();
+                            var allTransformationsSoFarAsStringsAsList = GetFormulasByArtifact(statementsBefore, allTransformationsSoFarAsStrings);
                             // The history is longer here, so only the existing indices are
                             // refreshed. The new artifact is appended below because updatedFound
                             // stays false.
@@ -507,7 +508,7 @@ namespace Cake.Transformations.Transformations.LTL.Implementation
                     {
                         // Equal sizes: every description is refreshed, and artifactTransformed is
                         // still appended below.
-                        var allTransformationsSoFarAsStringsAsList = allTransformationsSoFarAsStrings.ToList();
+                        var allTransformationsSoFarAsStringsAsList = GetFormulasByArtifact(statementsBefore, allTransformationsSoFarAsStrings);
                         for (int index = 0; index < _InternalAllTransformationsSoFarAsSRLArtifact.Count; index++)
                         {
                             _InternalAllTransformationsSoFarAsSRLArtifact[index].Description = allTransformationsSoFarAsStringsAsList[index];
@@ -515,8 +516,8 @@ namespace Cake.Transformations.Transformations.LTL.Implementation
                     }
                     else if(_InternalAllTransformationsSoFarAsSRLArtifact.Count > allTransformationsSoFarAsStrings.Count() && allTransformationsSoFarAsStrings.Count() != 0)
                     {
-                        var allTransformationsSoFarAsStringsAsList = allTransformationsSoFarAsStrings.ToList();
-                        for (int index = 0; index < allTransformationsSoFarAsStrings.Count(); index++)
+                        var allTransformationsSoFarAsStringsAsList = GetFormulasByArtifact(statementsBefore, allTransformationsSoFarAsStrings);
+                        for (int index = 0; index < allTransformationsSoFarAsStringsAsList.Count; index++)
                         {
                             _InternalAllTransformationsSoFarAsSRLArtifact[index].Description = allTransformationsSoFarAsStringsAsList[index];
                         }
@@ -531,6 +532,23 @@ namespace Cake.Transformations.Transformations.LTL.Implementation
             // caller sees.
             allTransformationsSoFar = _InternalAllTransformationsSoFarAsSRLArtifact;
             return artifactTransformed;
+        }
+        /// <summary>
+        /// The formula of each SRL artifact kept so far, by the artifact's index. The history keeps
+        /// its order when an End predicate rewrites it, so an artifact's formula is the one that
+        /// now stands where its description stood before the call.
+        /// </summary>
+        private List<string> GetFormulasByArtifact(List<string> statementsBefore, IEnumerable<string> statementsAfter)
+        {
+            List<string> after = statementsAfter.ToList();
+            List<string> formulas = new List<string>();
+            int position;
+            foreach (SRL.ResourceShape.Artifact artifact in _InternalAllTransformationsSoFarAsSRLArtifact)
+            {
+                position = statementsBefore.IndexOf(artifact.Description);
+                formulas.Add(position >= 0 && position < after.Count ? after[position] : artifact.Description);
+            }
+            return formulas;
         }
         private IEnumerable<SRL.ResourceShape.Artifact> Transform_Private(IEnumerable<SRL.ResourceShape.Artifact> inputsAsSRLArtifacts, ref string log, out IEnumerable<SRL.ResourceShape.Artifact> allTransformationsSoFar)
         {
