@@ -1390,10 +1390,10 @@ namespace Cake.Transformations.Transformations.LTL.Implementation
                     otherString = str;
                     firstAtomicPredicate = string.Format(atomicPredicate, firstValue, secondValue);
                     secondAtomicPredicate = string.Format(additionalPredicate, firstValue, secondValue);
-                    secondAtomicPredicate = OPEN_PARENTHESIS + firstAtomicPredicate + AND + secondAtomicPredicate + CLOSE_PARENTHESIS;
                     // The atomic predicate is matched as a whole name, not inside a longer or a
                     // negated one, and not where it already carries the End predicate.
-                    atomicPredicatePattern = @"(?<![\w!])" + Regex.Escape(firstAtomicPredicate) + @"(?!\w|" + Regex.Escape(secondAtomicPredicate.Substring(OPEN_PARENTHESIS.Length + firstAtomicPredicate.Length)) + ")";
+                    atomicPredicatePattern = @"(?<![\w!])" + Regex.Escape(firstAtomicPredicate) + @"(?!\w|" + Regex.Escape(AND + secondAtomicPredicate + CLOSE_PARENTHESIS) + ")";
+                    secondAtomicPredicate = OPEN_PARENTHESIS + firstAtomicPredicate + AND + secondAtomicPredicate + CLOSE_PARENTHESIS;
                     if (str.Contains(firstAtomicPredicate))
                     {
                         if (!string.IsNullOrWhiteSpace(str) && str.Contains(firstAtomicPredicate))
@@ -1401,16 +1401,12 @@ namespace Cake.Transformations.Transformations.LTL.Implementation
                             // The regex runs under a 500 ms timeout.
                             otherString = Regex.Replace(str, atomicPredicatePattern, secondAtomicPredicate, RegexOptions.None, TimeSpan.FromMilliseconds(500));
                         }
-                        else
-                        {
-                            otherString = str;
-                        }
                     }
 
                     firstAtomicPredicate = string.Format(atomicPredicate, secondValue, firstValue);
                     secondAtomicPredicate = string.Format(additionalPredicate, secondValue, firstValue);
+                    atomicPredicatePattern = @"(?<![\w!])" + Regex.Escape(firstAtomicPredicate) + @"(?!\w|" + Regex.Escape(AND + secondAtomicPredicate + CLOSE_PARENTHESIS) + ")";
                     secondAtomicPredicate = OPEN_PARENTHESIS + firstAtomicPredicate + AND + secondAtomicPredicate + CLOSE_PARENTHESIS;
-                    atomicPredicatePattern = @"(?<![\w!])" + Regex.Escape(firstAtomicPredicate) + @"(?!\w|" + Regex.Escape(secondAtomicPredicate.Substring(OPEN_PARENTHESIS.Length + firstAtomicPredicate.Length)) + ")";
                     if (str.Contains(firstAtomicPredicate))
                     {
                         if (!string.IsNullOrWhiteSpace(str) && str.Contains(firstAtomicPredicate))
